@@ -1,0 +1,14 @@
+/// <summary>
+/// Fixed 36-byte sequential layout so the native side sees the same size.
+/// </summary>
+[System.Runtime.InteropServices.StructLayout(System.Runtime.InteropServices.LayoutKind.Sequential, Size = 36)]
+[System.Runtime.CompilerServices.NativeCppClass]
+public struct ProductLicense
+{
+    [System.Runtime.CompilerServices.SpecialName]
+    public static unsafe void ele(ProductLicense* A_0)
+    {
+        // Releasing is left entirely to native code; pointer passed through unchanged.
+        Module1.cia(A_0);
+    }
+}

@@ -1,0 +1,24 @@
+namespace UsProtection
+{
+    using System;
+
+    /// <summary>
+    /// Carries its message twice: as Message and through What().
+    /// </summary>
+    public class ManSentinelException : Exception
+    {
+        // Fields
+        private string m_sWhat;
+
+        // Methods
+        public ManSentinelException(string SMessage) : base(SMessage)
+        {
+            this.m_sWhat = SMessage;
+        }
+
+        public string What()
+        {
+            return this.m_sWhat;
+        }
+    }
+}
