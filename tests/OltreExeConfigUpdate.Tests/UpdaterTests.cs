@@ -1,0 +1,60 @@
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Xunit;
+
+namespace OltreExeConfigUpdate.Tests
+{
+    public class UpdaterTests
+    {
+        // Runs the updater's own Main, as CarGest starts it, on an exe beside its .config.
+        static int Run(params string[] args) =>
+            (int)System.Reflection.Assembly.Load("OltreExeConfigUpdate").EntryPoint.Invoke(null, new object[] { args });
+
+        static string NewExe(string config)
+        {
+            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(dir);
+            string exe = Path.Combine(dir, "TouchFlow.exe");
+            File.WriteAllText(exe, "");
+            if (config != null) File.WriteAllText(exe + ".config", config);
+            return exe;
+        }
+
+        static string Attr(XDocument doc, string element, string name, string attribute) =>
+            doc.Descendants(element).Single(e => (string)e.Attribute("name") == name).Attribute(attribute)?.Value;
+
+        [Fact]
+        public void VersionZeroConfigEndsAtVersionTwelve()
+        {
+            string exe = NewExe("<configuration/>");
+            Assert.Equal(0, Run(exe));
+            var doc = XDocument.Load(exe + ".config");
+            Assert.Equal("12", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ConfigVersion").Attribute("value").Value);
+            Assert.Equal("0", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ForceProtectionType").Attribute("value").Value);
+            Assert.Equal("true", doc.Descendants("defaultProxy").Single().Attribute("useDefaultCredentials").Value.ToLower());
+            Assert.Equal(4, doc.Descendants().Count(e => e.Name.LocalName == "bindingRedirect"));
+            foreach (var name in new[] { "BasicHttpBinding_IUsSentinelService", "BasicHttpBinding_IVehiclesDbUpdateWebService", "fatelwV1SoapBinding", "fatelwV2Binding", "BasicHttpBinding_IUsSSLicenseService" })
+                Assert.Equal(name, Attr(doc, "binding", name, "name"));
+            foreach (var name in new[] { "BasicHttpBinding_IUsSentinelService", "fatelwV1", "fatelwV2", "VehicleRepairServicePort", "BasicHttpBinding_IUsSSLicenseService", "IRFrameworkSoap" })
+                Assert.Equal(name, Attr(doc, "endpoint", name, "name"));
+        }
+
+        [Fact]
+        public void CurrentConfigIsLeftAsItIs()
+        {
+            string config = "<configuration><appSettings><add key=\"ConfigVersion\" value=\"12\" /></appSettings></configuration>";
+            string exe = NewExe(config);
+            Assert.Equal(0, Run(exe));
+            Assert.Equal(config, File.ReadAllText(exe + ".config"));
+        }
+
+        [Fact]
+        public void ExitCodesForArgumentsAndMissingConfig()
+        {
+            Assert.Equal(1, Run());
+            Assert.Equal(1, Run("a", "b"));
+            Assert.Equal(2, Run(NewExe(null)));
+        }
+    }
+}
