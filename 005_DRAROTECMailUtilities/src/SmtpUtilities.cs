@@ -38,7 +38,8 @@ namespace DRAROTEC.MailUtilities
             if (addHeader)
                 AddUnsentHeader(ref msg);
 
-            client.UseDefaultCredentials = true;
+            // No credentials are set: a pickup-directory delivery uses none, and Mono's client
+            // refuses UseDefaultCredentials.
             // With a pickup directory the message is written as an .eml file in that folder, under
             // a name the client chooses, instead of going to a server.
             client.DeliveryMethod = SmtpDeliveryMethod.SpecifiedPickupDirectory;

@@ -716,7 +716,7 @@ namespace DRAROTEC.Mathematics
                         state = 2;
                         continue;
                     }
-                    if (c == '-' || c == '+' || (c >= '0' || c <= '9'))
+                    if (c == '-' || c == '+' || (c >= '0' && c <= '9'))
                     {
                         val_buf = "";
                         val_buf += c.ToString();
@@ -752,7 +752,7 @@ namespace DRAROTEC.Mathematics
                         lenght = 0;
                         continue;
                     }
-                    if (c >= '0' || c <= '9')
+                    if (c >= '0' && c <= '9')
                     {
                         val_buf += c.ToString();
                         continue;
@@ -767,7 +767,7 @@ namespace DRAROTEC.Mathematics
                     }
                     // Runs of line breaks, such as CRLF or blank lines, do not end extra rows.
                     if (c == '\r' || c == '\n') continue;
-                    if (c >= '0' || c <= '9')
+                    if (c >= '0' && c <= '9')
                     {
                         val_buf = "";
                         val_buf += c.ToString();
@@ -785,6 +785,7 @@ namespace DRAROTEC.Mathematics
             // When no line break was seen, the values are loaded as a square matrix.
             if (common_lenght == 0)
             {
+                Array.Resize(ref array, size);
                 Load(array);
                 return;
             }

@@ -174,7 +174,7 @@ namespace DRAROTEC.Cryptography
         /// Initialization vector (must be 16 bytes long).
         /// </param>
         /// <returns>
-        /// Decrypted bytes, in a buffer as long as the ciphertext.
+        /// Decrypted bytes, without the padding.
         /// </returns>
         /// <remarks>
         /// Most of the logic in this function is similar to the Encrypt
@@ -191,7 +191,6 @@ namespace DRAROTEC.Cryptography
             // It is reasonable to set encryption mode to Cipher Block Chaining
             // (CBC).
             symmetricKey.Mode = CipherMode.CBC;
-            symmetricKey.Padding = PaddingMode.None;
 
             // Generate decryptor from the existing key bytes and initialization
             // vector. Key size will be defined based on the number of the key
@@ -217,8 +216,11 @@ namespace DRAROTEC.Cryptography
             // plaintext is never longer than ciphertext.
             byte[] plainTextBytes = new byte[cipherTextBytes.Length];
 
-            // Start decrypting.
-            cryptoStream.Read(plainTextBytes, 0, plainTextBytes.Length);
+            // Start decrypting; Read may return fewer bytes than asked for.
+            int decryptedByteCount = 0, read;
+            while ((read = cryptoStream.Read(plainTextBytes, decryptedByteCount, plainTextBytes.Length - decryptedByteCount)) > 0)
+                decryptedByteCount += read;
+            Array.Resize(ref plainTextBytes, decryptedByteCount);
 
             // Close both streams.
             memoryStream.Close();

@@ -380,7 +380,7 @@ namespace DRAROTEC.Cryptography
 
             int rows, columns;
 
-            if (size == 0)
+            if (size > 0)
             {
                 rows = size;
                 columns = size;
@@ -664,6 +664,7 @@ namespace DRAROTEC.Cryptography
 
             if (maximums == 0) //maximums == 0 means only one line
             {
+                Array.Resize(ref buff, cFinds);
                 Load(buff); //autodetect
                 return;
             }
