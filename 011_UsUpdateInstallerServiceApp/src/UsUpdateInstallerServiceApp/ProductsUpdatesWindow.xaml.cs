@@ -13,7 +13,8 @@ namespace UsUpdateInstallerServiceApp
 			PropertyChanged?.Invoke(this, new System.ComponentModel.PropertyChangedEventArgs(name));
 		}
 
-		public System.Collections.Generic.List<ProductUpdate> updates { get; set; }
+		private System.Collections.Generic.List<ProductUpdate> _updates;
+		public System.Collections.Generic.List<ProductUpdate> updates { get { return _updates; } set { _updates = value; OnPropertyChanged("updates"); } }
 		private ProductUpdate _selectedUpdate;
 		public ProductUpdate selectedUpdate
 		{
