@@ -379,7 +379,7 @@ namespace CarGest
 
                 string Error = "";
                 string SErr = "";
-                bool? initResult = InitData(ref SErr, ref Error);
+                bool? initResult = InitData(ref Error, ref SErr);
                 if (initResult != true)
                 {
                     MessageBox.Show(SErr, WndTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
@@ -407,7 +407,6 @@ namespace CarGest
                     MessageBox.Show(AppParamError, WndTitle, MessageBoxButton.OK, MessageBoxImage.Warning);
                     UpdateCommesse = null;
                 }
-                UpdateCommesse = true;
             }
             catch (Exception ex)
             {

@@ -88,7 +88,7 @@ namespace CarGest.Model
                 // segment, and its value is whatever follows the first '=' in that segment.
                 pwPart = ConnString.Substring(ConnString.LastIndexOf(';') + 1, ConnString.Length - (ConnString.LastIndexOf(';') + 1));
                 encodedPw = pwPart.Substring(pwPart.IndexOf('=') + 1, pwPart.Length - (pwPart.IndexOf('=') + 1));
-                ConnString = ConnString.Remove(ConnString.LastIndexOf('=') - encodedPw.Length + 1);
+                ConnString = ConnString.Remove(ConnString.Length - encodedPw.Length);
                 // The key lives in Constants. Connection strings encoded with a different key
                 // produce a wrong password and fail only when the connection opens.
                 decodedPw = DRAROTEC.Cryptography.Xor.XorDecode(encodedPw, Constants.ChiaveCodificaPwSql);

@@ -1,0 +1,3 @@
+-- Creazione del database CarGest (connessione master)
+CREATE DATABASE CarGest
+GO
