@@ -189,7 +189,7 @@ namespace DRAROTEC.Touch.Data
             return File.Exists(strPathToLogo);
         }
 
-        private static string CartellaFoto()
+        internal static string CartellaFoto()
         {
             string strOpz = HandleData.Corrente?.GetOpzione("FOTO", "CARTELLA") ?? string.Empty;
             return strOpz.Length > 0 ? strOpz : Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.CommonApplicationData), "DRAROTEC", "TouchFlow", "Foto");

@@ -446,5 +446,31 @@ namespace DRAROTEC.Touch.Data
         }
 
         #endregion
+
+        #region Photos and spare-parts order
+
+        /// <summary>The job's photos (table Fotografie), each with its path in the job's photo folder; a job without pratica has none.</summary>
+        public bool LoadFotografie(Commessa commessa, StringBuilder sbResMsg)
+        {
+            commessa.Fotografie.Clear();
+            string strCartella = Path.Combine(BLL.CartellaFoto(), commessa.PraCod);
+            return commessa.PraCod.Length == 0 ||
+                   Db.Execute(OltreConn, Db.Cmd("SELECT NomeFile FROM Fotografie WHERE PraCod = @Pra ORDER BY DataInserimento, Id", "@Pra", CodOrNull(commessa.PraCod)), sbResMsg,
+                              r => commessa.Fotografie.Add(new Foto { PercorsoFile = Path.Combine(strCartella, Db.S(r, "NomeFile")) }));
+        }
+
+        /// <summary>The rows of the job's spare-parts order (table OrdiniRicambi).</summary>
+        public bool LoadOrdineRicambi(Commessa commessa, OrdineRicambi ordine, StringBuilder sbResMsg)
+        {
+            ordine.Clear();
+            return Db.Execute(OltreConn, Db.Cmd("SELECT Id, Descrizione, Quantita, QuantitaRicevuta FROM OrdiniRicambi WHERE PraCod = @Pra ORDER BY Id", "@Pra", CodOrNull(commessa.PraCod)), sbResMsg, r =>
+            {
+                RicambioOrdinato ro = new RicambioOrdinato { Id = Db.I(r, "Id"), Descrizione = Db.S(r, "Descrizione"), Quantita = Convert.ToDecimal(r["Quantita"]), QuantitaRicevuta = Convert.ToDecimal(r["QuantitaRicevuta"]) };
+                ro.IsModified = false;
+                ordine.Add(ro);
+            });
+        }
+
+        #endregion
     }
 }

@@ -99,6 +99,31 @@ namespace DRAROTEC.Touch.Data
             return res;
         }
 
+        /// <summary>Inserts the new rows of the spare-parts order and updates the changed ones.</summary>
+        public bool SaveOrdineRicambi(Commessa commessa, OrdineRicambi ordine, StringBuilder sbResMsg)
+        {
+            bool res = true;
+            foreach (RicambioOrdinato ro in ordine)
+            {
+                if (!ro.IsNew && !ro.IsModified)
+                {
+                    continue;
+                }
+                object o = Db.Scalar(OltreConn, Db.Cmd(ro.IsNew
+                    ? "INSERT INTO OrdiniRicambi (PraCod, Descrizione, Quantita, QuantitaRicevuta) VALUES (@Pra, @Descr, @Q, @QR); SELECT CAST(SCOPE_IDENTITY() AS int)"
+                    : "UPDATE OrdiniRicambi SET Descrizione = @Descr, Quantita = @Q, QuantitaRicevuta = @QR WHERE Id = @Id; SELECT @Id",
+                    "@Pra", CodOrNull(commessa.PraCod), "@Id", ro.Id, "@Descr", ro.Descrizione, "@Q", ro.Quantita, "@QR", ro.QuantitaRicevuta), sbResMsg);
+                if (o == null)
+                {
+                    res = false;
+                    continue;
+                }
+                ro.Id = Convert.ToInt32(o);
+                ro.IsNew = ro.IsModified = false;
+            }
+            return res;
+        }
+
         public bool UpdateVeicolo(Veicolo veicolo, StringBuilder sbResMsg)
         {
             bool res = Db.Execute(OltreConn, Db.Cmd("UPDATE Veicoli SET Targa = @Targa, Descrizione = @Descr, Colore = @Colore, TipoSmalto = @Smalto WHERE VeiCod = @Vei",
