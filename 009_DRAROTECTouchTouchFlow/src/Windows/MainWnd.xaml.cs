@@ -58,6 +58,7 @@ namespace DRAROTEC.Touch.TouchFlow
         private bool m_bGestiscePiuDiUnReparto;
         private bool m_bExistsUserLogo;
         private string m_strCopyright = string.Empty;
+        private string m_strArchivioInUso = string.Empty;
         private bool m_bBtnLoadAllOpe;
         private bool m_bBtnLoadAllLav;
         private bool m_bBtnLoadAllAtt;
@@ -503,11 +504,11 @@ namespace DRAROTEC.Touch.TouchFlow
         {
             get
             {
-                return m_strCopyright;
+                return m_strArchivioInUso;
             }
             set
             {
-                m_strCopyright = value;
+                m_strArchivioInUso = value;
             }
         }
 
@@ -1984,7 +1985,7 @@ namespace DRAROTEC.Touch.TouchFlow
             PaginaSel = (Pagina)((byte)p - 1);
 
             // Only one page is skipped per condition, since each test reads the page just set.
-            if (!IsIndustria40Enabled && IsPageDurataLavoro)
+            if (!IsIndustria40Enabled && IsPageRisorseI40)
             {
                 p = PaginaSel;
                 PaginaSel = (Pagina)((byte)p - 1);
