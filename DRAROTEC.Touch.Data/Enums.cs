@@ -22,10 +22,11 @@ namespace DRAROTEC.Touch.Data
 
     /// <summary>
     /// Kinds of rows of the CorrispondenzeId table: IdKey is the terminal, CorrId1 the worker,
-    /// CorrId2 the job (TER_DOC, TERMINALI_OPERAI_LAVORAZIONI) or the activity
+    /// CorrId2 the job (TER_DOC, TERMINALI_OPERAI_LAVORAZIONI: two names of one link, the one the
+    /// job loads read, new jobs write and moves to another terminal rewrite) or the activity
     /// (TERMINALI_OPERAI_MANSIONI).
     /// </summary>
-    public enum CorrAssociazioneTypes { TER_OPE = 1, TER_DOC = 2, TERMINALI_OPERAI_LAVORAZIONI = 3, TERMINALI_OPERAI_MANSIONI = 4 }
+    public enum CorrAssociazioneTypes { TER_OPE = 1, TER_DOC = 2, TERMINALI_OPERAI_LAVORAZIONI = TER_DOC, TERMINALI_OPERAI_MANSIONI = 4 }
 
     public enum SmaltoTypes { NB = 0, Pastello = 1, Metallizzato = 2, Perlato = 3, Tutti = 99 }
 

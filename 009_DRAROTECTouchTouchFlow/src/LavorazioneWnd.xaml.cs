@@ -20,9 +20,10 @@ namespace DRAROTEC.Touch.TouchFlow
     {
         public LavorazioneWnd(double dScalingFactor)
         {
+            // Set before the XAML loads: its scale binding reads this property, which does not notify.
+            this.ScalingFactor = dScalingFactor;
             InitializeComponent();
 
-            this.ScalingFactor = dScalingFactor;
             this.IsOkTimbraInizioClick = false;
 
             ItemBaseList empties = new ItemBaseList();

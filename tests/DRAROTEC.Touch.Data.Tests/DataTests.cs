@@ -93,7 +93,7 @@ namespace DRAROTEC.Touch.Data.Tests
         {
             using (System.Data.SqlClient.SqlCommand cmd = DataUtility.GetCorrIdSqlCmd(CorrIdSqlCmdTypes.TER_DOC, CorrAssociazioneTypes.TER_DOC, "3", "", "125"))
             {
-                Assert.StartsWith("DELETE FROM CorrispondenzeId WHERE Tipo = @Tipo AND IdKey = @K", cmd.CommandText);
+                Assert.Equal("DELETE FROM CorrispondenzeId WHERE Tipo = @Tipo AND IdKey = @K AND (@C1 = '' OR CorrId1 = @C1) AND CorrId2 = @C2", cmd.CommandText);
                 Assert.Equal((int)CorrAssociazioneTypes.TER_DOC, cmd.Parameters["@Tipo"].Value);
                 Assert.Equal("3", cmd.Parameters["@K"].Value);
                 Assert.Equal("", cmd.Parameters["@C1"].Value);
