@@ -12,10 +12,7 @@ namespace Hardcodet.Wpf.TaskbarNotification
 {
     public enum BalloonIcon
     {
-        None,
-        Info,
-        Warning,
-        Error
+        Info
     }
 
     public class TaskbarIcon : FrameworkElement

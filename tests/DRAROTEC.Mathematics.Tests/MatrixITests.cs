@@ -26,12 +26,12 @@ namespace DRAROTEC.Mathematics.Tests
         }
 
         [Fact]
-        public void ParseLeavesMatrixUnchangedOnBadLineWidths()
+        public void ParseLeavesMatrixUnchangedOnBadLineWidthOrValueCount()
         {
             var m = new MatrixI(new[,] { { 7 } });
             m.Parse("1 2 3\n4 5\n");
             Assert.True(MatrixI.Equal(new MatrixI(new[,] { { 7 } }), m));
-            m.Parse("1 2\n3 4\n5\n");
+            m.Parse("1 2\n3 4\n5");
             Assert.True(MatrixI.Equal(new MatrixI(new[,] { { 7 } }), m));
         }
 

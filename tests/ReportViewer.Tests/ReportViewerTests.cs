@@ -67,6 +67,14 @@ namespace ReportViewer.Tests
         }
 
         [Fact]
+        public void SilentExportDeniedExitsFive()
+        {
+            // The path is a folder: writing the PDF there is denied.
+            var r = Run(Rpt, "srv", "db", "usr", "pwd", "0", "", "", Path.GetDirectoryName(Rpt));
+            Assert.Equal(5, r.code);
+        }
+
+        [Fact]
         public void ViewShowsReportWithSelectionFormulaInsteadOfParameters()
         {
             var r = Run(Rpt, "srv", "db", "usr", "pwd", "1", "\"(SelectionFormulaType, SelectionFormulaName,{cbt_cab_id} = 32)\"");
