@@ -5,7 +5,6 @@ using System.Windows.Media;
 using DRAROTEC.Touch.Data;
 using DRAROTEC.Touch.Windows.Controls.UserControls;
 using DRAROTEC.Windows;
-using Microsoft.Win32;
 
 namespace DRAROTEC.Touch.Windows
 {
@@ -60,13 +59,9 @@ namespace DRAROTEC.Touch.Windows
             switch (btn.Name)
             {
                 case "BTN_AGGIUNGI":
-                    OpenFileDialog ofd = new OpenFileDialog { Multiselect = true, Title = "Aggiungi foto", Filter = "Immagini|*.jpg;*.jpeg;*.png;*.bmp;*.gif;*.tif;*.tiff" };
-                    if (ofd.ShowDialog(this) == true)
+                    foreach (string strFile in FotoFiles.Choose(this, "Aggiungi foto"))
                     {
-                        foreach (string strFile in ofd.FileNames)
-                        {
-                            m_Commessa.Fotografie.Add(new Foto { PercorsoFile = strFile, IsNew = true });
-                        }
+                        m_Commessa.Fotografie.Add(new Foto { PercorsoFile = strFile, IsNew = true });
                     }
                     break;
 

@@ -5,7 +5,6 @@ using System.Windows.Media;
 using DRAROTEC.Touch.Data;
 using DRAROTEC.Touch.Windows.Controls.UserControls;
 using DRAROTEC.Windows;
-using Microsoft.Win32;
 
 namespace DRAROTEC.Touch.Windows
 {
@@ -50,13 +49,9 @@ namespace DRAROTEC.Touch.Windows
             switch (btn.Name)
             {
                 case "BTN_SCEGLI_FOTO":
-                    OpenFileDialog ofd = new OpenFileDialog { Multiselect = true, Title = "Scegli foto", Filter = "Immagini|*.jpg;*.jpeg;*.png;*.bmp;*.gif;*.tif;*.tiff" };
-                    if (ofd.ShowDialog(this) == true)
+                    foreach (string strFile in FotoFiles.Choose(this, "Scegli foto"))
                     {
-                        foreach (string strFile in ofd.FileNames)
-                        {
-                            m_lstFoto.Add(strFile);
-                        }
+                        m_lstFoto.Add(strFile);
                     }
                     break;
 
