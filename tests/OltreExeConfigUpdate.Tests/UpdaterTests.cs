@@ -1,28 +1,18 @@
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using ConfigUpdaters.Tests;
 using Xunit;
 
 namespace OltreExeConfigUpdate.Tests
 {
     public class UpdaterTests
     {
-        // Runs the updater's own Main, as CarGest starts it, on an exe beside its .config.
-        static int Run(params string[] args) =>
-            (int)System.Reflection.Assembly.Load("OltreExeConfigUpdate").EntryPoint.Invoke(null, new object[] { args });
+        static int Run(params string[] args) => Updater.Run("OltreExeConfigUpdate", args);
 
-        static string NewExe(string config)
-        {
-            string dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-            Directory.CreateDirectory(dir);
-            string exe = Path.Combine(dir, "TouchFlow.exe");
-            File.WriteAllText(exe, "");
-            if (config != null) File.WriteAllText(exe + ".config", config);
-            return exe;
-        }
+        static string NewExe(string config) => Updater.NewExe("TouchFlow.exe", config);
 
-        static string Attr(XDocument doc, string element, string name, string attribute) =>
-            doc.Descendants(element).Single(e => (string)e.Attribute("name") == name).Attribute(attribute)?.Value;
+        static string Attr(XDocument doc, string element, string name, string attribute) => Updater.Attr(doc, element, name, attribute);
 
         [Fact]
         public void VersionZeroConfigEndsAtVersionTwelve()
