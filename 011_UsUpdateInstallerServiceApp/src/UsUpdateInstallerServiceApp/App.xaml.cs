@@ -497,6 +497,21 @@ namespace UsUpdateInstallerServiceApp
 		{
 		}
 
+		private void menuOptions_Click(object sender, RoutedEventArgs e)
+		{
+			EditOptions();
+		}
+
+		private async void menuCheckUpdates_Click(object sender, RoutedEventArgs e)
+		{
+			await CheckUpdatesAsync();
+		}
+
+		private void menuExit_Click(object sender, RoutedEventArgs e)
+		{
+			Shutdown();
+		}
+
 		private string UpdateServiceUrl { get => ConfigurationManager.OpenExeConfiguration(ConfigurationUserLevel.None).AppSettings.Settings["UpdateServiceUrl"].Value; }
 
 		private string ProductsJsonFilename()
