@@ -36,7 +36,7 @@ namespace DRAROTEC.Touch.Data
                 "INSERT INTO Pratiche (DocAnno, DocNumero, VeiCod, CliCod, Descrizione, CuboMagnetico, DataEntrata, TipoLavCod, RepCodCurrent, RepOrderNumber, RepCodNext, StatoPratica) " +
                 "VALUES (@Anno, @Num, @V, @C, @Descr, @Cubo, @Entrata, @TipoLav, @RepCur, @RepOrd, @RepNext, @Stato); SET @Pra = SCOPE_IDENTITY(); " +
                 "COMMIT; SELECT @C AS Cli, @V AS Vei, @Pra AS Pra, @Num AS Num",
-                "@Cli", CodOrNull(cli.CliCod), "@CliMod", cli.IsModified, "@Cognome", cli.Cognome, "@Nome", cli.Nome, "@Tel", cli.Telefono, "@Cell", cli.Cellulare,
+                "@Cli", CodOrNull(cli.CliCod), "@CliMod", cli.IsModified && !cli.IsLockedByAnotherUser, "@Cognome", cli.Cognome, "@Nome", cli.Nome, "@Tel", cli.Telefono, "@Cell", cli.Cellulare,
                 "@Vei", CodOrNull(vei.VeiCod), "@VeiMod", vei.IsModified, "@Targa", vei.Targa, "@VeiDescr", vei.Descrizione, "@Colore", vei.Colore, "@Smalto", (int)vei.TipoSmalto,
                 "@Anno", iAnno, "@Descr", commessa.Descrizione, "@Cubo", commessa.CuboMagnetico, "@Entrata", commessa.DataEntrata, "@TipoLav", commessa.TipoLavCod,
                 "@RepCur", commessa.RepCodCurrent, "@RepOrd", commessa.RepOrderNumber, "@RepNext", commessa.RepCodNext, "@Stato", (int)StatiPratica.LavorazioniInCorso);

@@ -24,7 +24,9 @@ namespace DRAROTEC.Touch
             string strLog = GetLogPathFileName(EXCEPTIONS_LOG_FILENAME, null);
             sbResMsg.Append("Si è verificato un errore imprevisto:").AppendLine().Append(ex.Message).AppendLine();
             if (AppendToFile(strLog, ex.ToString(), sbResMsg))
+            {
                 sbResMsg.Append("I dettagli sono nel file ").Append(strLog).Append('.');
+            }
         }
 
         /// <summary>

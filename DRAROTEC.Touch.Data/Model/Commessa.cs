@@ -19,7 +19,7 @@ namespace DRAROTEC.Touch.Data
         private string m_sDescrizione = string.Empty, m_sCuboMagnetico = string.Empty, m_sAttOpeDescr = string.Empty;
         private DateTime? m_dtDataPrevistaConsegna;
         private DateTime m_dtTimbraturaInizioLav;
-        private int? m_iRepCodCurrent;
+        private int? m_iRepCodCurrent, m_iRepCodNext;
         private CausaleTimbratura m_OreBadgeCausale;
         private StatiRicevimentoOrdineRicambi m_StatoOrdineRicambi;
 
@@ -53,7 +53,7 @@ namespace DRAROTEC.Touch.Data
         public Reparti RepartiInSequenza { get; set; } = new Reparti();
         public int? RepCodCurrent { get { return m_iRepCodCurrent; } set { Set(ref m_iRepCodCurrent, value); OnPropertyChanged(nameof(DescrizioneReparto)); } }
         public int? RepOrderNumber { get; set; }
-        public int? RepCodNext { get; set; }
+        public int? RepCodNext { get { return m_iRepCodNext; } set { Set(ref m_iRepCodNext, value); OnPropertyChanged(nameof(DescrizioneNextReparto)); } }
         public bool IsInRepartoGestitoDalTouchFlow { get; set; }
 
         public string DescrizioneReparto => DescrizioneDi(RepCodCurrent);

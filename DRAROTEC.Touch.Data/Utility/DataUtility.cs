@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data.SqlClient;
 using System.IO;
+using System.Runtime.CompilerServices;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -73,18 +74,29 @@ namespace DRAROTEC.Touch.Data
     {
         public delegate void FiltroApplicatoCallBack();
 
+        /// <summary>For each plate box, how to detach the filter working on it: a new filter on the same boxes replaces it.</summary>
+        private static readonly ConditionalWeakTable<object, Action> s_Distacchi = new ConditionalWeakTable<object, Action>();
+
         private readonly ICollectionView m_View;
         private readonly FiltroApplicatoCallBack m_CallBack;
         private string m_strTarga = string.Empty, m_strDescrVeicolo = string.Empty;
 
         public CommessaSearchFilter(ICollectionView view, TextBox tboxTarga, TextBox tboxDescrVeicolo, FiltroApplicatoCallBack callBack)
         {
+            if (s_Distacchi.TryGetValue(tboxTarga, out Action stacca))
+            {
+                stacca();
+                s_Distacchi.Remove(tboxTarga);
+            }
             m_View = view;
             m_CallBack = callBack;
             m_strTarga = tboxTarga.Text;
             m_strDescrVeicolo = tboxDescrVeicolo.Text;
-            tboxTarga.TextChanged += (s, e) => { m_strTarga = tboxTarga.Text; Applica(); };
-            tboxDescrVeicolo.TextChanged += (s, e) => { m_strDescrVeicolo = tboxDescrVeicolo.Text; Applica(); };
+            TextChangedEventHandler targaChanged = (s, e) => { m_strTarga = tboxTarga.Text; Applica(); };
+            TextChangedEventHandler descrVeicoloChanged = (s, e) => { m_strDescrVeicolo = tboxDescrVeicolo.Text; Applica(); };
+            tboxTarga.TextChanged += targaChanged;
+            tboxDescrVeicolo.TextChanged += descrVeicoloChanged;
+            s_Distacchi.Add(tboxTarga, () => { tboxTarga.TextChanged -= targaChanged; tboxDescrVeicolo.TextChanged -= descrVeicoloChanged; });
             m_View.Filter = o => Accetta(o as Commessa, m_strTarga, m_strDescrVeicolo);
         }
 

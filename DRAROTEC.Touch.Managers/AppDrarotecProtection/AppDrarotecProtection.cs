@@ -133,7 +133,9 @@ namespace DRAROTEC.Touch.Managers.AppDrarotecProtection
             {
                 sbErr.Append("Chiave di protezione SuperPro non trovata su questo computer");
                 if (!m_strSentinelHostName.IsEmpty())
+                {
                     sbErr.Append(" né sul server ").Append(m_strSentinelHostName);
+                }
                 sbErr.Append('.').AppendLine();
                 return false;
             }

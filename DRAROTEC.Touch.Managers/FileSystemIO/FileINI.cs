@@ -21,7 +21,9 @@ namespace DRAROTEC.Touch.Managers.FileSystemIO
         public FileINI(string strFileName)
         {
             if (!File.Exists(strFileName))
+            {
                 throw new FileNotFoundException(string.Format("File INI non trovato: {0}", strFileName), strFileName);
+            }
             m_strFileName = strFileName;
             m_Lines = new List<string>(File.ReadAllLines(strFileName, Encoding.Default));
         }
@@ -37,9 +39,13 @@ namespace DRAROTEC.Touch.Managers.FileSystemIO
             {
                 int i = FindEntry(strSection, strEntry);
                 if (i < 0)
+                {
                     AddNewEntry(strSection, strEntry, value);
+                }
                 else
+                {
                     m_Lines[i] = m_Lines[i].Substring(0, m_Lines[i].IndexOf('=') + 1) + value;
+                }
             }
         }
 
@@ -53,9 +59,13 @@ namespace DRAROTEC.Touch.Managers.FileSystemIO
             {
                 int i = FindEntry(strSection, strEntry);
                 if (i >= 0)
+                {
                     return m_Lines[i].Substring(m_Lines[i].IndexOf('=') + 1).Trim();
+                }
                 if (bMustExist)
+                {
                     throw new FileLoadException(string.Format("Nel file INI {0} manca la voce {1} della sezione [{2}].", m_strFileName, strEntry, strSection), m_strFileName);
+                }
                 return string.Empty;
             }
         }
@@ -81,8 +91,12 @@ namespace DRAROTEC.Touch.Managers.FileSystemIO
             }
             int iLast = iSection;
             for (int i = iSection + 1; i < m_Lines.Count && !IsSectionLine(m_Lines[i]); i++)
+            {
                 if (m_Lines[i].Trim().Length > 0)
+                {
                     iLast = i;
+                }
+            }
             m_Lines.Insert(iLast + 1, line);
         }
 
@@ -104,8 +118,12 @@ namespace DRAROTEC.Touch.Managers.FileSystemIO
         private int FindSection(string strSection)
         {
             for (int i = 0; i < m_Lines.Count; i++)
+            {
                 if (IsSectionLine(m_Lines[i]) && string.Equals(m_Lines[i].Trim().Trim('[', ']').Trim(), strSection, StringComparison.OrdinalIgnoreCase))
+                {
                     return i;
+                }
+            }
             return -1;
         }
 
@@ -113,12 +131,16 @@ namespace DRAROTEC.Touch.Managers.FileSystemIO
         {
             int iSection = FindSection(strSection);
             if (iSection < 0)
+            {
                 return -1;
+            }
             for (int i = iSection + 1; i < m_Lines.Count && !IsSectionLine(m_Lines[i]); i++)
             {
                 int eq = m_Lines[i].IndexOf('=');
                 if (eq > 0 && !m_Lines[i].TrimStart().StartsWith(";") && string.Equals(m_Lines[i].Substring(0, eq).Trim(), strEntry, StringComparison.OrdinalIgnoreCase))
+                {
                     return i;
+                }
             }
             return -1;
         }

@@ -78,7 +78,9 @@ namespace DRAROTEC.Touch.SafeNetSuperPro
                 KeyId = m_Sentinel.getId();
                 WriteLog("Chiave SuperPro sul server " + strHostName + ": " + (KeyId != 0 ? "trovata, n. " + KeyId : "non trovata"));
                 if (KeyId != 0)
+                {
                     FoundHostName = strHostName;
+                }
             }
             return KeyId != 0;
         }
@@ -106,7 +108,9 @@ namespace DRAROTEC.Touch.SafeNetSuperPro
         private void WriteLog(string strLine)
         {
             if (m_sbLog != null)
+            {
                 m_sbLog.AppendFormat("{0:HH:mm:ss} {1}", DateTime.Now, strLine).AppendLine();
+            }
         }
     }
 }

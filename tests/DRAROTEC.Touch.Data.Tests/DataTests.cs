@@ -80,6 +80,10 @@ namespace DRAROTEC.Touch.Data.Tests
             Assert.Equal(0, c.OreBadgeId);
             Assert.Null(c.Log40Token);
             Assert.Equal("Verniciatura", c.DescrizioneNextReparto);
+            System.Collections.Generic.List<string> cambiate = new System.Collections.Generic.List<string>();
+            c.PropertyChanged += (s, e) => cambiate.Add(e.PropertyName);
+            c.RepCodNext = 10;
+            Assert.Contains(nameof(Commessa.DescrizioneNextReparto), cambiate);
 
             Reparti reparti = new Reparti { tl.RepartiPerTipologiaLav[0], tl.RepartiPerTipologiaLav[1] };
             Assert.Equal(0, reparti.RepartoGestitoDalTouchFlow.RepCod);
