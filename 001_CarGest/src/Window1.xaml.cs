@@ -69,8 +69,20 @@ namespace CarGest
             {
                 string srv = "", db = "", usr = "", pw = "";
                 CarGestEntities.GetConnStringInformation(ConfigurationManager.ConnectionStrings[connStringName].ConnectionString, ref srv, ref db, ref usr, ref pw);
-                this.report = new ReportViewerUserControl(srv, db, usr, pw, reportFile);
-                this.ReportHost.Child = this.report;
+                // il controllo si crea una volta sola; RefreshData chiude il documento precedente
+                if (this.report == null)
+                {
+                    this.report = new ReportViewerUserControl(srv, db, usr, pw, reportFile);
+                    this.ReportHost.Child = this.report;
+                }
+                else
+                {
+                    this.report.SqlServerName = srv;
+                    this.report.DatabaseName = db;
+                    this.report.UserId = usr;
+                    this.report.Password = pw;
+                    this.report.ReportName = reportFile;
+                }
                 this.report.RefreshData();
             }
             catch (Exception ex)
