@@ -108,12 +108,12 @@ namespace CarGest.Model
         {
             try
             {
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
                 SqlCommand cmd = new SqlCommand();
                 cn.Open();
                 cmd.Connection = cn;
                 cmd.CommandText = Constants.ExistDBQuery;
-                SqlDataReader rd = cmd.ExecuteReader();
+                using SqlDataReader rd = cmd.ExecuteReader();
                 // Existence is judged only by whether ExistDBQuery returns any row, not by the
                 // values in it.
                 if (!rd.HasRows)
@@ -147,7 +147,7 @@ namespace CarGest.Model
         {
             try
             {
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CarGestConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CarGestConnString));
                 string query;
                 cn.Open();
                 query = CarGestEntities.ReadFromSQLFile("check_tables.sql", ref Error);
@@ -178,7 +178,7 @@ namespace CarGest.Model
         {
             try
             {
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
                 string query;
                 cn.Open();
                 query = CarGestEntities.ReadFromSQLFile("create_user.sql", ref Error);
@@ -214,7 +214,7 @@ namespace CarGest.Model
                 CarGestEntities.GetConnStringInformation(CarGestEntities.CommesseUserConnString, ref strSrv, ref strDB, ref strUID, ref strPWD);
                 // This runs on the master connection, because logins and user mappings are created
                 // at server level.
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
                 cn.Open();
                 query = CarGestEntities.ReadFromSQLFile("check_datareader_user.sql", ref Error);
                 if (query == "") return false;
@@ -249,7 +249,7 @@ namespace CarGest.Model
         {
             try
             {
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
                 cn.Open();
                 string query = CarGestEntities.ReadFromSQLFile("create_db.sql", ref Error);
                 if (query == "") return false;
@@ -277,7 +277,7 @@ namespace CarGest.Model
         {
             try
             {
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.MasterAdminConnString));
                 cn.Open();
                 string query = CarGestEntities.ReadFromSQLFile("create_user.sql", ref Error);
                 if (query == "") return false;
@@ -305,7 +305,7 @@ namespace CarGest.Model
         {
             try
             {
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CarGestConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CarGestConnString));
 
                 cn.Open();
                 // The complete schema script runs before the calendar script, which fills tables
@@ -442,7 +442,7 @@ namespace CarGest.Model
         {
             try
             {
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CommesseConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CommesseConnString));
                 cn.Open();
                 string query = CarGestEntities.ReadFromSQLFile("TabelleImportazione.sql", ref Error);
                 if (query == "") return false;
@@ -468,12 +468,12 @@ namespace CarGest.Model
         /// <returns></returns>
         private static bool ImportCommesse(ref string Error)
         {
-            SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CommesseConnString));
+            using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CommesseConnString));
             cn.Open();
             SqlCommand command = new SqlCommand();
             // The whole import runs in one ReadCommitted transaction, so a failure part way leaves
             // no partial import once the rollback succeeds.
-            SqlTransaction sqlTransaction = cn.BeginTransaction(IsolationLevel.ReadCommitted);
+            using SqlTransaction sqlTransaction = cn.BeginTransaction(IsolationLevel.ReadCommitted);
 
             command.Connection = cn;
             command.Transaction = sqlTransaction;
@@ -544,7 +544,7 @@ namespace CarGest.Model
                 // The caller passes the name without an extension. ".sql" is appended here so the
                 // check in ReadFromSQLFile passes. For example, "filtro_x" becomes "filtro_x.sql".
                 strB.Append(".sql");
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CommesseConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CommesseConnString));
                 cn.Open();
                 // A filter is a script file that runs on the Commesse database after the import
                 // tables have been prepared again.
@@ -578,7 +578,7 @@ namespace CarGest.Model
         {
             try
             {
-                SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CarGestConnString));
+                using SqlConnection cn = new SqlConnection(DecodeConnStr(CarGestEntities.CarGestConnString));
                 SqlCommand cmd = new SqlCommand();
                 cn.Open();
                 cmd.Connection = cn;

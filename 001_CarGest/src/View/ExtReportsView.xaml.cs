@@ -26,6 +26,24 @@ namespace CarGest.View
         public string SelectedReport = "";
 
         /// <summary>
+        /// Registers the row double-click once: a class handler applies to every Xceed DataRow in
+        /// the application and cannot be removed, so it hands the double-click to the view model
+        /// of the report picker that holds the row.
+        /// </summary>
+        static ExtReportsView()
+        {
+            EventManager.RegisterClassHandler(
+                typeof(Xceed.Wpf.DataGrid.DataRow),
+                System.Windows.Controls.Control.MouseDoubleClickEvent,
+                new System.Windows.Input.MouseButtonEventHandler(OnDataRowMouseDoubleClick));
+        }
+
+        private static void OnDataRowMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            (Window.GetWindow((DependencyObject)sender) as ExtReportsView)?.vm?.OnDataRowMouseDoubleClick(sender, e);
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="ExtReportsView"/> class.
         /// </summary>
         public ExtReportsView()
@@ -37,14 +55,6 @@ namespace CarGest.View
                 this.Title = App.ExtReportWndTitle;
 
                 this.vm = new ExtReportWndViewModel();
-
-                // A class handler applies to every Xceed DataRow in the application, not only to
-                // this grid. It is registered again on each construction, and the instance it is
-                // bound to is the view model created just above.
-                EventManager.RegisterClassHandler(
-                    typeof(Xceed.Wpf.DataGrid.DataRow),
-                    System.Windows.Controls.Control.MouseDoubleClickEvent,
-                    new System.Windows.Input.MouseButtonEventHandler(this.vm.OnDataRowMouseDoubleClick));
 
                 // The event is raised once, before DataContext is assigned. This way the bindings
                 // see the loaded report list as soon as the view model is attached.

@@ -22,6 +22,24 @@ namespace CarGest.View
         /// </summary>
         private event EventHandler LoadData;
 
+        /// <summary>
+        /// Registers the row double-click once: a class handler applies to every Xceed DataRow in
+        /// the application and cannot be removed, so it hands the double-click to the view model
+        /// of the filter window that holds the row.
+        /// </summary>
+        static FiltriView()
+        {
+            EventManager.RegisterClassHandler(
+                typeof(Xceed.Wpf.DataGrid.DataRow),
+                System.Windows.Controls.Control.MouseDoubleClickEvent,
+                new System.Windows.Input.MouseButtonEventHandler(OnDataRowMouseDoubleClick));
+        }
+
+        private static void OnDataRowMouseDoubleClick(object sender, System.Windows.Input.MouseButtonEventArgs e)
+        {
+            (Window.GetWindow((DependencyObject)sender) as FiltriView)?.vm?.OnDataRowMouseDoubleClick(sender, e);
+        }
+
         public FiltriView()
         {
             try
@@ -31,14 +49,6 @@ namespace CarGest.View
                 this.Title = App.FiltriWndTitle;
 
                 vm = new FiltriWndViewModel();
-
-                // A class handler applies to every Xceed DataRow in the application, not only to
-                // this grid. It is registered again on each construction, and the instance it is
-                // bound to is the view model created just above.
-                EventManager.RegisterClassHandler(
-                    typeof(Xceed.Wpf.DataGrid.DataRow),
-                    System.Windows.Controls.Control.MouseDoubleClickEvent,
-                    new System.Windows.Input.MouseButtonEventHandler(this.vm.OnDataRowMouseDoubleClick));
 
                 LoadData += vm.LoadData;
 

@@ -288,6 +288,12 @@ namespace CarGest.WinForms
             {
                 components.Dispose();
             }
+            if (disposing && Report != null && Report.IsLoaded)
+            {
+                // the loaded document holds connections to database
+                Report.Close();
+                Report.Dispose();
+            }
             base.Dispose(disposing);
         }
 
