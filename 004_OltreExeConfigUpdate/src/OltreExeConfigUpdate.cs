@@ -1174,12 +1174,16 @@ namespace OltreExeConfigUpdate
         /// <summary>
         /// Creates the ConfigVersion key if it is absent. Minimal save mode writes only the
         /// properties that changed. Any failure is rethrown with the file name and the original
-        /// exception as inner.
+        /// exception as inner. A revision more than one above the stored one is not recorded, so
+        /// an earlier step that failed is run again next time.
         /// </summary>
         void SetVersion(int version)
         {
             System.Configuration.Configuration conf;
             System.Configuration.KeyValueConfigurationElement KeyValueToSet = null;
+
+            if (version > GetVersion() + 1)
+                return;
 
             try
             {
@@ -1297,7 +1301,7 @@ namespace OltreExeConfigUpdate
             // returns false leaves the stored revision unchanged, but the loop still moves on, so
             // later steps run against a file whose recorded revision lags behind. Example:
             // GetVersion returns 3 and checkVersion3 fails, so ConfigVersion stays 3 while steps 4
-            // to 11 still run.
+            // to 11 still run, and the next run starts again from step 3.
             for(int i=GetVersion();i<OltreExeConfigUpdate.CurrentVersion;i++)
             {
                 if (i == 0)

@@ -40,6 +40,18 @@ namespace OltreExeConfigUpdate.Tests
         }
 
         [Fact]
+        public void FailedStepKeepsItsRevisionForTheNextRun()
+        {
+            // Step 2 finds no BasicHttpBinding_IUsSentinelService binding; the later steps succeed.
+            string exe = NewExe("<configuration><appSettings><add key=\"ConfigVersion\" value=\"2\" /></appSettings>" +
+                "<system.serviceModel><bindings><basicHttpBinding><binding name=\"Other\" /></basicHttpBinding></bindings>" +
+                "<client /></system.serviceModel></configuration>");
+            Assert.Equal(0, Run(exe));
+            var doc = XDocument.Load(exe + ".config");
+            Assert.Equal("2", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ConfigVersion").Attribute("value").Value);
+        }
+
+        [Fact]
         public void ExitCodesForArgumentsAndMissingConfig()
         {
             Assert.Equal(1, Run());
