@@ -360,7 +360,7 @@ namespace OltreExeConfigUpdate
 
             // find a BasicHttpBinding_IUsSentinelService
             var result3 = from x in result2.First().Descendants("binding")
-                          where x.Attribute("name").Value == "BasicHttpBinding_IUsSentinelService"
+                          where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IUsSentinelService"
                           select x;
 
             if (result3.Count() == 0)
@@ -418,7 +418,7 @@ namespace OltreExeConfigUpdate
 
             // find a BasicHttpBinding_IVehiclesDbUpdateWebService
             var result3 = from x in bindingsElement.Descendants("binding")
-                          where x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
+                          where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
                           select x;
 
             if (result3.Count() == 0)
@@ -442,9 +442,9 @@ namespace OltreExeConfigUpdate
             else
                 clientPointsCollectionElement = result4.First();
 
-            // Also indexes .Value on the name attribute, so an endpoint without a name throws.
+            // An endpoint without a name attribute is skipped, as in checkElement.
             var result5 = from x in clientPointsCollectionElement.Descendants("endpoint")
-                          where x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
+                          where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
                           select x;
 
             // BasicHttpBinding_IVehiclesDbUpdateWebService
@@ -542,7 +542,7 @@ namespace OltreExeConfigUpdate
 
             // find a BasicHttpBinding_IVehiclesDbUpdateWebService
             var result3 = from x in bindingsElement.Descendants("binding")
-                          where x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
+                          where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
                           select x;
 
             System.Xml.Linq.XElement basicHttpBindingElement;
@@ -606,7 +606,7 @@ namespace OltreExeConfigUpdate
 
             // find a fatelwV1SoapBinding
             var result3 = from x in bindingsElement.Descendants("binding")
-                          where x.Attribute("name").Value == "fatelwV1SoapBinding"
+                          where x.Attribute("name") != null && x.Attribute("name").Value == "fatelwV1SoapBinding"
                           select x;
 
             System.Xml.Linq.XElement basicHttpBindingElement;
@@ -658,7 +658,7 @@ namespace OltreExeConfigUpdate
 
             // fatelwV1soap
             var result5 = from x in endPointsCollectionElement.Descendants("endpoint")
-                          where x.Attribute("name").Value == "fatelwV1"
+                          where x.Attribute("name") != null && x.Attribute("name").Value == "fatelwV1"
                           select x;
 
             System.Xml.Linq.XElement fatelwEndPointElement;
@@ -746,7 +746,7 @@ namespace OltreExeConfigUpdate
                 return false;
 
             var result1b = from x in result1a.First().Descendants("endpoint")
-                           where x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
+                           where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
                            select x;
 
             if (result1b.Count() == 0)
@@ -836,9 +836,8 @@ namespace OltreExeConfigUpdate
         }
 
         /// <summary>
-        /// Any existing runtime element other than the first, or one that differs even slightly,
-        /// leads to another complete runtime block being appended. An existing block is never
-        /// replaced, so the file can end up holding two.
+        /// Appends the runtime block when the file has none. An existing first runtime element that
+        /// differs even slightly gets this step's redirects merged into it instead.
         /// </summary>
         bool checkVersion9()
         {
@@ -877,13 +876,28 @@ namespace OltreExeConfigUpdate
             if (result.Count()>0)
             {
                 var ruleElement = result.First();
-                // Only an exact structural match skips the step. Any difference in whitespace,
+                // Only an exact structural match skips the save. Any difference in whitespace,
                 // attribute order or version numbers counts as different.
                 if (System.Xml.Linq.XNode.DeepEquals(ruleElement, runtimeElement))
                     return true;
-            }
 
-            configXDoc.Root.Add(runtimeElement);
+                // Otherwise each redirect of this step replaces the one for the same assembly, or
+                // joins the section's assemblyBinding, so the file keeps a single runtime section.
+                string asm = "{urn:schemas-microsoft-com:asm.v1}";
+                System.Xml.Linq.XElement assemblyBindingElement = checkElement(ruleElement, asm + "assemblyBinding");
+                foreach (var dependentAssemblyElement in runtimeElement.Descendants(asm + "dependentAssembly"))
+                {
+                    string assemblyName = dependentAssemblyElement.Element(asm + "assemblyIdentity").Attribute("name").Value;
+                    var identityElement = ruleElement.Descendants(asm + "assemblyIdentity").FirstOrDefault(x => (string)x.Attribute("name") == assemblyName);
+                    if (identityElement == null)
+                        assemblyBindingElement.Add(dependentAssemblyElement);
+                    else
+                        identityElement.Parent.ReplaceWith(dependentAssemblyElement);
+                }
+            }
+            else
+                configXDoc.Root.Add(runtimeElement);
+
             configXDoc.Save(fn);
 
             return true;

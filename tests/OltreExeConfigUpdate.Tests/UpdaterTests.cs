@@ -51,6 +51,36 @@ namespace OltreExeConfigUpdate.Tests
             Assert.Equal("2", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ConfigVersion").Attribute("value").Value);
         }
 
+        [Theory]
+        [InlineData("<bindings><basicHttpBinding><binding /><binding /></basicHttpBinding></bindings>")]
+        [InlineData("<client><endpoint /><endpoint /></client>")]
+        public void BindingsAndEndpointsWithoutNameAreSkipped(string serviceModel)
+        {
+            // Step 1 names only the first binding and endpoint.
+            string exe = NewExe("<configuration><system.serviceModel>" + serviceModel + "</system.serviceModel></configuration>");
+            Assert.Equal(0, Run(exe));
+            var doc = XDocument.Load(exe + ".config");
+            Assert.Equal("12", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ConfigVersion").Attribute("value").Value);
+        }
+
+        [Fact]
+        public void RedirectsJoinTheExistingRuntimeSectionOnEveryRun()
+        {
+            // Stuck at step 2, so step 9 runs again on the second start.
+            string exe = NewExe("<configuration><appSettings><add key=\"ConfigVersion\" value=\"2\" /></appSettings>" +
+                "<runtime><assemblyBinding xmlns=\"urn:schemas-microsoft-com:asm.v1\">" +
+                "<dependentAssembly><assemblyIdentity name=\"Newtonsoft.Json\" /><bindingRedirect oldVersion=\"0.0.0.0-13.0.0.0\" newVersion=\"13.0.0.0\" /></dependentAssembly>" +
+                "<dependentAssembly><assemblyIdentity name=\"System.Buffers\" /><bindingRedirect oldVersion=\"0.0.0.0-4.0.2.0\" newVersion=\"4.0.2.0\" /></dependentAssembly>" +
+                "</assemblyBinding></runtime><system.serviceModel><bindings><basicHttpBinding><binding name=\"Other\" /></basicHttpBinding></bindings>" +
+                "<client /></system.serviceModel></configuration>");
+            Assert.Equal(0, Run(exe));
+            Assert.Equal(0, Run(exe));
+            var doc = XDocument.Load(exe + ".config");
+            Assert.Single(doc.Root.Elements("runtime"));
+            var redirects = doc.Descendants().Where(e => e.Name.LocalName == "bindingRedirect").Select(e => (string)e.Attribute("newVersion"));
+            Assert.Equal(new[] { "13.0.0.0", "4.0.3.0", "6.0.0.0", "4.2.0.1", "4.1.4.0" }, redirects);
+        }
+
         [Fact]
         public void ExitCodesForArgumentsAndMissingConfig()
         {
