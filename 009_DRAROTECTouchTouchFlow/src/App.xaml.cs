@@ -1523,17 +1523,23 @@ public partial class App : System.Windows.Application
 		string queryString = "Select * From Win32_Process Where ProcessID = " + processId;
 		try
 		{
-			ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(queryString);
-			foreach (ManagementObject item in managementObjectSearcher.Get())
+			using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(queryString))
+			using (ManagementObjectCollection managementObjectCollection = managementObjectSearcher.Get())
 			{
-				string[] array = new string[2]
+				foreach (ManagementObject item in managementObjectCollection)
 				{
-					string.Empty,
-					string.Empty
-				};
-				if (System.Convert.ToInt32(item.InvokeMethod("GetOwner", array)) == 0)
-				{
-					return array[1] + "\\" + array[0];
+					using (item)
+					{
+						string[] array = new string[2]
+						{
+							string.Empty,
+							string.Empty
+						};
+						if (System.Convert.ToInt32(item.InvokeMethod("GetOwner", array)) == 0)
+						{
+							return array[1] + "\\" + array[0];
+						}
+					}
 				}
 			}
 		}
