@@ -357,13 +357,13 @@ namespace DRAROTEC.Touch.TouchFlow
             {
                 return OreDurataLavoro.ToString();
             }
-            // Text that does not parse as an integer leaves the hours unchanged.
+            // Text that is not an integer, or is out of range, leaves the hours unchanged.
             set
             {
                 int parsedInt = 0;
                 if (Int32.TryParse(value, out parsedInt) && parsedInt != m_OreDurataLavoro)
                 {
-                    m_OreDurataLavoro = parsedInt;
+                    OreDurataLavoro = parsedInt;
                 }
             }
         }
@@ -397,13 +397,13 @@ namespace DRAROTEC.Touch.TouchFlow
             {
                 return MinDurataLavoro.ToString();
             }
-            // Text that does not parse as an integer leaves the minutes unchanged.
+            // Text that is not an integer, or is out of range, leaves the minutes unchanged.
             set
             {
                 int parsedInt = 0;
                 if (Int32.TryParse(value, out parsedInt) && parsedInt != m_MinDurataLavoro)
                 {
-                    m_MinDurataLavoro = parsedInt;
+                    MinDurataLavoro = parsedInt;
                 }
             }
         }
@@ -1292,7 +1292,7 @@ namespace DRAROTEC.Touch.TouchFlow
                         Append(App.ThisApp.SelectedData.CommessaInLav.Descrizione).AppendLine().
                         Append(App.ThisApp.SelectedData.CommessaInLav.CuboMTargaVerbose);
                 }
-                App.ThisApp.SelectedData.CommessaInLav.TimbraturaInizioLav = dtTimbraturaInizioLavoro;
+                App.ThisApp.SelectedData.CommessaDaLav.TimbraturaInizioLav = dtTimbraturaInizioLavoro;
                 // With more than one job running for this worker, the concurrent records are
                 // updated. That result replaces the start's own result as the return value.
                 if (App.ThisApp.HandleDb.GetCountLavorazioniInCorso(App.ThisApp.SelectedData.Operaio.OpeCod, App.ThisApp.HandleData.UIControlsState.IsEnabled(BehaviorIDs.ONE_I40_PER_OPERATORE), m_sbResMsg) > 1)
@@ -1490,9 +1490,9 @@ namespace DRAROTEC.Touch.TouchFlow
         }
 
         /// <summary>
-        /// Resuming runs two steps. The pause cause is reset to a work start, then a new start is
-        /// written with the job's own activity, machine resource and token, asking for a new
-        /// identity.
+        /// Resuming runs two steps. The pause cause is reset to a work start, then, only if that
+        /// succeeded, a new start is written with the job's own activity, machine resource and
+        /// token, asking for a new identity.
         /// </summary>
         private bool DoRipresaLavoro(Commessa COMMESSA_SEL)
         {
@@ -1508,7 +1508,7 @@ namespace DRAROTEC.Touch.TouchFlow
             #region 2° step
 
             DateTime dtTimbraturaInizioLavoro = DateTime.Now;
-            res = App.ThisApp.HandleData.RegistraTimbratura(App.ThisApp.IsModalitaOperativaTF5Stelle,
+            res = res && App.ThisApp.HandleData.RegistraTimbratura(App.ThisApp.IsModalitaOperativaTF5Stelle,
                                                             App.ThisApp.IsModalitaOperativaEsterna,
                                                             App.ThisApp.ExportToFileName,
                                                             App.ThisApp.m_TERMINALE.IdTerminale,
@@ -1728,6 +1728,10 @@ namespace DRAROTEC.Touch.TouchFlow
             if (!COMMESSA_SEL.PraCod.IsEmpty() && App.ThisApp.HandleDb.SetStatoOrdineRicambi(COMMESSA_SEL.PraCod, out iStato, sbResMsg))
             {
                 COMMESSA_SEL.StatoOrdineRicambi = (StatiRicevimentoOrdineRicambi)iStato;
+            }
+            if (sbResMsg.Length > 0)
+            {
+                OurMessageBox(sbResMsg.ToString(), MessageBoxButton.OK);
             }
         }
 
@@ -2437,6 +2441,7 @@ namespace DRAROTEC.Touch.TouchFlow
             {
                 if (!(cmbBoxOwner.SelectedItem is Reparto))
                 {
+                    m_bIgnoreSelChanged = false;
                     return;
                 }
                 repart = cmbBoxOwner.SelectedItem as Reparto;
@@ -2566,6 +2571,7 @@ namespace DRAROTEC.Touch.TouchFlow
             {
                 if (!(cmbBoxOwner.SelectedItem is Terminale))
                 {
+                    m_bIgnoreSelChanged = false;
                     return;
                 }
             }
@@ -3267,13 +3273,13 @@ namespace DRAROTEC.Touch.TouchFlow
                 if (bTerminaLavori)
                 {
                     bCheckIfCanDo = cm.TerminaLavorazioni(LB_COMMESSE_DA_LAVORARE, App.ThisApp.HandleData, true, m_sbResMsg);
-                    // If the vehicle was in work, its running punch is ended with the terminate
-                    // flag set, so it is not put back among the jobs to do.
+                    // If the vehicle was in work, its running punch is ended without asking, with
+                    // the terminate flag set, so it is not put back among the jobs to do.
                     if (cm.IsVeicoloInLavorazione)
                     {
                         App.ThisApp.SelectedData.CommessaInLav = cm;
                         LB_COMMESSE_IN_LAVORAZIONE.UnselectAll();
-                        DoTimbraFineLavoro(DateTime.Now, false, true, false, bTerminaLavori);
+                        DoTimbraFineLavoro(DateTime.Now, true, true, false, bTerminaLavori);
                     }
                     if (bCheckIfCanDo)
                     {
