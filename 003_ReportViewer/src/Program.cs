@@ -7,13 +7,14 @@ namespace ReportViewer
 {
     /// <summary>
     /// Process exit codes reuse Win32 error numbers: 2 for a missing report file, 5 for a denied
-    /// export write, 8 for out of memory.
+    /// export write, 8 for out of memory, 31 for any other failure of a silent export.
     /// </summary>
     internal static class Win32ErrorsConst
     {
         public const int ERROR_FILE_NOT_FOUND = 2;
         public const int ERROR_ACCESS_DENIED = 5;
         public const int ERROR_NOT_ENOUGH_MEMORY = 8;
+        public const int ERROR_GEN_FAILURE = 31;
     }
 
     static class Program

@@ -276,7 +276,7 @@ namespace ReportViewer
                 {
                     // An unquoted value overrides the declared type by its shape: a '.' makes it
                     // decimal, as in 12.50, and '-' or '/' makes it DateTime, as in 2007-09-04.
-                    // Whitespace after plain digits makes it int.
+                    // Whitespace or ')' after plain digits makes it int.
                     if (Char.IsDigit(ch))
                     {
                         value += ch;
@@ -302,9 +302,9 @@ namespace ReportViewer
                     }
                     else if (ch == ')')
                     {
-                        reportArgs.Add(new ReportArg(type, name, value));
                         // int
                         type = "int";
+                        reportArgs.Add(new ReportArg(type, name, value));
                         state = 10;
                     }
                     else

@@ -6,6 +6,7 @@ using System.Text;
 using System.IO;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Globalization;
 using System.Net.Mail;
 using DRAROTEC.MailUtilities;
 using CrystalDecisions.Shared;
@@ -43,8 +44,8 @@ namespace ReportViewer
         // setta le cose all' avvio
         private void OnLoad(object sender, EventArgs e)
         {
-            // Out-of-memory ends the process with exit code 8; any other exception is caught here
-            // and the form carries on loading.
+            // Out-of-memory ends the process with exit code 8; any other exception ends a silent
+            // export with exit code 31 after showing it, and otherwise lets the form carry on loading.
             try
             {
                 int iErr = 0; // nessun errore
@@ -100,7 +101,12 @@ namespace ReportViewer
             }
             catch (Exception ex)
             {
-                // altre eccezioni: nessuna azione
+                // altre eccezioni: nell' esportazione silenziosa mostra l' errore ed esce
+                if (Arguments.m_sExportPathFileName.Length > 0)
+                {
+                    Errors.Show("Si sono verificati uno o più errori durante l' esportazione del report in formato PDF: ", ex);
+                    Environment.Exit(Win32ErrorsConst.ERROR_GEN_FAILURE);
+                }
             }
         }
 
@@ -191,7 +197,7 @@ namespace ReportViewer
             {
                 // Program fills either the formula or the parameter list, never both, so
                 // parameters are applied only when no formula was given.
-                crystalReportViewer.SelectionFormula = Arguments.m_sSelectionFormula;
+                Report.RecordSelectionFormula = Arguments.m_sSelectionFormula;
             }
             // imposta il valore dei LimitedPrompt come parametri
             else
@@ -222,9 +228,9 @@ namespace ReportViewer
                         }
                         else if (reportArg.m_sType.ToLower() == "decimal")
                         {
-                            // Uses the current culture's number format, while unquoted decimals
-                            // from the parser always use '.' as the decimal mark.
-                            if (decimal.TryParse(reportArg.m_sValue, out decimal dc))
+                            // Unquoted decimals from the parser always use '.' as the decimal mark,
+                            // so the value is read with the invariant culture.
+                            if (decimal.TryParse(reportArg.m_sValue, NumberStyles.Number, CultureInfo.InvariantCulture, out decimal dc))
                             {
                                 this.Report.SetParameterValue(reportArg.m_sName, dc);
                             }
@@ -437,7 +443,8 @@ namespace ReportViewer
                 }
 
                 // export the report to pdf
-                ExportToPDF(exportFilePath);
+                if (!ExportToPDF(exportFilePath))
+                    return;
 
                 // read the current user email
                 string emailFrom = ReadUserEmail();
@@ -447,16 +454,18 @@ namespace ReportViewer
                     emailFrom = Constants.exampleEmailAddressFrom;
 
                 // No .eml file name is passed, so OpenFile looks it up by pattern in the same
-                // folder.
-                SmtpUtilities.CreateEmlFileFromMessage(
-                    CreateMsg(
+                // folder. The message is disposed so that its attachment releases the PDF.
+                using (MailMessage msg = CreateMsg(
                         emailFrom,
                         Constants.exampleEmailAddressTo,
                         "",
                         "",
-                        new List<string>() { exportFilePath }),
-                    tempFolderExportPath,
-                    true); // overwrite esisting eml file
+                        new List<string>() { exportFilePath }))
+                using (msg?.Attachments) // Mono's MailMessage.Dispose leaves the attachments open
+                    SmtpUtilities.CreateEmlFileFromMessage(
+                        msg,
+                        tempFolderExportPath,
+                        true); // overwrite esisting eml file
 
                 OpenFile(tempFolderExportPath, "*.eml");
             }

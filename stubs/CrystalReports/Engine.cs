@@ -15,8 +15,9 @@ namespace CrystalDecisions.CrystalReports.Engine
     {
         string fileName = "";
 
-        // Handed in by the viewer that shows this document.
-        internal string RecordSelectionFormula = "";
+        // The document's own filter, used by its exports; a viewer's SelectionFormula filters only
+        // what that viewer shows.
+        public string RecordSelectionFormula { get; set; } = "";
 
         public ReportDocument()
         {
@@ -64,16 +65,17 @@ namespace CrystalDecisions.CrystalReports.Engine
             File.WriteAllBytes(fileName, formatType == ExportFormatType.Excel ? ExportFiles.Xls(Lines()) : ExportFiles.Pdf(Lines()));
         }
 
-        internal List<string> Lines()
+        internal List<string> Lines(string viewerFormula = "")
         {
+            string formula = string.IsNullOrEmpty(viewerFormula) ? RecordSelectionFormula : viewerFormula;
             ConnectionInfo logon = DataSourceConnections[0];
             List<string> lines = new List<string>
             {
                 "Report: " + fileName,
                 "Server: " + logon.ServerName + "  Database: " + logon.DatabaseName
             };
-            if (!string.IsNullOrEmpty(RecordSelectionFormula))
-                lines.Add("Formula di selezione: " + RecordSelectionFormula);
+            if (!string.IsNullOrEmpty(formula))
+                lines.Add("Formula di selezione: " + formula);
             foreach (ParameterField field in ParameterFields.Fields)
             {
                 string value = field.Value is DateTime d ? d.ToString("yyyy-MM-dd", CultureInfo.InvariantCulture)

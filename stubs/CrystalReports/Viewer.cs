@@ -44,7 +44,8 @@ namespace CrystalDecisions.Windows.Forms
         public bool ReuseParameterValuesOnRefresh { get; set; }
 
         /// <summary>
-        /// Record selection formula, handed to the report shown.
+        /// Record selection formula of this viewer: it filters what the viewer shows, not the
+        /// report document's exports.
         /// </summary>
         public string SelectionFormula
         {
@@ -87,8 +88,7 @@ namespace CrystalDecisions.Windows.Forms
                 page.Text = "";
                 return;
             }
-            report.RecordSelectionFormula = selectionFormula;
-            page.Text = string.Join(Environment.NewLine, report.Lines());
+            page.Text = string.Join(Environment.NewLine, report.Lines(selectionFormula));
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -67,11 +68,47 @@ namespace ReportViewer.Tests
         }
 
         [Fact]
-        public void SilentExportDeniedExitsFive()
+        public void SilentExportKeepsSelectionFormula()
+        {
+            string pdf = Path.Combine(Path.GetTempPath(), "ReportViewerTest.pdf");
+            File.Delete(pdf);
+            var r = Run(Rpt, "srv", "db", "usr", "pwd", "0", "\"(SelectionFormulaType, SelectionFormulaName,{cbt_cab_id} = 32)\"", "0", pdf);
+            Assert.Equal(0, r.code);
+            Assert.Contains("(Formula di selezione: {cbt_cab_id} = 32)", File.ReadAllText(pdf));
+        }
+
+        [Fact]
+        public void SilentExportFailuresExitWithErrorCodes()
         {
             // The path is a folder: writing the PDF there is denied.
             var r = Run(Rpt, "srv", "db", "usr", "pwd", "0", "", "", Path.GetDirectoryName(Rpt));
             Assert.Equal(5, r.code);
+            // The folder of the path does not exist.
+            r = Run(Rpt, "srv", "db", "usr", "pwd", "0", "", "", Path.Combine(Rpt + ".mancante", "out.pdf"));
+            Assert.Equal(31, r.code);
+        }
+
+        [Fact]
+        public void DecimalParameterReadsDotAsDecimalMarkUnderItalianCulture()
+        {
+            string pdf = Path.Combine(Path.GetTempPath(), "ReportViewerTest.pdf");
+            CultureInfo culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("it-IT");
+            try
+            {
+                SetArguments("srv", "0", "");
+                Arguments.reportArgs.Add(new ReportArg("decimal", "@imp", "12.50"));
+                using (ReportViewerForm form = new ReportViewerForm())
+                {
+                    Call(form, "ConfigureCrystalReportViewer", true);
+                    Assert.True((bool)Call(form, "ExportToPDF", pdf));
+                }
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+            Assert.Contains("(Parametro @imp = 12.50)", File.ReadAllText(pdf));
         }
 
         [Fact]
@@ -154,6 +191,8 @@ namespace ReportViewer.Tests
                 Call(form, "OnLoad", null, EventArgs.Empty);
                 Call(form, "button1_Click", null, EventArgs.Empty);
             }
+            // The draft written, nothing holds the PDF any more: the next click can clear and rewrite it.
+            new FileStream(Path.Combine(Path.GetTempPath(), "ReportViewer", "ReportViewerExported.pdf"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
             hangUp.Stop();
             string eml = File.ReadAllText(Directory.GetFiles(Path.Combine(Path.GetTempPath(), "ReportViewer"), "*.eml").Single());
             Assert.Contains("From: mittente@esempio.it", eml);
