@@ -165,9 +165,14 @@ namespace DRAROTEC.Cryptography
             MatrixI tempMatrix;
             int sign = 1;
 
+            if (Rows == 1 && Columns == 1)
+            {
+                return M[0, 0];
+            }
+
             if (Rows == 2 && Columns == 2)
             {
-                return M[0, 0] * M[1, 1] - M[0, 1] * M[1, 0];
+                return (long)M[0, 0] * M[1, 1] - (long)M[0, 1] * M[1, 0];
             }
 
             for (int i = 0; i < Columns; i++)
@@ -186,9 +191,14 @@ namespace DRAROTEC.Cryptography
             MatrixI tempMatrix;
             double sign = 1;
 
+            if (Rows == 1 && Columns == 1)
+            {
+                return M[0, 0];
+            }
+
             if (Rows == 2 && Columns == 2)
             {
-                return M[0, 0] * M[1, 1] - M[0, 1] * M[1, 0];
+                return (double)M[0, 0] * M[1, 1] - (double)M[0, 1] * M[1, 0];
             }
 
             for (int i = 0; i < Columns; i++)
@@ -207,15 +217,20 @@ namespace DRAROTEC.Cryptography
             MatrixI tempMatrix;
             int sign = 1;
 
+            if (Rows == 1 && Columns == 1)
+            {
+                return M[0, 0] % modulo;
+            }
+
             if (Rows == 2 && Columns == 2)
             {
-                return ((M[0, 0] * M[1, 1]) % modulo) - ((M[0, 1] * M[1, 0]) % modulo);
+                return (int)(((long)M[0, 0] * M[1, 1]) % modulo) - (int)(((long)M[0, 1] * M[1, 0]) % modulo);
             }
 
             for (int i = 0; i < Columns; i++)
             {
                 tempMatrix = AdjointMatrix(0, i);
-                result += M[0, i] * tempMatrix.Determinant(modulo) * sign;
+                result += (int)((long)M[0, i] * tempMatrix.Determinant(modulo) * sign % modulo);
                 result %= modulo;
                 sign *= -1;
             }
@@ -225,7 +240,7 @@ namespace DRAROTEC.Cryptography
 
         public MatrixI AdjointMatrix(int r, int c)
         {
-            if (Rows <= 2 || Columns <= 2)
+            if (Rows < 2 || Columns < 2)
             {
                 return null;
             }
@@ -294,7 +309,7 @@ namespace DRAROTEC.Cryptography
 
             for (tempD = 1; tempD < modulo; tempD++)
             {
-                if (((tempDet * tempD) % modulo) == 1)
+                if ((((long)tempDet * tempD) % modulo) == 1)
                 {
                     break;
                 }
@@ -405,9 +420,9 @@ namespace DRAROTEC.Cryptography
             buffer = new byte[size];
             count = fs.Read(buffer, 0, size);
 
-            LoadV(buffer, 2, rows);
-
             fs.Close();
+
+            LoadV(buffer, 2, rows);
         }
 
         public void ReadH(string path, int columns)
@@ -422,9 +437,9 @@ namespace DRAROTEC.Cryptography
             buffer = new byte[size];
             count = fs.Read(buffer, 0, size);
 
-            LoadH(buffer, 2, columns);
-
             fs.Close();
+
+            LoadH(buffer, 2, columns);
         }
 
         public void WriteH(string path)
@@ -556,8 +571,8 @@ namespace DRAROTEC.Cryptography
             int numPerLine = 0;
 
             int maximums = 0;
-            //the buffer for the values, up to 1000 numbers
-            int[] buff = new int[1000];
+            //the buffer for the values, at most one number every two characters
+            int[] buff = new int[chars.Length / 2 + 1];
             for (int i = 0; i < chars.Length; i++)
             {
                 currentChar = chars[i];
@@ -659,7 +674,13 @@ namespace DRAROTEC.Cryptography
             if (state == 1) //last number
             {
                 buff[cFinds] = Convert.ToInt32(tempNumber);
+                numPerLine++;
                 cFinds++;
+            }
+
+            if (maximums != 0 && numPerLine != 0 && numPerLine != maximums)
+            {
+                return; //invalid last line
             }
 
             if (maximums == 0) //maximums == 0 means only one line

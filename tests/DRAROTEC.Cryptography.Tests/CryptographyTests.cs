@@ -44,5 +44,14 @@ namespace DRAROTEC.Cryptography.Tests
             Assert.Equal(2, m.Rows);
             Assert.Equal(5, m[1, 1]);
         }
+
+        [Fact]
+        public void MatrixIInvertsTwoByTwoKeyOfSixteenBitValues()
+        {
+            var key = new MatrixI(new[,] { { 60000, 1 }, { 1, 60004 } });
+            Assert.Equal(60000L * 60004 - 1, key.Determinant());
+            Assert.True(MatrixI.Equal(MatrixI.Identity(2), MatrixI.product_modulo(key.Inv(65521), key, 65521)));
+            Assert.Equal(7L, new MatrixI(new[,] { { 7 } }).Determinant());
+        }
     }
 }
