@@ -275,11 +275,12 @@ namespace DRAROTEC.Mathematics
             long det = 0;
             MatrixI a;
             int sign = 1;
+            if (Rows == 1 && Columns == 1) return M[0, 0];
             if (Rows == 2 && Columns == 2)
             {
-                // Base case ad - bc. The products are computed in int and only then widened to the
-                // return type.
-                return M[0, 0] * M[1, 1] - M[0, 1] * M[1, 0];
+                // Base case ad - bc. The products are computed in long, so 16-bit values do not
+                // overflow.
+                return (long)M[0, 0] * M[1, 1] - (long)M[0, 1] * M[1, 0];
             }
             for (int c = 0; c < Columns; c++)
             {
@@ -299,9 +300,10 @@ namespace DRAROTEC.Mathematics
             double det = 0;
             MatrixI a;
             double sign = 1;
+            if (Rows == 1 && Columns == 1) return M[0, 0];
             if (Rows == 2 && Columns == 2)
             {
-                return M[0, 0] * M[1, 1] - M[0, 1] * M[1, 0];
+                return (double)M[0, 0] * M[1, 1] - (double)M[0, 1] * M[1, 0];
             }
             for (int c = 0; c < Columns; c++)
             {
@@ -322,16 +324,17 @@ namespace DRAROTEC.Mathematics
             int det = 0;
             MatrixI a;
             int sign = 1;
+            if (Rows == 1 && Columns == 1) return M[0, 0] % modulo;
             if (Rows == 2 && Columns == 2)
             {
                 // The result can be negative, since % in C# keeps the sign of the left operand.
                 // Callers such as Inv add modulo to negative values.
-                return (M[0, 0] * M[1, 1]) % modulo - (M[0, 1] * M[1, 0]) % modulo;
+                return (int)((long)M[0, 0] * M[1, 1] % modulo) - (int)((long)M[0, 1] * M[1, 0] % modulo);
             }
             for (int c = 0; c < Columns; c++)
             {
                 a = AdjointMatrix(0, c);
-                det = det + M[0, c] * a.Determinant(modulo) * sign;
+                det = det + (int)((long)M[0, c] * a.Determinant(modulo) * sign % modulo);
                 det = det % modulo;
                 sign *= -1;
             }
@@ -346,9 +349,9 @@ namespace DRAROTEC.Mathematics
         /// <returns>Возвращает матрицу присоединенную матрицу, вычисленную в результате обработки входящих аргументов функции</returns>
         public MatrixI AdjointMatrix(int r, int c)
         {
-            // Returns null when either side is 2 or less, so the determinant methods stop at the
-            // 2x2 case before they would ask for a smaller minor.
-            if (Rows <= 2 || Columns <= 2) return null;
+            // Returns null when either side is less than 2, which has no minor. A 2x2 matrix gives
+            // 1x1 minors, whose determinant is their only cell.
+            if (Rows < 2 || Columns < 2) return null;
             MatrixI B = new MatrixI(Rows - 1, Columns - 1);
             int i = 0;
             int j = 0;
@@ -418,7 +421,7 @@ namespace DRAROTEC.Mathematics
             inv = 1;
             for (; inv < modulo; inv++)
             {
-                if ((det * inv % modulo) == 1)
+                if (((long)det * inv % modulo) == 1)
                 {
                     break;
                 }
@@ -523,9 +526,9 @@ namespace DRAROTEC.Mathematics
             // nBytes = 2.
             byte[] bytes = new byte[file.Length];
             file.Read(bytes, 0, (int)file.Length);
+            file.Close();
             // Values are taken in column order, filling each column top to bottom.
             LoadV(bytes, 2, rows);
-            file.Close();
         }
 
         public void ReadH(string path, int columns)
@@ -534,9 +537,9 @@ namespace DRAROTEC.Mathematics
             System.IO.FileStream file = System.IO.File.Open(path, System.IO.FileMode.Open);
             byte[] bytes = new byte[file.Length];
             file.Read(bytes, 0, (int)file.Length);
+            file.Close();
             // Values are taken in row order, filling each row left to right.
             LoadH(bytes, 2, columns);
-            file.Close();
         }
 
         public void WriteH(string path)
@@ -690,8 +693,8 @@ namespace DRAROTEC.Mathematics
             int size = 0; /* size of matrix array */
             int lenght = 0;
             int common_lenght = 0;
-            // Holds at most 1000 values.
-            int[] array = new int[1000];
+            // Holds every value, as each one takes at least a digit and a separator.
+            int[] array = new int[data.Length / 2 + 1];
             for (i = 0; i < data.Length; i++)
             {
                 c = data[i];
@@ -767,7 +770,7 @@ namespace DRAROTEC.Mathematics
                     }
                     // Runs of line breaks, such as CRLF or blank lines, do not end extra rows.
                     if (c == '\r' || c == '\n') continue;
-                    if (c >= '0' && c <= '9')
+                    if (c == '-' || c == '+' || (c >= '0' && c <= '9'))
                     {
                         val_buf = "";
                         val_buf += c.ToString();
@@ -780,8 +783,11 @@ namespace DRAROTEC.Mathematics
             if (state == 1)
             {
                 array[size] = System.Convert.ToInt32(val_buf);
+                lenght++;
                 size++;
             }
+            // A last line without a line break must have the common width too.
+            if (common_lenght != 0 && lenght != 0 && lenght != common_lenght) return;
             // When no line break was seen, the values are loaded as a square matrix.
             if (common_lenght == 0)
             {

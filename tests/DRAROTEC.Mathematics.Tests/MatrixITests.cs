@@ -14,6 +14,18 @@ namespace DRAROTEC.Mathematics.Tests
         }
 
         [Fact]
+        public void InverseAndDeterminantOfSmallAndSixteenBitMatrices()
+        {
+            var key = new MatrixI(new[,] { { 3, 3 }, { 2, 5 } });
+            Assert.True(MatrixI.Equal(MatrixI.Identity(2), MatrixI.product_modulo(key.Inv(26), key, 26)));
+            Assert.Equal(7L, new MatrixI(new[,] { { 7 } }).Determinant());
+
+            var big = new MatrixI(new[,] { { 60000, 1, 0 }, { 0, 60001, 1 }, { 1, 0, 60015 } });
+            Assert.Equal(216057600900001L, big.Determinant());
+            Assert.True(MatrixI.Equal(MatrixI.Identity(3), MatrixI.product_modulo(big.Inv(65521), big, 65521)));
+        }
+
+        [Fact]
         public void ParseReadsOneLineAsSquareAndLinesAsRows()
         {
             var square = new MatrixI();
@@ -21,8 +33,8 @@ namespace DRAROTEC.Mathematics.Tests
             Assert.True(MatrixI.Equal(new MatrixI(new[,] { { 1, 2 }, { 3, 4 } }), square));
 
             var rows = new MatrixI();
-            rows.Parse("1 2 3\n4 5 6\n");
-            Assert.True(MatrixI.Equal(new MatrixI(new[,] { { 1, 2, 3 }, { 4, 5, 6 } }), rows));
+            rows.Parse("1 2 3\n-4 5 6\n");
+            Assert.True(MatrixI.Equal(new MatrixI(new[,] { { 1, 2, 3 }, { -4, 5, 6 } }), rows));
         }
 
         [Fact]
