@@ -67,10 +67,7 @@ namespace UsUpdateInstallerServiceApp
 
 		private async Task CheckProductsUpdatesAsync()
 		{
-			previousUpdates.Clear();
-			previousUpdates.AddRange(updates);
-
-			updates.Clear();
+			var newUpdates = new List<ProductUpdate>();
 			foreach (var product in products)
 			{
 				if (IsInstalled(product))
@@ -80,17 +77,18 @@ namespace UsUpdateInstallerServiceApp
 					{
 						// Aggiungo il prodotto per comodità nell'oggetto ProductUpdate opprtunamente costruito dal controlle dei prodotti sulla tabella del server
 						productUpdate.Product = products.Where(x => x.id == productUpdate.productId).FirstOrDefault();
-						updates.Add(productUpdate);
+						newUpdates.Add(productUpdate);
 					}
 				}
 			}
 
+			previousUpdates = updates;
 			// Ordino per ID ascendente
-			updates = updates.OrderBy(u => u.id).ToList();
+			updates = newUpdates.OrderBy(u => u.id).ToList();
 		}
 
 
-		private async void CheckProductsUpdates()
+		private async Task CheckProductsUpdates()
 		{
 			Log.ReportMessageWithTimestamp("App.CheckProductsUpdates: inizio controllo nuovi aggiornamenti");
 			await CheckProductsUpdatesAsync();
@@ -192,15 +190,19 @@ namespace UsUpdateInstallerServiceApp
 			{
 				decimal version = ProductVersion(product);
 				var id = sentinel.getId();
-				HttpClient client = new HttpClient();
-				client.BaseAddress = new Uri(UpdateServiceUrl);
-				client.DefaultRequestHeaders.Accept.Clear();
-				client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-				string url = $"nextproductupdate/product/{product.id}/version/{version}/sentinel/{id}";
-				HttpResponseMessage response = await client.GetAsync(url);
-				if (response.IsSuccessStatusCode)
+				using (HttpClient client = new HttpClient())
 				{
-					return JsonConvert.DeserializeObject<ProductUpdate>(new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd());
+					client.BaseAddress = new Uri(UpdateServiceUrl);
+					client.DefaultRequestHeaders.Accept.Clear();
+					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+					string url = $"nextproductupdate/product/{product.id}/version/{version}/sentinel/{id}";
+					using (HttpResponseMessage response = await client.GetAsync(url))
+					{
+						if (response.IsSuccessStatusCode)
+						{
+							return JsonConvert.DeserializeObject<ProductUpdate>(new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd());
+						}
+					}
 				}
 
 			}
@@ -217,27 +219,31 @@ namespace UsUpdateInstallerServiceApp
 
 
 
-		public async void UpdateProductTable()
+		public async Task UpdateProductTable()
 		{
 			try
 			{
-				HttpClient client = new HttpClient();
-				client.BaseAddress = new Uri(UpdateServiceUrl);
-				client.DefaultRequestHeaders.Accept.Clear();
-				client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-				HttpResponseMessage response;
-				var url = "product";
-				response = await client.GetAsync(url);
-				if (response.IsSuccessStatusCode)
+				using (HttpClient client = new HttpClient())
 				{
-					string content = new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd();
-					if (!string.IsNullOrWhiteSpace(content))
+					client.BaseAddress = new Uri(UpdateServiceUrl);
+					client.DefaultRequestHeaders.Accept.Clear();
+					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+					HttpResponseMessage response;
+					var url = "product";
+					using (response = await client.GetAsync(url))
 					{
-						var result = JsonConvert.DeserializeObject<ProductApiResult>(content);
-						if (result != null)
+						if (response.IsSuccessStatusCode)
 						{
-							products = result.data;
-							File.WriteAllText(ProductsJsonFilename(), content);
+							string content = new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd();
+							if (!string.IsNullOrWhiteSpace(content))
+							{
+								var result = JsonConvert.DeserializeObject<ProductApiResult>(content);
+								if (result != null)
+								{
+									products = result.data;
+									File.WriteAllText(ProductsJsonFilename(), content);
+								}
+							}
 						}
 					}
 				}
@@ -252,19 +258,26 @@ namespace UsUpdateInstallerServiceApp
 		{
 			try
 			{
-				HttpClient client = new HttpClient();
-				client.BaseAddress = new Uri(UpdateServiceUrl);
-				client.DefaultRequestHeaders.Accept.Clear();
-				client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-				HttpResponseMessage response;
-				var url = "product";
-				response = await client.GetAsync(url);
-				if (response.IsSuccessStatusCode)
+				using (HttpClient client = new HttpClient())
 				{
-					string content = new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd();
-					File.WriteAllText(ProductsJsonFilename(), content);
-					var result = JsonConvert.DeserializeObject<ProductApiResult>(File.ReadAllText(ProductsJsonFilename()));
-					products = result.data;
+					client.BaseAddress = new Uri(UpdateServiceUrl);
+					client.DefaultRequestHeaders.Accept.Clear();
+					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+					HttpResponseMessage response;
+					var url = "product";
+					using (response = await client.GetAsync(url))
+					{
+						if (response.IsSuccessStatusCode)
+						{
+							string content = new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd();
+							var result = JsonConvert.DeserializeObject<ProductApiResult>(content);
+							if (result != null)
+							{
+								products = result.data;
+								File.WriteAllText(ProductsJsonFilename(), content);
+							}
+						}
+					}
 				}
 			}
 			catch (Exception ex)
@@ -367,7 +380,8 @@ namespace UsUpdateInstallerServiceApp
 				return;
 			}
 
-			CheckUpdatesThread = new Thread(new ThreadStart(this.CheckProductsUpdates));
+			CheckUpdatesThread = new Thread(new ThreadStart(() => { UpdateProductTableThread?.Join(); this.CheckProductsUpdates().Wait(); }));
+			CheckUpdatesThread.IsBackground = true;
 			CheckUpdatesThread.Start();
 		}
 
@@ -378,7 +392,8 @@ namespace UsUpdateInstallerServiceApp
 				return;
 			}
 
-			UpdateProductTableThread = new Thread(new ThreadStart(this.UpdateProductTable));
+			UpdateProductTableThread = new Thread(new ThreadStart(() => this.UpdateProductTable().Wait()));
+			UpdateProductTableThread.IsBackground = true;
 			UpdateProductTableThread.Start();
 		}
 
@@ -445,7 +460,16 @@ namespace UsUpdateInstallerServiceApp
 			productUpdate.status = "Installaziome in corso ...";
 			productUpdate.installationThread = new Thread(new ThreadStart(() =>
 			{
-				RunSetup(productUpdate);
+				try
+				{
+					RunSetup(productUpdate);
+				}
+				catch (Exception ex)
+				{
+					Log.ReportException(ex, "App.RunSetup");
+					productUpdate.installationThread = null;
+					productUpdate.status = "";
+				}
 			}));
 			productUpdate.installationThread.Start();
 		}

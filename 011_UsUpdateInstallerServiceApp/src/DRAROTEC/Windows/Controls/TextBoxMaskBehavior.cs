@@ -113,19 +113,19 @@ namespace DRAROTEC.Windows.Controls
         private static void MaskChangedCallback(DependencyObject d,
             DependencyPropertyChangedEventArgs e)
         {
-            // OldValue is the previous mask string, never a text box, so this unhooking branch
-            // does not run; setting Mask a second time adds the handlers again.
-            if (e.OldValue is TextBox)
+            // The handlers of the previous mask come off first, so setting Mask a second time
+            // does not add them again and an empty mask leaves none.
+            if (d is TextBox)
             {
-                (e.OldValue as TextBox).PreviewTextInput -= new
+                (d as TextBox).PreviewTextInput -= new
                     TextCompositionEventHandler(TextBox_PreviewTextInput);
-                (e.OldValue as TextBox).TextChanged -= new
+                (d as TextBox).TextChanged -= new
                     TextChangedEventHandler(TextBox_TextChanged);
-                (e.OldValue as TextBox).PreviewKeyDown -= new
+                (d as TextBox).PreviewKeyDown -= new
                     KeyEventHandler(TextBox_PreviewKeyDown);
-                (e.OldValue as TextBox).GotKeyboardFocus -= new
+                (d as TextBox).GotKeyboardFocus -= new
                     KeyboardFocusChangedEventHandler(TextBox_GotKeyboardFocus);
-                DataObject.RemovePastingHandler(e.OldValue as TextBox, new
+                DataObject.RemovePastingHandler(d as TextBox, new
                     DataObjectPastingEventHandler(TextBoxPastingEventHandler));
             }
             TextBox _this = d as TextBox;
@@ -699,9 +699,8 @@ namespace DRAROTEC.Windows.Controls
                 if (tB.SelectionLength == 0)
                 {
                     // Reached with an empty selection; the separator checks above return only when
-                    // they match, so the caret-at-end case also gets here, and that Substring
-                    // throws ArgumentOutOfRangeException.
-                    text = tB.Text.Substring(0, selStart) + tB.Text.Substring(selStart + 1);
+                    // they match, so the caret-at-end case also gets here and removes nothing.
+                    text = tB.Text.Substring(0, selStart) + tB.Text.Substring(Math.Min(selStart + 1, tB.Text.Length));
                 }
                 else
                 {
@@ -753,15 +752,15 @@ namespace DRAROTEC.Windows.Controls
                     // written back on the previous change already contains them.
                     if (vt.Equals(ValueTypes.Integer))
                     {
-                        // The mask is wrapped in braces to make a composite format item, e.g. mask
-                        // "N0" becomes "{N0}", so 12345 is shown as "12,345" in the current
+                        // The mask becomes the format string of a composite format item, e.g. mask
+                        // "N0" becomes "{0:N0}", so 12345 is shown as "12,345" in the current
                         // culture.
-                        _this.Text = String.Format("{" + mask + "}", Int32.Parse(groupSeparatorText));
+                        _this.Text = String.Format("{0:" + mask + "}", Int32.Parse(groupSeparatorText));
                         e.Handled = true;
                     }
                     else
                     {
-                        _this.Text = String.Format("{" + mask + "}", Double.Parse(groupSeparatorText));
+                        _this.Text = String.Format("{0:" + mask + "}", Double.Parse(groupSeparatorText));
                         e.Handled = true;
                     }
                 }
