@@ -48,36 +48,27 @@ namespace NetUtil
         /// </summary>
         public static void SendUdpBroadcastMessage(byte[] message, int remotePort, IPAddress localIPAddress, int localPort)
         {
-            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            try
-            {
-                socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
-                IPEndPoint remoteEP = new IPEndPoint(IPAddress.Broadcast, remotePort);
-                IPEndPoint localEP = new IPEndPoint(localIPAddress, localPort);
+            using Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+            
+            socket.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.Broadcast, 1);
+            IPEndPoint remoteEP = new IPEndPoint(IPAddress.Broadcast, remotePort);
+            IPEndPoint localEP = new IPEndPoint(localIPAddress, localPort);
 
-                // The socket is closed even if Bind or SendTo throws.
-                socket.Bind(localEP);
-                socket.SendTo(message, remoteEP);
-            }
-            finally
-            {
-                socket.Close();
-            }
+            // The socket is disposed even if Bind or SendTo throws.
+            socket.Bind(localEP);
+            socket.SendTo(message, remoteEP);
+            socket.Close();
         }
 
         private static void SendUdpBroadcastMessage(byte[] message)
         {
-            Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
-            try
-            {
-                socket.EnableBroadcast = true;
-                IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse("10.0.0.255"), 16180);
-                socket.SendTo(message, remoteEP);
-            }
-            finally
-            {
-                socket.Close();
-            }
+            using Socket socket = new Socket(AddressFamily.InterNetwork, SocketType.Dgram, ProtocolType.Udp);
+
+            socket.EnableBroadcast = true;
+            IPEndPoint remoteEP = new IPEndPoint(IPAddress.Parse("10.0.0.255"), 16180);
+            socket.SendTo(message, remoteEP);
+
+            socket.Close();
         }
     }
 }

@@ -190,19 +190,15 @@ namespace UsUpdateInstallerServiceApp
 			{
 				decimal version = ProductVersion(product);
 				var id = sentinel.getId();
-				using (HttpClient client = new HttpClient())
+				using HttpClient client = new HttpClient();
+				client.BaseAddress = new Uri(UpdateServiceUrl);
+				client.DefaultRequestHeaders.Accept.Clear();
+				client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+				string url = $"nextproductupdate/product/{product.id}/version/{version}/sentinel/{id}";
+				using HttpResponseMessage response = await client.GetAsync(url);
+				if (response.IsSuccessStatusCode)
 				{
-					client.BaseAddress = new Uri(UpdateServiceUrl);
-					client.DefaultRequestHeaders.Accept.Clear();
-					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-					string url = $"nextproductupdate/product/{product.id}/version/{version}/sentinel/{id}";
-					using (HttpResponseMessage response = await client.GetAsync(url))
-					{
-						if (response.IsSuccessStatusCode)
-						{
-							return JsonConvert.DeserializeObject<ProductUpdate>(new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd());
-						}
-					}
+					return JsonConvert.DeserializeObject<ProductUpdate>(new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd());
 				}
 
 			}
@@ -223,27 +219,22 @@ namespace UsUpdateInstallerServiceApp
 		{
 			try
 			{
-				using (HttpClient client = new HttpClient())
+				using HttpClient client = new HttpClient();
+				client.BaseAddress = new Uri(UpdateServiceUrl);
+				client.DefaultRequestHeaders.Accept.Clear();
+				client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+				var url = "product";
+				using HttpResponseMessage response = await client.GetAsync(url);
+				if (response.IsSuccessStatusCode)
 				{
-					client.BaseAddress = new Uri(UpdateServiceUrl);
-					client.DefaultRequestHeaders.Accept.Clear();
-					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-					HttpResponseMessage response;
-					var url = "product";
-					using (response = await client.GetAsync(url))
+					string content = new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd();
+					if (!string.IsNullOrWhiteSpace(content))
 					{
-						if (response.IsSuccessStatusCode)
+						var result = JsonConvert.DeserializeObject<ProductApiResult>(content);
+						if (result != null)
 						{
-							string content = new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd();
-							if (!string.IsNullOrWhiteSpace(content))
-							{
-								var result = JsonConvert.DeserializeObject<ProductApiResult>(content);
-								if (result != null)
-								{
-									products = result.data;
-									File.WriteAllText(ProductsJsonFilename(), content);
-								}
-							}
+							products = result.data;
+							File.WriteAllText(ProductsJsonFilename(), content);
 						}
 					}
 				}
@@ -258,25 +249,20 @@ namespace UsUpdateInstallerServiceApp
 		{
 			try
 			{
-				using (HttpClient client = new HttpClient())
+				using HttpClient client = new HttpClient();
+				client.BaseAddress = new Uri(UpdateServiceUrl);
+				client.DefaultRequestHeaders.Accept.Clear();
+				client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
+				var url = "product";
+				using HttpResponseMessage response = await client.GetAsync(url);
+				if (response.IsSuccessStatusCode)
 				{
-					client.BaseAddress = new Uri(UpdateServiceUrl);
-					client.DefaultRequestHeaders.Accept.Clear();
-					client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
-					HttpResponseMessage response;
-					var url = "product";
-					using (response = await client.GetAsync(url))
+					string content = new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd();
+					var result = JsonConvert.DeserializeObject<ProductApiResult>(content);
+					if (result != null)
 					{
-						if (response.IsSuccessStatusCode)
-						{
-							string content = new System.IO.StreamReader(await response.Content.ReadAsStreamAsync()).ReadToEnd();
-							var result = JsonConvert.DeserializeObject<ProductApiResult>(content);
-							if (result != null)
-							{
-								products = result.data;
-								File.WriteAllText(ProductsJsonFilename(), content);
-							}
-						}
+						products = result.data;
+						File.WriteAllText(ProductsJsonFilename(), content);
 					}
 				}
 			}
