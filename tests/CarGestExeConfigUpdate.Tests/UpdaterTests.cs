@@ -20,7 +20,7 @@ namespace CarGestExeConfigUpdate.Tests
             string exe = NewExe("<configuration/>");
             Assert.Equal(0, Run(exe));
             var doc = XDocument.Load(exe + ".config");
-            Assert.Equal("2", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ConfigVersion").Attribute("value").Value);
+            Assert.Equal("2", Updater.Setting(doc, "ConfigVersion"));
             Assert.Equal("true", doc.Descendants("defaultProxy").Single().Attribute("useDefaultCredentials").Value.ToLower());
             Assert.Equal("00:05:00", Attr(doc, "binding", "BasicHttpBinding_IUsSentinelService", "sendTimeout"));
             Assert.Equal("IUsSentinelService", Attr(doc, "endpoint", "BasicHttpBinding_IUsSentinelService", "contract"));

@@ -14,14 +14,16 @@ namespace OltreExeConfigUpdate.Tests
 
         static string Attr(XDocument doc, string element, string name, string attribute) => Updater.Attr(doc, element, name, attribute);
 
+        static string Setting(XDocument doc, string key) => Updater.Setting(doc, key);
+
         [Fact]
         public void VersionZeroConfigEndsAtVersionTwelve()
         {
             string exe = NewExe("<configuration/>");
             Assert.Equal(0, Run(exe));
             var doc = XDocument.Load(exe + ".config");
-            Assert.Equal("12", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ConfigVersion").Attribute("value").Value);
-            Assert.Equal("0", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ForceProtectionType").Attribute("value").Value);
+            Assert.Equal("12", Setting(doc, "ConfigVersion"));
+            Assert.Equal("0", Setting(doc, "ForceProtectionType"));
             Assert.Equal("true", doc.Descendants("defaultProxy").Single().Attribute("useDefaultCredentials").Value.ToLower());
             Assert.Equal(4, doc.Descendants().Count(e => e.Name.LocalName == "bindingRedirect"));
             foreach (var name in new[] { "BasicHttpBinding_IUsSentinelService", "BasicHttpBinding_IVehiclesDbUpdateWebService", "fatelwV1SoapBinding", "fatelwV2Binding", "BasicHttpBinding_IUsSSLicenseService" })
@@ -48,7 +50,7 @@ namespace OltreExeConfigUpdate.Tests
                 "<client /></system.serviceModel></configuration>");
             Assert.Equal(0, Run(exe));
             var doc = XDocument.Load(exe + ".config");
-            Assert.Equal("2", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ConfigVersion").Attribute("value").Value);
+            Assert.Equal("2", Setting(doc, "ConfigVersion"));
         }
 
         [Theory]
@@ -60,7 +62,7 @@ namespace OltreExeConfigUpdate.Tests
             string exe = NewExe("<configuration><system.serviceModel>" + serviceModel + "</system.serviceModel></configuration>");
             Assert.Equal(0, Run(exe));
             var doc = XDocument.Load(exe + ".config");
-            Assert.Equal("12", doc.Descendants("add").Single(e => (string)e.Attribute("key") == "ConfigVersion").Attribute("value").Value);
+            Assert.Equal("12", Setting(doc, "ConfigVersion"));
         }
 
         [Fact]

@@ -23,5 +23,8 @@ namespace ConfigUpdaters.Tests
 
         public static string Attr(XDocument doc, string element, string name, string attribute) =>
             doc.Descendants(element).Single(e => (string)e.Attribute("name") == name).Attribute(attribute)?.Value;
+
+        public static string Setting(XDocument doc, string key) =>
+            doc.Descendants("add").Single(e => (string)e.Attribute("key") == key).Attribute("value").Value;
     }
 }
