@@ -195,7 +195,7 @@ namespace CarGest
 
         #endregion
 
-        private SplashScreen s;
+        private SplashScreen splash;
 
         #region Function
 
@@ -372,10 +372,10 @@ namespace CarGest
                     Shutdown();
                 }
 
-                s =new SplashScreen("Images/Splash_back.gif");
+                splash = new SplashScreen("Images/Splash_back.gif");
                 // With autoClose true, WPF closes the splash once the application has finished
                 // loading.
-                s.Show(true);
+                splash.Show(true);
 
                 string Error = "";
                 string SErr = "";

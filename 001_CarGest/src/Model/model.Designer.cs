@@ -464,9 +464,9 @@ namespace CarGest.Model {
         /// </summary>
         /// <param name="calendario_giorno">Initial value of the calendario_giorno property.</param>
         public static calendario Createcalendario(global::System.DateTime calendario_giorno) {
-            calendario calendario_ = new calendario();
-            calendario_.calendario_giorno = calendario_giorno;
-            return calendario_;
+            calendario calendario = new calendario();
+            calendario.calendario_giorno = calendario_giorno;
+            return calendario;
         }
 
         #endregion
