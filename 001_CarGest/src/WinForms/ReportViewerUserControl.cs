@@ -136,7 +136,7 @@ namespace CarGest.WinForms
                 if ((param_today == null) || (param_today.Count != 1))
                 {
                     MessageBox.Show("Errore nei parametri del programma.", App.WndTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    Report.SetParameterValue("anno", (int)2010);
+                    Report.SetParameterValue("anno", 2010);
                     return;
                 }
 
@@ -166,7 +166,7 @@ namespace CarGest.WinForms
                 }
                 else
                 {
-                    Report.SetParameterValue("anno", (int)2010);
+                    Report.SetParameterValue("anno", 2010);
                 }
 
             }
