@@ -224,7 +224,6 @@ namespace CarGest.WinForms
         {
             try
             {
-                ExportOptions exportOpts = new ExportOptions();
                 PdfFormatOptions pdfOpts = new PdfFormatOptions();
                 DiskFileDestinationOptions diskOpts = new DiskFileDestinationOptions();
 
@@ -254,7 +253,6 @@ namespace CarGest.WinForms
         {
             try
             {
-                ExportOptions exportOptions = new ExportOptions();
                 ExcelFormatOptions xlsFormatOptions = new ExcelFormatOptions();
                 DiskFileDestinationOptions diskOptions = new DiskFileDestinationOptions();
 
