@@ -136,7 +136,7 @@ namespace CarGest.WinForms
                 if ((param_today == null) || (param_today.Count != 1))
                 {
                     MessageBox.Show("Errore nei parametri del programma.", App.WndTitle, MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    Report.SetParameterValue("anno", (int)2010);
+                    Report.SetParameterValue("anno", 2010);
                     return;
                 }
 
@@ -166,7 +166,7 @@ namespace CarGest.WinForms
                 }
                 else
                 {
-                    Report.SetParameterValue("anno", (int)2010);
+                    Report.SetParameterValue("anno", 2010);
                 }
 
             }
@@ -224,7 +224,6 @@ namespace CarGest.WinForms
         {
             try
             {
-                ExportOptions exportOpts = new ExportOptions();
                 PdfFormatOptions pdfOpts = new PdfFormatOptions();
                 DiskFileDestinationOptions diskOpts = new DiskFileDestinationOptions();
 
@@ -254,7 +253,6 @@ namespace CarGest.WinForms
         {
             try
             {
-                ExportOptions exportOptions = new ExportOptions();
                 ExcelFormatOptions xlsFormatOptions = new ExcelFormatOptions();
                 DiskFileDestinationOptions diskOptions = new DiskFileDestinationOptions();
 
