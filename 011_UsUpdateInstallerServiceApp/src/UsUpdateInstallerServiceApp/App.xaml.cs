@@ -162,11 +162,11 @@ namespace UsUpdateInstallerServiceApp
 		private decimal ProductVersion(Product product)
 		{
 			int currentVersion = (int)Registry.GetValue(productRegistryKey(product), "Version", -1);
-			var ver1 = (decimal)(currentVersion % 65536);
+			var build = (decimal)(currentVersion % 65536);
 			currentVersion = currentVersion / 65536;
-			var ver2 = (decimal)(currentVersion % 256);
-			var ver3 = (decimal)(currentVersion / 256);
-			return (ver3 * new decimal(1000000000)) + (ver2 * new decimal(1000000)) + (ver1 * new decimal(1000));
+			var minor = (decimal)(currentVersion % 256);
+			var major = (decimal)(currentVersion / 256);
+			return (major * new decimal(1000000000)) + (minor * new decimal(1000000)) + (build * new decimal(1000));
 		}
 
 		private bool IsInstalled(ProductUpdate productUpdate)
@@ -411,8 +411,7 @@ namespace UsUpdateInstallerServiceApp
 
 		private void RunSetup(ProductUpdate productUpdate)
 		{
-			var fileName = "";
-			fileName = ProductUpdateSetupFile(productUpdate);
+			var fileName = ProductUpdateSetupFile(productUpdate);
 			using (Process proc = new Process())
 			{
 				proc.StartInfo.FileName = fileName;
