@@ -14,20 +14,20 @@ namespace NetUtil
         public static void SendUdpBroadcastMessageAllNetworkInterfaces(byte[] message, int remotePort, int localPort)
         {
 
-            foreach (NetworkInterface n in NetworkInterface.GetAllNetworkInterfaces())
+            foreach (NetworkInterface networkInterface in NetworkInterface.GetAllNetworkInterfaces())
             {
                 // Wireless, loopback and tunnel interfaces are skipped because only Ethernet
                 // counts here.
-                if (n.NetworkInterfaceType != NetworkInterfaceType.Ethernet)
+                if (networkInterface.NetworkInterfaceType != NetworkInterfaceType.Ethernet)
                     continue;
-                if (!n.Supports(NetworkInterfaceComponent.IPv4))
+                if (!networkInterface.Supports(NetworkInterfaceComponent.IPv4))
                     continue;
 
                 // A failure on one interface, such as a bind error, is swallowed so the remaining
                 // interfaces still get the message.
                 try
                 {
-                    foreach (UnicastIPAddressInformation ipInfo in n.GetIPProperties().UnicastAddresses)
+                    foreach (UnicastIPAddressInformation ipInfo in networkInterface.GetIPProperties().UnicastAddresses)
                     {
                         if (ipInfo.Address.AddressFamily == AddressFamily.InterNetwork)
                         {
