@@ -299,14 +299,14 @@ namespace DRAROTEC.Windows.Controls
                     if (0 < _this.SelectionLength)
                     {
                         Int32 selStart;
-                        Int32 previousToRightOfStringZZ;
+                        Int32 previousToRightOfString;
 
                         selStart = _this.SelectionStart;
                         // Counts characters right of the selection so the caret can be placed the
                         // same distance from the end after separators are reformatted.
-                        previousToRightOfStringZZ = _this.Text.Length - selStart - _this.SelectionLength;
-                        String stringZZ = _this.Text.Substring(0, selStart);
-                        String stringWithoutSeparatorsZZ = stringZZ.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
+                        previousToRightOfString = _this.Text.Length - selStart - _this.SelectionLength;
+                        String leftString = _this.Text.Substring(0, selStart);
+                        String leftStringWithoutSeparators = leftString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
 
                         String selectedString = _this.Text.Substring(selStart, _this.SelectionLength);
                         String selectedStringWithoutSeparators = selectedString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
@@ -316,10 +316,10 @@ namespace DRAROTEC.Windows.Controls
                         // before the selection. For "1,234,567" with the first "3" to "5"
                         // selected, the start 3 becomes 2 and the result is "1267". A selected
                         // decimal separator is kept.
-                        str = str.Substring(0, selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length)) +
+                        str = str.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length)) +
                             (selectedStringWithoutSeparators.Contains(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator) ?
                             NumberFormatInfo.CurrentInfo.NumberDecimalSeparator : String.Empty) +
-                            str.Substring(selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length) + _this.SelectionLength
+                            str.Substring(selStart - (leftString.Length - leftStringWithoutSeparators.Length) + _this.SelectionLength
                             - (selectedString.Length - selectedStringWithoutSeparators.Length));
                         _this.Text = str;
                         if (selectedStringWithoutSeparators.Contains(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator))
@@ -328,7 +328,7 @@ namespace DRAROTEC.Windows.Controls
                         }
                         else
                         {
-                            selStart = _this.Text.Length - previousToRightOfStringZZ;
+                            selStart = _this.Text.Length - previousToRightOfString;
                         }
                         if (selStart < 0)
                         {
@@ -345,15 +345,15 @@ namespace DRAROTEC.Windows.Controls
 
                         selStart = _this.CaretIndex;
                         previousToRightOfString = _this.Text.Length - selStart;
-                        String stringZZ = _this.Text.Substring(0, selStart);
-                        String stringWithoutSeparatorsZZ = stringZZ.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
+                        String leftString = _this.Text.Substring(0, selStart);
+                        String leftStringWithoutSeparators = leftString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
 
                         String str = _this.Text.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
                         // Removes the single character before the caret in separator-free text;
                         // the caret is then placed by its distance from the end, because
                         // TextChanged may regroup the digits.
-                        str = str.Substring(0, selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length) - 1) +
-                            str.Substring(selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length));
+                        str = str.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length) - 1) +
+                            str.Substring(selStart - (leftString.Length - leftStringWithoutSeparators.Length));
                         _this.Text = str;
                         selStart = _this.Text.Length - previousToRightOfString;
                         if (selStart < 0)
@@ -409,21 +409,21 @@ namespace DRAROTEC.Windows.Controls
                 if (0 < _this.SelectionLength)
                 {
                     Int32 selStart;
-                    Int32 previousToRightOfStringZZ;
+                    Int32 previousToRightOfString;
 
                     selStart = _this.SelectionStart;
-                    previousToRightOfStringZZ = _this.Text.Length - selStart - _this.SelectionLength;
-                    String stringZZ = _this.Text.Substring(0, selStart);
-                    String stringWithoutSeparatorsZZ = stringZZ.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
+                    previousToRightOfString = _this.Text.Length - selStart - _this.SelectionLength;
+                    String leftString = _this.Text.Substring(0, selStart);
+                    String leftStringWithoutSeparators = leftString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
 
                     String selectedString = _this.Text.Substring(selStart, _this.SelectionLength);
                     String selectedStringWithoutSeparators = selectedString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
 
                     String str = _this.Text.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
-                    str = str.Substring(0, selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length)) +
+                    str = str.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length)) +
                         (selectedStringWithoutSeparators.Contains(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator) ?
                         NumberFormatInfo.CurrentInfo.NumberDecimalSeparator : String.Empty) +
-                        str.Substring(selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length) + _this.SelectionLength
+                        str.Substring(selStart - (leftString.Length - leftStringWithoutSeparators.Length) + _this.SelectionLength
                         - (selectedString.Length - selectedStringWithoutSeparators.Length));
                     // A selection covering everything but the separator would leave only the
                     // separator, so the text is cleared instead and TextChanged then sets it to
@@ -437,7 +437,7 @@ namespace DRAROTEC.Windows.Controls
                     }
                     else
                     {
-                        selStart = _this.Text.Length - previousToRightOfStringZZ;
+                        selStart = _this.Text.Length - previousToRightOfString;
                     }
                     if (selStart < 0)
                     {
@@ -462,12 +462,12 @@ namespace DRAROTEC.Windows.Controls
                             previousToRight--;
                         }
 
-                        String stringZZ = _this.Text.Substring(0, selStart);
-                        String stringWithoutSeparatorsZZ = stringZZ.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
+                        String leftString = _this.Text.Substring(0, selStart);
+                        String leftStringWithoutSeparators = leftString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
 
                         String str = _this.Text.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
-                        str = str.Substring(0, selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length))
-                            + str.Substring(selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length) + 1);
+                        str = str.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length))
+                            + str.Substring(selStart - (leftString.Length - leftStringWithoutSeparators.Length) + 1);
                         _this.Text = str;
                         selStart = _this.Text.Length - previousToRight;
                         if (selStart < 0)
@@ -810,11 +810,11 @@ namespace DRAROTEC.Windows.Controls
             TextBox _this = sender as TextBox;
             // GetData returns null when the clipboard holds no string, and ValidateValue then
             // returns empty, so nothing changes.
-            String t = e.DataObject.GetData(typeof(String)) as String;
-            String valuTest = ValidateValue(GetMask(_this), GetValueType(_this), t,
+            String pastedText = e.DataObject.GetData(typeof(String)) as String;
+            String validValue = ValidateValue(GetMask(_this), GetValueType(_this), pastedText,
                 GetMinimumValue(_this),
                     GetMaximumValue(_this));
-            if (!string.IsNullOrEmpty(valuTest)) _this.Text = valuTest;
+            if (!string.IsNullOrEmpty(validValue)) _this.Text = validValue;
             e.CancelCommand();
             e.Handled = true;
         }
@@ -846,7 +846,7 @@ namespace DRAROTEC.Windows.Controls
         {
             TextBox _this = sender as TextBox;
             Boolean validSymbol = IsSymbolValid(GetMask(_this), e.Text, GetValueType(_this));
-            bool SelectionPriorit = false;
+            bool typedTextInserted = false;
             bool selectionContainsDecimal = false;
 
             if (validSymbol)
@@ -884,13 +884,13 @@ namespace DRAROTEC.Windows.Controls
                 }
                 if (!selectedKeyPressInTextChange)
                 {
-                    SelectionPriorit = true;
+                    typedTextInserted = true;
                     if (0 < _this.SelectionLength)
                     {
                         Int32 selStart = _this.SelectionStart;
                         previousToRightOfString = _this.Text.Length - selStart - _this.SelectionLength;
-                        String stringZZ = _this.Text.Substring(0, selStart);
-                        String stringWithoutSeparatorsZZ = stringZZ.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
+                        String leftString = _this.Text.Substring(0, selStart);
+                        String leftStringWithoutSeparators = leftString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
 
                         String selectedString = _this.Text.Substring(selStart, _this.SelectionLength);
                         String selectedStringWithoutSeparators = selectedString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
@@ -899,11 +899,11 @@ namespace DRAROTEC.Windows.Controls
 
                         // Replaces the selection in separator-free text. For "1,234" with "23"
                         // selected and "9" typed, the start 2 becomes 1 and the result is "194".
-                        String text = groupSeparatorText.Substring(0, selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length)) +
+                        String text = groupSeparatorText.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length)) +
                             newText +
                         (selectedStringWithoutSeparators.Contains(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator) ?
                             NumberFormatInfo.CurrentInfo.NumberDecimalSeparator : String.Empty) +
-                            groupSeparatorText.Substring(selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length) + _this.SelectionLength
+                            groupSeparatorText.Substring(selStart - (leftString.Length - leftStringWithoutSeparators.Length) + _this.SelectionLength
                             - (selectedString.Length - selectedStringWithoutSeparators.Length));
                         str = text;
                         if (selectedStringWithoutSeparators.Contains(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator))
@@ -922,12 +922,12 @@ namespace DRAROTEC.Windows.Controls
                                 previousToRightOfString--;
                             }
                         }
-                        String stringZZ = _this.Text.Substring(0, selStart);
-                        String stringWithoutSeparatorsZZ = stringZZ.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
+                        String leftString = _this.Text.Substring(0, selStart);
+                        String leftStringWithoutSeparators = leftString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
                         String newText = e.Text.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
 
-                        String text = groupSeparatorText.Substring(0, selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length)) +
-                            newText + groupSeparatorText.Substring(selStart - (stringZZ.Length - stringWithoutSeparatorsZZ.Length));
+                        String text = groupSeparatorText.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length)) +
+                            newText + groupSeparatorText.Substring(selStart - (leftString.Length - leftStringWithoutSeparators.Length));
 
                         str = text;
                     }
@@ -969,7 +969,7 @@ namespace DRAROTEC.Windows.Controls
                 {
                     if (positionOld < _this.Text.Length)
                     {
-                        if (SelectionPriorit)
+                        if (typedTextInserted)
                         {
                             positionOld += 1;
                             previousToRightOfString = _this.Text.Length - positionOld;
@@ -977,7 +977,7 @@ namespace DRAROTEC.Windows.Controls
                     }
                     else
                     {
-                        if (SelectionPriorit)
+                        if (typedTextInserted)
                         {
                             // Typing at the end of the decimals puts back the old text, so no
                             // extra fractional digits can be added.
