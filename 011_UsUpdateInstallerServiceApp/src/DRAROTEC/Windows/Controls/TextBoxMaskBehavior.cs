@@ -899,13 +899,12 @@ namespace DRAROTEC.Windows.Controls
 
                         // Replaces the selection in separator-free text. For "1,234" with "23"
                         // selected and "9" typed, the start 2 becomes 1 and the result is "194".
-                        String text = groupSeparatorText.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length)) +
+                        str = groupSeparatorText.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length)) +
                             newText +
                         (selectedStringWithoutSeparators.Contains(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator) ?
                             NumberFormatInfo.CurrentInfo.NumberDecimalSeparator : String.Empty) +
                             groupSeparatorText.Substring(selStart - (leftString.Length - leftStringWithoutSeparators.Length) + _this.SelectionLength
                             - (selectedString.Length - selectedStringWithoutSeparators.Length));
-                        str = text;
                         if (selectedStringWithoutSeparators.Contains(NumberFormatInfo.CurrentInfo.NumberDecimalSeparator))
                         {
                             selectionContainsDecimal = true;
@@ -926,10 +925,8 @@ namespace DRAROTEC.Windows.Controls
                         String leftStringWithoutSeparators = leftString.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
                         String newText = e.Text.Replace(NumberFormatInfo.CurrentInfo.NumberGroupSeparator, String.Empty);
 
-                        String text = groupSeparatorText.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length)) +
+                        str = groupSeparatorText.Substring(0, selStart - (leftString.Length - leftStringWithoutSeparators.Length)) +
                             newText + groupSeparatorText.Substring(selStart - (leftString.Length - leftStringWithoutSeparators.Length));
-
-                        str = text;
                     }
                 }
                 #region limits
@@ -1030,7 +1027,7 @@ namespace DRAROTEC.Windows.Controls
                 newText = oldText.Substring(0, position) + key + oldText.Substring(position + 1);
                 try
                 {
-                    TimeSpan time = TimeSpan.Parse(newText);
+                    TimeSpan.Parse(newText);
                 }
                 catch
                 {
@@ -1152,16 +1149,14 @@ namespace DRAROTEC.Windows.Controls
                         // Int32.Parse throws on a decimal or out-of-range text, and the catch
                         // turns that into an empty result, so the paste leaves the text unchanged.
                         Double val = ValidateLimits(min, max, Int32.Parse(value), vt);
-                        value = val.ToString();
-                        return value;
+                        return val.ToString();
                     }
                     catch { return string.Empty; }
                 case ValueTypes.Double:
                     try
                     {
                         Double val = ValidateLimits(min, max, Double.Parse(value), vt);
-                        value = val.ToString();
-                        return value;
+                        return val.ToString();
                     }
                     catch { return string.Empty; }
                 default: return string.Empty;
