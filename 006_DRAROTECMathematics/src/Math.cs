@@ -625,12 +625,12 @@ namespace DRAROTEC.Mathematics
             // Two bytes per cell. A 3x4 matrix gives 24 bytes.
             byte[] value = new byte[Rows * Columns * 2];
             byte[] arr;
-            int i2, r, c;
+            int count, r, c;
             if (vertical)
             {
-                // i2 is the write position in value and advances by the length of each converted
+                // count is the write position in value and advances by the length of each converted
                 // chunk.
-                c = 0; i2 = 0;
+                c = 0; count = 0;
                 while (c < Columns)
                 {
                     r = 0;
@@ -642,9 +642,9 @@ namespace DRAROTEC.Mathematics
                         int j = 0;
                         while (j < arr.Length)
                         {
-                            value[i2] = arr[j];
+                            value[count] = arr[j];
                             j++;
-                            i2++;
+                            count++;
                         }
                         r++;
                     }
@@ -653,7 +653,7 @@ namespace DRAROTEC.Mathematics
             }
             else
             {
-                r = 0; i2 = 0;
+                r = 0; count = 0;
                 while (r < Rows)
                 {
                     c = 0;
@@ -663,9 +663,9 @@ namespace DRAROTEC.Mathematics
                         int j = 0;
                         while (j < arr.Length)
                         {
-                            value[i2] = arr[j];
+                            value[count] = arr[j];
                             j++;
-                            i2++;
+                            count++;
                         }
                         c++;
                     }
