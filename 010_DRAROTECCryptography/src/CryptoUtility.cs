@@ -50,7 +50,7 @@ namespace DRAROTEC.Cryptography
             }
 
             ulong sizeHash = (ulong)Math.Pow(128, 4);//128 ^ 4, four numbers of 7 bits
-            result = result % (ulong)sizeHash;//keep the result below 128 ^ 4
+            result = result % sizeHash;//keep the result below 128 ^ 4
 
             return (long)result;
         }

@@ -136,7 +136,7 @@ namespace DRAROTEC.Cryptography
                 {
                     for (int k = 0; k < A.Columns; k++)
                     {
-                        aux = ((long)A[i, k] * (long)B[k, j]) % modulo;
+                        aux = ((long)A[i, k] * B[k, j]) % modulo;
                         R[i, j] = (R[i, j] + (int)aux) % modulo;
                     }
                 }
@@ -275,7 +275,7 @@ namespace DRAROTEC.Cryptography
         public MatrixI Inv(int modulo)
         {
             MatrixI tempMatrix = new MatrixI(Rows, Columns);
-            int sign = 1, tempDet, tempD;
+            int sign = 1, det, inv;
             for (int i = 0; i < Rows; i++)
             {
                 for (int j = 0; j < Columns; j++)
@@ -301,21 +301,21 @@ namespace DRAROTEC.Cryptography
 
             tempMatrix = tempMatrix.Traspose();
 
-            tempDet = Determinant(modulo);
-            if (tempDet < 0)
+            det = Determinant(modulo);
+            if (det < 0)
             {
-                tempDet += modulo;
+                det += modulo;
             }
 
-            for (tempD = 1; tempD < modulo; tempD++)
+            for (inv = 1; inv < modulo; inv++)
             {
-                if ((((long)tempDet * tempD) % modulo) == 1)
+                if ((((long)det * inv) % modulo) == 1)
                 {
                     break;
                 }
             }
 
-            tempMatrix.product_modulo(tempD, modulo);
+            tempMatrix.product_modulo(inv, modulo);
 
             return tempMatrix;
         }
@@ -410,7 +410,6 @@ namespace DRAROTEC.Cryptography
 
         public void ReadV(string path, int rows)
         {
-            int count;
             System.IO.FileStream fs;
             byte[] buffer;
             int size;
@@ -418,7 +417,7 @@ namespace DRAROTEC.Cryptography
             fs = System.IO.File.Open(path, System.IO.FileMode.Open);
             size = (int)fs.Length;
             buffer = new byte[size];
-            count = fs.Read(buffer, 0, size);
+            fs.Read(buffer, 0, size);
 
             fs.Close();
 
@@ -427,7 +426,6 @@ namespace DRAROTEC.Cryptography
 
         public void ReadH(string path, int columns)
         {
-            int count;
             System.IO.FileStream fs;
             byte[] buffer;
             int size;
@@ -435,7 +433,7 @@ namespace DRAROTEC.Cryptography
             fs = System.IO.File.Open(path, System.IO.FileMode.Open);
             size = (int)fs.Length;
             buffer = new byte[size];
-            count = fs.Read(buffer, 0, size);
+            fs.Read(buffer, 0, size);
 
             fs.Close();
 
@@ -570,7 +568,7 @@ namespace DRAROTEC.Cryptography
             int cFinds = 0;
             int numPerLine = 0;
 
-            int maximums = 0;
+            int commonNumPerLine = 0;
             //the buffer for the values, at most one number every two characters
             int[] buff = new int[chars.Length / 2 + 1];
             for (int i = 0; i < chars.Length; i++)
@@ -584,13 +582,13 @@ namespace DRAROTEC.Cryptography
                     }
                     if (currentChar == '\r' || currentChar == '\n')
                     {
-                        if (maximums == 0)
+                        if (commonNumPerLine == 0)
                         {
-                            maximums = numPerLine;
+                            commonNumPerLine = numPerLine;
                         }
                         else
                         {
-                            if (numPerLine != maximums)
+                            if (numPerLine != commonNumPerLine)
                             {
                                 return; //invalid
                             }
@@ -628,13 +626,13 @@ namespace DRAROTEC.Cryptography
                         state = 2;
                         numPerLine++;
                         cFinds++;
-                        if (maximums == 0)
+                        if (commonNumPerLine == 0)
                         {
-                            maximums = numPerLine;
+                            commonNumPerLine = numPerLine;
                         }
                         else
                         {
-                            if (numPerLine != maximums)
+                            if (numPerLine != commonNumPerLine)
                             {
                                 return; //invalid
                             }
@@ -678,23 +676,23 @@ namespace DRAROTEC.Cryptography
                 cFinds++;
             }
 
-            if (maximums != 0 && numPerLine != 0 && numPerLine != maximums)
+            if (commonNumPerLine != 0 && numPerLine != 0 && numPerLine != commonNumPerLine)
             {
                 return; //invalid last line
             }
 
-            if (maximums == 0) //maximums == 0 means only one line
+            if (commonNumPerLine == 0) //commonNumPerLine == 0 means only one line
             {
                 Array.Resize(ref buff, cFinds);
                 Load(buff); //autodetect
                 return;
             }
 
-            if ((cFinds % maximums) != 0)
+            if ((cFinds % commonNumPerLine) != 0)
             {
                 return; //this is a bad parsed matrix
             }
-            Load(buff, cFinds / maximums, maximums, false);
+            Load(buff, cFinds / commonNumPerLine, commonNumPerLine, false);
         }
 
         //Indentity matrix

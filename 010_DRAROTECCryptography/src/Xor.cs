@@ -7,7 +7,7 @@ namespace DRAROTEC.Cryptography
     {
         public static string XorDecode(string encoded64based, string key)
         {
-            byte[] aux;
+            byte[] bEncoded;
             byte[] bKey;
             byte[] bResult;
 
@@ -18,19 +18,19 @@ namespace DRAROTEC.Cryptography
                 return "";
             }
 
-            aux = Convert.FromBase64String(encoded64based);
-            bResult = new byte[aux.Length];
+            bEncoded = Convert.FromBase64String(encoded64based);
+            bResult = new byte[bEncoded.Length];
 
             bKey = encoding.GetBytes(key.ToCharArray());
 
-            for (int i = 0, j = 0; i < aux.Length; i++, j++)
+            for (int i = 0, j = 0; i < bEncoded.Length; i++, j++)
             {
                 if (j >= bKey.Length)
                 {
                     j = 0;
                 }
 
-                bResult[i] = (byte)(aux[i] ^ bKey[j]);
+                bResult[i] = (byte)(bEncoded[i] ^ bKey[j]);
             }
 
             return encoding.GetString(bResult);
