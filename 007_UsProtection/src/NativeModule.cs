@@ -36,14 +36,14 @@ internal static class NativeModule
 }
 
 /// <summary>
-/// The second name of the native module, under which the native destructors are found.
+/// The destructors of the native types.
 /// </summary>
-internal static class Module1
+internal static class NativeDestructors
 {
     /// <summary>
     /// Destructor of the native ProductLicense: it owns no other memory, its data is wiped.
     /// </summary>
-    public unsafe static void cia(ProductLicense* license)
+    public unsafe static void DestroyProductLicense(ProductLicense* license)
     {
         *license = new ProductLicense();
     }

@@ -6,9 +6,9 @@
 public struct ProductLicense
 {
     [System.Runtime.CompilerServices.SpecialName]
-    public static unsafe void ele(ProductLicense* A_0)
+    public static unsafe void Destroy(ProductLicense* license)
     {
         // Releasing is left entirely to native code; pointer passed through unchanged.
-        Module1.cia(A_0);
+        NativeDestructors.DestroyProductLicense(license);
     }
 }

@@ -23,7 +23,7 @@ namespace UsProtection
         {
             if (disposing && (this.license != null))
             {
-                ProductLicense.ele(this.license);
+                ProductLicense.Destroy(this.license);
                 Marshal.FreeHGlobal((IntPtr) this.license);
                 this.license = null;
             }

@@ -23,8 +23,7 @@ namespace e
         protected ModuleLoadExceptionHandlerException(SerializationInfo info, StreamingContext context) : base(info, context)
         {
             // This name must match the key written in GetObjectData, or deserialization fails.
-            string name = "NestedException";
-            this.NestedException = (System.Exception) info.GetValue(name, typeof(System.Exception));
+            this.NestedException = (System.Exception) info.GetValue("NestedException", typeof(System.Exception));
         }
 
         [SecurityCritical]
@@ -59,8 +58,7 @@ namespace e
             }
             // The arguments fill formatString in order: type, message, primary exception, nested
             // exception.
-            object[] args = new object[] { base.GetType(), base.Message, innerText, nestedText };
-            return string.Format(formatString, args);
+            return string.Format(formatString, base.GetType(), base.Message, innerText, nestedText);
         }
 
         // Properties

@@ -43,7 +43,7 @@ namespace msclr
             ManProtectionBoostrap handle = this.m_handle;
             if (handle != null)
             {
-                ((IDisposable) handle).Dispose();
+                handle.Dispose();
             }
         }
 
