@@ -54,7 +54,7 @@ namespace CarGestExeConfigUpdate
         private void UpdateVersion1()
         {
             if (checkVersion1())
-                SetVersionByConfigManager(2);
+                SetVersionByConfigManager(CurrentVersion);
         }
         /// <summary>
         /// Ensures the sentinel binding and endpoint exist with the expected attributes, creating
@@ -69,15 +69,15 @@ namespace CarGestExeConfigUpdate
             XDocument doc = XDocument.Load(fileName);
 
             // seleziono system.servicemodel.bindings.basichttpbinding
-            XElement element1 = getSystemServiceModelBindingsBasicHttpBindingElement(doc);
+            XElement bindingsElement = getSystemServiceModelBindingsBasicHttpBindingElement(doc);
             // Matching is by name attribute, so a binding with another name is left untouched and
             // a new one is appended beside it.
-            XElement element2 = checkElement(element1, "binding", "name", "BasicHttpBinding_IUsSentinelService");
-            checkSentinelServiceBindingElement(element2);
+            XElement bindingElement = checkElement(bindingsElement, "binding", "name", "BasicHttpBinding_IUsSentinelService");
+            checkSentinelServiceBindingElement(bindingElement);
 
-            XElement element3 = getSystemServiceModelClientElement(doc);
-            XElement element4 = checkElement(element3, "endpoint", "name", "BasicHttpBinding_IUsSentinelService");
-            checkSentinelServiceEndpointElement(element4);
+            XElement endPointsCollectionElement = getSystemServiceModelClientElement(doc);
+            XElement endPointElement = checkElement(endPointsCollectionElement, "endpoint", "name", "BasicHttpBinding_IUsSentinelService");
+            checkSentinelServiceEndpointElement(endPointElement);
 
             // Saving happens before the version is stored, so a failure after this point only
             // causes the same idempotent edits to be repeated.
@@ -96,13 +96,13 @@ namespace CarGestExeConfigUpdate
             XDocument doc = XDocument.Load(fileName);
 
             // seleziono system.servicemodel.bindings.basichttpbinding
-            XElement element1 = getSystemServiceModelBindingsBasicHttpBindingElement(doc);
-            XElement element2 = checkElement(element1, "binding", "name", "BasicHttpBinding_IUsSSLicenseService");
-            checkLicenseServiceBindingElement(element2);
+            XElement bindingsElement = getSystemServiceModelBindingsBasicHttpBindingElement(doc);
+            XElement bindingElement = checkElement(bindingsElement, "binding", "name", "BasicHttpBinding_IUsSSLicenseService");
+            checkLicenseServiceBindingElement(bindingElement);
 
-            XElement element3 = getSystemServiceModelClientElement(doc);
-            XElement element4 = checkElement(element3, "endpoint", "name", "BasicHttpBinding_IUsSSLicenseService");
-            checkLicenseServiceEndpointElement(element4);
+            XElement endPointsCollectionElement = getSystemServiceModelClientElement(doc);
+            XElement endPointElement = checkElement(endPointsCollectionElement, "endpoint", "name", "BasicHttpBinding_IUsSSLicenseService");
+            checkLicenseServiceEndpointElement(endPointElement);
 
             doc.Save(fileName);
             return true;
@@ -112,7 +112,7 @@ namespace CarGestExeConfigUpdate
         {
             checkAttribute(SentinelServiceBindingElement, "sendTimeout", "00:05:00");
         }
-        private void checkLicenseServiceBindingElement(XElement SentinelServiceBindingElement)
+        private void checkLicenseServiceBindingElement(XElement LicenseServiceBindingElement)
         {
         }
         private void checkSentinelServiceEndpointElement(XElement SentinelServiceEndpointElement)
@@ -122,12 +122,12 @@ namespace CarGestExeConfigUpdate
             checkAttribute(SentinelServiceEndpointElement, "bindingConfiguration", "BasicHttpBinding_IUsSentinelService");
             checkAttribute(SentinelServiceEndpointElement, "contract", "IUsSentinelService");
         }
-        private void checkLicenseServiceEndpointElement(XElement SentinelServiceEndpointElement)
+        private void checkLicenseServiceEndpointElement(XElement LicenseServiceEndpointElement)
         {
-            checkAttribute(SentinelServiceEndpointElement, "address", "http://licenses.example:8000/usssls");
-            checkAttribute(SentinelServiceEndpointElement, "binding", "basicHttpBinding");
-            checkAttribute(SentinelServiceEndpointElement, "bindingConfiguration", "BasicHttpBinding_IUsSSLicenseService");
-            checkAttribute(SentinelServiceEndpointElement, "contract", "IUsSSLicenseService");
+            checkAttribute(LicenseServiceEndpointElement, "address", "http://licenses.example:8000/usssls");
+            checkAttribute(LicenseServiceEndpointElement, "binding", "basicHttpBinding");
+            checkAttribute(LicenseServiceEndpointElement, "bindingConfiguration", "BasicHttpBinding_IUsSSLicenseService");
+            checkAttribute(LicenseServiceEndpointElement, "contract", "IUsSSLicenseService");
         }
 
         private XElement checkElement(XElement parent, string elementName)
@@ -193,8 +193,7 @@ namespace CarGestExeConfigUpdate
             if (cc.Count() == 0)
                 return null;
 
-            XElement c = cc.First();
-            return c;
+            return cc.First();
         }
         
         /// <summary>
@@ -221,10 +220,10 @@ namespace CarGestExeConfigUpdate
         private bool ExistDefaultProxyCredentials()
         {
             // apre il file .config
-            IEnumerable<XElement> ee = ((XDocument.Load(exeFilename + ".config")).Root.Descendants("defaultProxy")).Select(x => x);
-            if (ee.Count() > 0)
+            IEnumerable<XElement> defaultProxyElements = XDocument.Load(exeFilename + ".config").Root.Descendants("defaultProxy");
+            if (defaultProxyElements.Count() > 0)
             {
-                XElement e = ee.First();
+                XElement e = defaultProxyElements.First();
                 if (e != null && e.Attribute("useDefaultCredentials") != null)
                     return true;
             }
@@ -237,7 +236,7 @@ namespace CarGestExeConfigUpdate
         private int GetVersionByConfigManager()
         {
             System.Configuration.Configuration config;
-            string iv = null;
+            string versionS = null;
             int version = 0;
             try
             {
@@ -251,13 +250,13 @@ namespace CarGestExeConfigUpdate
             {
                 if (item.Key == "ConfigVersion")
                 {
-                    iv = item.Value;
+                    versionS = item.Value;
                     break;
                 }
             }
             // The TryParse result is ignored: a missing key or non-numeric value leaves version at
             // 0.
-            int.TryParse(iv, out version);
+            int.TryParse(versionS, out version);
             return version;
         }
         /// <summary>
@@ -272,11 +271,11 @@ namespace CarGestExeConfigUpdate
 
             // apre il file .config
             doc = XDocument.Load(fileName);
-            XElement sel = findElement(doc.Root, "add", "key", "ConfigVersion");
-            if (sel == null)
+            XElement versionElement = findElement(doc.Root, "add", "key", "ConfigVersion");
+            if (versionElement == null)
                 throw new Exception($"Impossibile determinare la versione del file {fileName}.\nImpossibile aggiornarlo.");
 
-            int.TryParse(sel.Attribute("value").Value, out version);
+            int.TryParse(versionElement.Attribute("value").Value, out version);
             return version;
         }
         /// <summary>
@@ -320,12 +319,12 @@ namespace CarGestExeConfigUpdate
 
             // apre il file .config
             doc = XDocument.Load(fileName);
-            XElement sel = findElement(doc.Root, "add", "key", "ConfigVersion");
-            if (sel == null)
+            XElement versionElement = findElement(doc.Root, "add", "key", "ConfigVersion");
+            if (versionElement == null)
                 throw new Exception($"Impossibile determinare la versione del file {fileName}.\nImpossibile aggiornarlo.");
 
             // Throws if the add element has no value attribute.
-            sel.Attribute("value").Value = version.ToString();
+            versionElement.Attribute("value").Value = version.ToString();
             doc.Save(fileName);
         }
 
