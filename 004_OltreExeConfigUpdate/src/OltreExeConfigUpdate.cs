@@ -110,8 +110,7 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return null;
 
-            System.Xml.Linq.XElement element= result.First();
-            return element;
+            return result.First();
         }
 
         /// <summary>
@@ -196,126 +195,126 @@ namespace OltreExeConfigUpdate
             else
                 system_serviceModelElement = result.First();
 
-            var result1 = from x in system_serviceModelElement.Descendants("bindings")
-                          select x;
+            var allBindingsElements = from x in system_serviceModelElement.Descendants("bindings")
+                                      select x;
 
             System.Xml.Linq.XElement AllBindingsElement;
-            if (result1.Count() == 0)
+            if (allBindingsElements.Count() == 0)
             {
                 AllBindingsElement = new System.Xml.Linq.XElement("bindings");
                 system_serviceModelElement.Add(AllBindingsElement);
                 fileModified = true;
             }
             else
-                AllBindingsElement = result1.First();
+                AllBindingsElement = allBindingsElements.First();
 
-            var result12 = from x in AllBindingsElement.Descendants("basicHttpBinding")
-                           select x;
+            var basicHttpBindingElements = from x in AllBindingsElement.Descendants("basicHttpBinding")
+                                           select x;
 
             System.Xml.Linq.XElement BasicHttpBindingsCollectionElement;
-            if (result12.Count() == 0)
+            if (basicHttpBindingElements.Count() == 0)
             {
                 BasicHttpBindingsCollectionElement = new System.Xml.Linq.XElement("basicHttpBinding");
                 AllBindingsElement.Add(BasicHttpBindingsCollectionElement);
                 fileModified = true;
             }
             else
-                BasicHttpBindingsCollectionElement = result12.First();
+                BasicHttpBindingsCollectionElement = basicHttpBindingElements.First();
 
             // The first binding is taken whatever its name. If it already has a name, that name is
             // kept and no binding with the service name is added, and checkVersion2 later fails to
             // find one.
-            var result1too = from x in BasicHttpBindingsCollectionElement.Descendants("binding")
-                             select x;
+            var bindingElements = from x in BasicHttpBindingsCollectionElement.Descendants("binding")
+                                  select x;
 
             System.Xml.Linq.XElement BasicHttpBindingElement;
-            if (result1too.Count() == 0)
+            if (bindingElements.Count() == 0)
             {
                 BasicHttpBindingElement = new System.Xml.Linq.XElement("binding");
                 BasicHttpBindingsCollectionElement.Add(BasicHttpBindingElement);
                 fileModified = true;
             }
             else
-                BasicHttpBindingElement = result1too.First();
+                BasicHttpBindingElement = bindingElements.First();
 
-            var result1attr = from x in BasicHttpBindingElement.Attributes("name")
-                              select x;
+            var bindingNameAttributes = from x in BasicHttpBindingElement.Attributes("name")
+                                        select x;
 
-            if (result1attr.Count() == 0)
+            if (bindingNameAttributes.Count() == 0)
             {
                 BasicHttpBindingElement.Add(new System.Xml.Linq.XAttribute("name", "BasicHttpBinding_IUsSentinelService"));
                 fileModified = true;
             }
 
-            var result2 = from x in system_serviceModelElement.Descendants("client")
-                          select x;
+            var clientElements = from x in system_serviceModelElement.Descendants("client")
+                                 select x;
 
             System.Xml.Linq.XElement clientEndPointsCollectionElement;
-            if (result2.Count() == 0)
+            if (clientElements.Count() == 0)
             {
                 clientEndPointsCollectionElement = new System.Xml.Linq.XElement("client");
                 system_serviceModelElement.Add(clientEndPointsCollectionElement);
                 fileModified = true;
             }
             else
-                clientEndPointsCollectionElement = result2.First();
+                clientEndPointsCollectionElement = clientElements.First();
 
             // Likewise, the first endpoint is taken whatever its name, and only its missing
             // attributes are filled in.
-            var result2too = from x in clientEndPointsCollectionElement.Descendants("endpoint")
-                             select x;
+            var endpointElements = from x in clientEndPointsCollectionElement.Descendants("endpoint")
+                                   select x;
 
             // BasicHttpBinding_IUsSentinelService
             System.Xml.Linq.XElement BasicHttpBindingClientEndPointElement;
-            if (result2too.Count() == 0)
+            if (endpointElements.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement = new System.Xml.Linq.XElement("endpoint");
                 clientEndPointsCollectionElement.Add(BasicHttpBindingClientEndPointElement);
                 fileModified = true;
             }
             else
-                BasicHttpBindingClientEndPointElement = result2too.First();
+                BasicHttpBindingClientEndPointElement = endpointElements.First();
 
-            var result2tooa1 = from x in BasicHttpBindingClientEndPointElement.Attributes("address")
-                               select x;
+            var addressAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("address")
+                                    select x;
 
-            if (result2tooa1.Count() == 0)
+            if (addressAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("address", "http://localhost:8000/usss"));
                 fileModified = true;
             }
 
-            var result2tooa2 = from x in BasicHttpBindingClientEndPointElement.Attributes("binding")
-                               select x;
+            var bindingAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("binding")
+                                    select x;
 
-            if (result2tooa2.Count() == 0)
+            if (bindingAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("binding", "basicHttpBinding"));
                 fileModified = true;
             }
 
-            var result2tooa3 = from x in BasicHttpBindingClientEndPointElement.Attributes("bindingConfiguration")
-                               select x;
+            var bindingConfigurationAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("bindingConfiguration")
+                                                 select x;
 
-            if (result2tooa3.Count() == 0)
+            if (bindingConfigurationAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("bindingConfiguration", "BasicHttpBinding_IUsSentinelService"));
                 fileModified = true;
             }
 
-            var result2tooa4 = from x in BasicHttpBindingClientEndPointElement.Attributes("contract")
-                               select x;
+            var contractAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("contract")
+                                     select x;
 
-            if (result2tooa4.Count() == 0)
+            if (contractAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("contract", "IUsSentinelService"));
                 fileModified = true;
             }
 
-            var result2tooa5 = from x in BasicHttpBindingClientEndPointElement.Attributes("name")
-                               select x;
+            var nameAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("name")
+                                 select x;
 
-            if (result2tooa5.Count() == 0)
+            if (nameAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("name", "BasicHttpBinding_IUsSentinelService"));
                 fileModified = true;
@@ -346,32 +345,32 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return false;
 
-            var result1 = from x in result.First().Descendants("bindings")
-                          select x;
+            var allBindingsElements = from x in result.First().Descendants("bindings")
+                                      select x;
 
-            if (result1.Count() == 0)
+            if (allBindingsElements.Count() == 0)
                 return false;
 
-            var result2 = from x in result1.First().Descendants("basicHttpBinding")
-                          select x;
+            var basicHttpBindingElements = from x in allBindingsElements.First().Descendants("basicHttpBinding")
+                                           select x;
 
-            if (result2.Count() == 0)
+            if (basicHttpBindingElements.Count() == 0)
                 return false;
 
             // find a BasicHttpBinding_IUsSentinelService
-            var result3 = from x in result2.First().Descendants("binding")
-                          where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IUsSentinelService"
-                          select x;
+            var bindingElements = from x in basicHttpBindingElements.First().Descendants("binding")
+                                  where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IUsSentinelService"
+                                  select x;
 
-            if (result3.Count() == 0)
+            if (bindingElements.Count() == 0)
                 return false;
 
-            System.Xml.Linq.XElement BasicHttpBindingElement = result3.First();
+            System.Xml.Linq.XElement BasicHttpBindingElement = bindingElements.First();
 
-            var result1b = from x in BasicHttpBindingElement.Attributes("sendTimeout")
-                           select x;
+            var sendTimeoutAttributes = from x in BasicHttpBindingElement.Attributes("sendTimeout")
+                                        select x;
 
-            if (result1b.Count() == 0)
+            if (sendTimeoutAttributes.Count() == 0)
             {
                 BasicHttpBindingElement.Add(new System.Xml.Linq.XAttribute("sendTimeout", "00:05:00"));
                 fileModified = true;
@@ -402,26 +401,26 @@ namespace OltreExeConfigUpdate
 
             System.Xml.Linq.XElement SystemServiceModelElement = result.First();
 
-            var result1 = from x in SystemServiceModelElement.Descendants("bindings")
-                          select x;
+            var allBindingsElements = from x in SystemServiceModelElement.Descendants("bindings")
+                                      select x;
 
-            if (result1.Count() == 0)
+            if (allBindingsElements.Count() == 0)
                 return false;
 
-            var result2 = from x in result1.First().Descendants("basicHttpBinding")
-                          select x;
+            var basicHttpBindingElements = from x in allBindingsElements.First().Descendants("basicHttpBinding")
+                                           select x;
 
-            if (result2.Count() == 0)
+            if (basicHttpBindingElements.Count() == 0)
                 return false;
 
-            System.Xml.Linq.XElement bindingsElement = result2.First();
+            System.Xml.Linq.XElement bindingsElement = basicHttpBindingElements.First();
 
             // find a BasicHttpBinding_IVehiclesDbUpdateWebService
-            var result3 = from x in bindingsElement.Descendants("binding")
-                          where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
-                          select x;
+            var bindingElements = from x in bindingsElement.Descendants("binding")
+                                  where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
+                                  select x;
 
-            if (result3.Count() == 0)
+            if (bindingElements.Count() == 0)
             {
                 System.Xml.Linq.XElement BasicHttpBindingElement = new System.Xml.Linq.XElement("binding");
                 bindingsElement.Add(BasicHttpBindingElement);
@@ -429,75 +428,75 @@ namespace OltreExeConfigUpdate
                 fileModified = true;
             }
 
-            var result4 = from x in SystemServiceModelElement.Descendants("client")
-                          select x;
+            var clientElements = from x in SystemServiceModelElement.Descendants("client")
+                                 select x;
 
             System.Xml.Linq.XElement clientPointsCollectionElement;
-            if (result4.Count() == 0)
+            if (clientElements.Count() == 0)
             {
                 clientPointsCollectionElement = new System.Xml.Linq.XElement("client");
                 SystemServiceModelElement.Add(clientPointsCollectionElement);
                 fileModified = true;
             }
             else
-                clientPointsCollectionElement = result4.First();
+                clientPointsCollectionElement = clientElements.First();
 
             // An endpoint without a name attribute is skipped, as in checkElement.
-            var result5 = from x in clientPointsCollectionElement.Descendants("endpoint")
-                          where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
-                          select x;
+            var endpointElements = from x in clientPointsCollectionElement.Descendants("endpoint")
+                                   where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
+                                   select x;
 
             // BasicHttpBinding_IVehiclesDbUpdateWebService
             System.Xml.Linq.XElement BasicHttpBindingClientEndPointElement;
-            if (result5.Count() == 0)
+            if (endpointElements.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement = new System.Xml.Linq.XElement("endpoint");
                 clientPointsCollectionElement.Add(BasicHttpBindingClientEndPointElement);
                 fileModified = true;
             }
             else
-                BasicHttpBindingClientEndPointElement = result5.First();
+                BasicHttpBindingClientEndPointElement = endpointElements.First();
 
-            var result5a1 = from x in BasicHttpBindingClientEndPointElement.Attributes("address")
-                            select x;
+            var addressAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("address")
+                                    select x;
 
-            if (result5a1.Count() == 0)
+            if (addressAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("address", "http://www.vendorsite.example:8000/DRAROTEC.BancaDati.Update.VehiclesDbUpdateWebService"));
                 fileModified = true;
             }
 
-            var result5a2 = from x in BasicHttpBindingClientEndPointElement.Attributes("binding")
-                            select x;
+            var bindingAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("binding")
+                                    select x;
 
-            if (result5a2.Count() == 0)
+            if (bindingAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("binding", "basicHttpBinding"));
                 fileModified = true;
             }
 
-            var result5a3 = from x in BasicHttpBindingClientEndPointElement.Attributes("bindingConfiguration")
-                            select x;
+            var bindingConfigurationAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("bindingConfiguration")
+                                                 select x;
 
-            if (result5a3.Count() == 0)
+            if (bindingConfigurationAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("bindingConfiguration", "BasicHttpBinding_IVehiclesDbUpdateWebService"));
                 fileModified = true;
             }
 
-            var result5a4 = from x in BasicHttpBindingClientEndPointElement.Attributes("contract")
-                            select x;
+            var contractAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("contract")
+                                     select x;
 
-            if (result5a4.Count() == 0)
+            if (contractAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("contract", "IVehiclesDbUpdateWebService"));
                 fileModified = true;
             }
 
-            var result5a5 = from x in BasicHttpBindingClientEndPointElement.Attributes("name")
-                            select x;
+            var nameAttributes = from x in BasicHttpBindingClientEndPointElement.Attributes("name")
+                                 select x;
 
-            if (result5a5.Count() == 0)
+            if (nameAttributes.Count() == 0)
             {
                 BasicHttpBindingClientEndPointElement.Add(new System.Xml.Linq.XAttribute("name", "BasicHttpBinding_IVehiclesDbUpdateWebService"));
                 fileModified = true;
@@ -590,27 +589,27 @@ namespace OltreExeConfigUpdate
 
             System.Xml.Linq.XElement SystemServiceModelElement = result.First();
 
-            var result1 = from x in SystemServiceModelElement.Descendants("bindings")
-                          select x;
+            var allBindingsElements = from x in SystemServiceModelElement.Descendants("bindings")
+                                      select x;
 
-            if (result1.Count() == 0)
+            if (allBindingsElements.Count() == 0)
                 return false;
 
-            var result2 = from x in result1.First().Descendants("basicHttpBinding")
-                          select x;
+            var basicHttpBindingElements = from x in allBindingsElements.First().Descendants("basicHttpBinding")
+                                           select x;
 
-            if (result2.Count() == 0)
+            if (basicHttpBindingElements.Count() == 0)
                 return false;
 
-            System.Xml.Linq.XElement bindingsElement = result2.First();
+            System.Xml.Linq.XElement bindingsElement = basicHttpBindingElements.First();
 
             // find a fatelwV1SoapBinding
-            var result3 = from x in bindingsElement.Descendants("binding")
-                          where x.Attribute("name") != null && x.Attribute("name").Value == "fatelwV1SoapBinding"
-                          select x;
+            var bindingElements = from x in bindingsElement.Descendants("binding")
+                                  where x.Attribute("name") != null && x.Attribute("name").Value == "fatelwV1SoapBinding"
+                                  select x;
 
             System.Xml.Linq.XElement basicHttpBindingElement;
-            if (result3.Count() == 0)
+            if (bindingElements.Count() == 0)
             {
                 basicHttpBindingElement = new System.Xml.Linq.XElement("binding");
                 bindingsElement.Add(basicHttpBindingElement);
@@ -618,12 +617,12 @@ namespace OltreExeConfigUpdate
                 fileModified = true;
             }
             else
-                basicHttpBindingElement = result3.First();
+                basicHttpBindingElement = bindingElements.First();
 
-            var result3a = from x in basicHttpBindingElement.Attributes("allowCookies")
-                           select x;
+            var allowCookiesAttributes = from x in basicHttpBindingElement.Attributes("allowCookies")
+                                         select x;
 
-            if (result3a.Count() == 0)
+            if (allowCookiesAttributes.Count() == 0)
             {
                 basicHttpBindingElement.Add(new System.Xml.Linq.XAttribute("allowCookies", "true"));
                 fileModified = true;
@@ -631,11 +630,11 @@ namespace OltreExeConfigUpdate
 
             // Searches every descendant security element of this binding. One whose mode attribute
             // is missing makes this query throw.
-            var result4b = from x in basicHttpBindingElement.Descendants("security")
-                           where x.Attribute("mode").Value == "Transport"
-                           select x;
+            var transportSecurityElements = from x in basicHttpBindingElement.Descendants("security")
+                                            where x.Attribute("mode").Value == "Transport"
+                                            select x;
 
-            if (result4b.Count() == 0)
+            if (transportSecurityElements.Count() == 0)
             {
                 System.Xml.Linq.XElement securityElement = new System.Xml.Linq.XElement("security");
                 basicHttpBindingElement.Add(securityElement);
@@ -643,74 +642,74 @@ namespace OltreExeConfigUpdate
                 fileModified = true;
             }
 
-            var result4 = from x in SystemServiceModelElement.Descendants("client")
-                          select x;
+            var clientElements = from x in SystemServiceModelElement.Descendants("client")
+                                 select x;
 
             System.Xml.Linq.XElement endPointsCollectionElement;
-            if (result4.Count() == 0)
+            if (clientElements.Count() == 0)
             {
                 endPointsCollectionElement = new System.Xml.Linq.XElement("client");
                 SystemServiceModelElement.Add(endPointsCollectionElement);
                 fileModified = true;
             }
             else
-                endPointsCollectionElement = result4.First();
+                endPointsCollectionElement = clientElements.First();
 
             // fatelwV1soap
-            var result5 = from x in endPointsCollectionElement.Descendants("endpoint")
-                          where x.Attribute("name") != null && x.Attribute("name").Value == "fatelwV1"
-                          select x;
+            var endpointElements = from x in endPointsCollectionElement.Descendants("endpoint")
+                                   where x.Attribute("name") != null && x.Attribute("name").Value == "fatelwV1"
+                                   select x;
 
             System.Xml.Linq.XElement fatelwEndPointElement;
-            if (result5.Count() == 0)
+            if (endpointElements.Count() == 0)
             {
                 fatelwEndPointElement = new System.Xml.Linq.XElement("endpoint");
                 endPointsCollectionElement.Add(fatelwEndPointElement);
                 fileModified = true;
             }
             else
-                fatelwEndPointElement = result5.First();
+                fatelwEndPointElement = endpointElements.First();
 
-            var result5a1 = from x in fatelwEndPointElement.Attributes("address")
-                            select x;
+            var addressAttributes = from x in fatelwEndPointElement.Attributes("address")
+                                    select x;
 
-            if (result5a1.Count() == 0)
+            if (addressAttributes.Count() == 0)
             {
                 fatelwEndPointElement.Add(new System.Xml.Linq.XAttribute("address", "https://fatturapa-test.zucchetti.it/test/services/fatelwV1"));
                 fileModified = true;
             }
 
-            var result5a2 = from x in fatelwEndPointElement.Attributes("binding")
-                            select x;
+            var bindingAttributes = from x in fatelwEndPointElement.Attributes("binding")
+                                    select x;
 
-            if (result5a2.Count() == 0)
+            if (bindingAttributes.Count() == 0)
             {
                 fatelwEndPointElement.Add(new System.Xml.Linq.XAttribute("binding", "basicHttpBinding"));
                 fileModified = true;
             }
 
-            var result5a3 = from x in fatelwEndPointElement.Attributes("bindingConfiguration")
-                            select x;
+            var bindingConfigurationAttributes = from x in fatelwEndPointElement.Attributes("bindingConfiguration")
+                                                 select x;
 
-            if (result5a3.Count() == 0)
+            if (bindingConfigurationAttributes.Count() == 0)
             {
                 fatelwEndPointElement.Add(new System.Xml.Linq.XAttribute("bindingConfiguration", "fatelwV1SoapBinding"));
                 fileModified = true;
             }
 
-            var result5a4 = from x in fatelwEndPointElement.Attributes("contract")
-                            select x;
+            var contractAttributes = from x in fatelwEndPointElement.Attributes("contract")
+                                     select x;
 
-            if (result5a4.Count() == 0)
+            if (contractAttributes.Count() == 0)
             {
                 fatelwEndPointElement.Add(new System.Xml.Linq.XAttribute("contract", "fatelwV1"));
                 fileModified = true;
             }
 
-            var result5a5 = from x in fatelwEndPointElement.Attributes("name")
-                            select x;
+            var nameAttributes = from x in fatelwEndPointElement.Attributes("name")
+                                 select x;
 
-            if (result5a5.Count() == 0)
+            if (nameAttributes.Count() == 0)
             {
                 fatelwEndPointElement.Add(new System.Xml.Linq.XAttribute("name", "fatelwV1"));
                 fileModified = true;
@@ -739,26 +738,26 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return false;
 
-            var result1a = from x in result.First().Descendants("client")
-                           select x;
+            var clientElements = from x in result.First().Descendants("client")
+                                 select x;
 
-            if (result1a.Count() == 0)
+            if (clientElements.Count() == 0)
                 return false;
 
-            var result1b = from x in result1a.First().Descendants("endpoint")
-                           where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
-                           select x;
+            var endpointElements = from x in clientElements.First().Descendants("endpoint")
+                                   where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
+                                   select x;
 
-            if (result1b.Count() == 0)
+            if (endpointElements.Count() == 0)
                 return false;
 
-            var result1c = from x in result1b.First().Attributes("address")
-                           select x;
+            var addressAttributes = from x in endpointElements.First().Attributes("address")
+                                    select x;
 
-            if (result1c.Count() == 0)
+            if (addressAttributes.Count() == 0)
                 return false;
 
-            result1c.First().Value = "http://updateb.vendorsite.example:8000/DRAROTEC.BancaDati.Update.VehiclesDbUpdateWebService";
+            addressAttributes.First().Value = "http://updateb.vendorsite.example:8000/DRAROTEC.BancaDati.Update.VehiclesDbUpdateWebService";
 
             configXDoc.Save(fn);
 
@@ -1165,7 +1164,7 @@ namespace OltreExeConfigUpdate
         /// Reads the revision directly from the XML and throws when no add element with key
         /// ConfigVersion exists anywhere in the file. A value that is not a number gives 0.
         /// </summary>
-        int GetVersion2()
+        int GetVersionByXmlDocument()
         {
             int version;
             System.Xml.Linq.XDocument configXDoc;
@@ -1236,7 +1235,7 @@ namespace OltreExeConfigUpdate
         /// XML variant that requires ConfigVersion to exist already and throws otherwise. It does
         /// not create the key.
         /// </summary>
-        void SetVersion2(int version)
+        void SetVersionByXmlDoc(int version)
         {
             System.Xml.Linq.XDocument configXDoc;
             string fileName = System.IO.Path.Combine(exeFilename + ".config");
