@@ -8,7 +8,7 @@ namespace ReportViewer
     {
         private System.ComponentModel.IContainer components = null;
         private CrystalDecisions.Windows.Forms.CrystalReportViewer crystalReportViewer;
-        private Button button1;
+        private Button attachAsPdfButton;
 
         protected override void Dispose(bool disposing)
         {
@@ -23,7 +23,7 @@ namespace ReportViewer
         {
             System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(ReportViewerForm));
             this.crystalReportViewer = new CrystalDecisions.Windows.Forms.CrystalReportViewer();
-            this.button1 = new System.Windows.Forms.Button();
+            this.attachAsPdfButton = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // crystalReportViewer
@@ -37,22 +37,22 @@ namespace ReportViewer
             this.crystalReportViewer.Size = new System.Drawing.Size(799, 646);
             this.crystalReportViewer.TabIndex = 0;
             // 
-            // button1
+            // attachAsPdfButton
             // 
-            this.button1.Location = new System.Drawing.Point(451, 3);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(102, 23);
-            this.button1.TabIndex = 1;
-            this.button1.Text = "Allega come PDF";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.attachAsPdfButton.Location = new System.Drawing.Point(451, 3);
+            this.attachAsPdfButton.Name = "attachAsPdfButton";
+            this.attachAsPdfButton.Size = new System.Drawing.Size(102, 23);
+            this.attachAsPdfButton.TabIndex = 1;
+            this.attachAsPdfButton.Text = "Allega come PDF";
+            this.attachAsPdfButton.UseVisualStyleBackColor = true;
+            this.attachAsPdfButton.Click += new System.EventHandler(this.attachAsPdfButton_Click);
             // 
             // ReportViewerForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(6F, 13F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(799, 646);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.attachAsPdfButton);
             this.Controls.Add(this.crystalReportViewer);
             this.Icon = ((System.Drawing.Icon)(resources.GetObject("$this.Icon")));
             this.Name = "ReportViewerForm";

@@ -334,7 +334,7 @@ namespace ReportViewer
                 msg = new MailMessage(from, to, subject, body);
                 foreach (string attachmentPath in attachmentsPaths)
                 {
-                    // The attached file has to exist already, which is why button1_Click exports
+                    // The attached file has to exist already, which is why attachAsPdfButton_Click exports
                     // the PDF before building the message.
                     Attachment attachment = new Attachment(attachmentPath);
                     msg.Attachments.Add(attachment);
@@ -411,7 +411,7 @@ namespace ReportViewer
 
 
         // Attach as PDF button handler.
-        private void button1_Click(object sender, EventArgs e)
+        private void attachAsPdfButton_Click(object sender, EventArgs e)
         {
             // Exports the report to a per-application temp folder, wraps the PDF in a draft .eml
             // and opens it with the default mail program. The folder is emptied first so that the

@@ -189,7 +189,7 @@ namespace ReportViewer.Tests
             using (ReportViewerForm form = new ReportViewerForm())
             {
                 Call(form, "OnLoad", null, EventArgs.Empty);
-                Call(form, "button1_Click", null, EventArgs.Empty);
+                Call(form, "attachAsPdfButton_Click", null, EventArgs.Empty);
             }
             // The draft written, nothing holds the PDF any more: the next click can clear and rewrite it.
             new FileStream(Path.Combine(Path.GetTempPath(), "ReportViewer", "ReportViewerExported.pdf"), FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
