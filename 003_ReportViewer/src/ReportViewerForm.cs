@@ -51,9 +51,8 @@ namespace ReportViewer
                 int iErr = 0; // nessun errore
                 // No export path means interactive mode with the viewer shown; any path means
                 // silent export with the viewer hidden.
-                int iVisible = (Arguments.m_sExportPathFileName.Length == 0 ? 1 : 0);
                 // configura il CrystalReportViewer in base ai parametri passati
-                ConfigureCrystalReportViewer(iVisible == 1);
+                ConfigureCrystalReportViewer(Arguments.m_sExportPathFileName.Length == 0);
 
                 // Silent export ends the process here: exit code 0 after writing the PDF, 5 when
                 // the write is denied.
@@ -66,7 +65,7 @@ namespace ReportViewer
                         Report.ExportToDisk(ExportFormatType.PortableDocFormat, Arguments.m_sExportPathFileName);
                         Report.Close();
                     }
-                    catch (System.Security.SecurityException ex1)
+                    catch (System.Security.SecurityException)
                     {
                         // The two placeholder tokens are replaced by the target directory and the
                         // full file path.
@@ -76,7 +75,7 @@ namespace ReportViewer
                         System.Windows.Forms.MessageBox.Show(sMsg.ToString(), AssemblyTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                         iErr = Win32ErrorsConst.ERROR_ACCESS_DENIED; // mette l' exit code 5 = ERROR_ACCESS_DENIED
                     }
-                    catch (UnauthorizedAccessException ex2)
+                    catch (UnauthorizedAccessException)
                     {
                         sMsg.Append(Properties.Resources.USRMSGTXT_WRT_FILE_FAILED)
                             .Replace(Properties.Resources.APPSTR_PLACEHOLDER1, Path.GetDirectoryName(Arguments.m_sExportPathFileName))
