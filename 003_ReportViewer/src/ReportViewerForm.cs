@@ -254,12 +254,12 @@ namespace ReportViewer
         /// </summary>
         void SetDBLogonForReport(CrystalDecisions.Shared.ConnectionInfo connectionInfo, CrystalDecisions.CrystalReports.Engine.ReportDocument reportDocument)
         {
-            foreach (CrystalDecisions.CrystalReports.Engine.Table tbReports in reportDocument.Database.Tables)
+            foreach (CrystalDecisions.CrystalReports.Engine.Table table in reportDocument.Database.Tables)
             {
                 // Set my ConnectionInfo Info to ConnectionInfo.
-                CrystalDecisions.Shared.TableLogOnInfo logOnInfo = tbReports.LogOnInfo;
+                CrystalDecisions.Shared.TableLogOnInfo logOnInfo = table.LogOnInfo;
                 logOnInfo.ConnectionInfo = connectionInfo;
-                tbReports.ApplyLogOnInfo(logOnInfo);
+                table.ApplyLogOnInfo(logOnInfo);
             }
         }
 
@@ -484,8 +484,8 @@ namespace ReportViewer
             // recover folder eml files list
             try
             {
-                string[] directories = Directory.GetFiles(path, searchFilter);
-                if(directories.Length == 0)
+                string[] files = Directory.GetFiles(path, searchFilter);
+                if(files.Length == 0)
                 {
                     StringBuilder sb = new StringBuilder();
                     sb.Append("Impossibile recuperare il file .eml creato nella directory: ");
@@ -494,7 +494,7 @@ namespace ReportViewer
                     return;
                 }
                 // view the file with the default system application
-                Process.Start(directories[0]);
+                Process.Start(files[0]);
             }
             catch(Exception ex)
             {
