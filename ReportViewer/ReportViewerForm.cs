@@ -51,9 +51,8 @@ namespace ReportViewer
                 int iErr = 0; // nessun errore
                 // No export path means interactive mode with the viewer shown; any path means
                 // silent export with the viewer hidden.
-                int iVisible = (Arguments.m_sExportPathFileName.Length == 0 ? 1 : 0);
                 // configura il CrystalReportViewer in base ai parametri passati
-                ConfigureCrystalReportViewer(iVisible == 1);
+                ConfigureCrystalReportViewer(Arguments.m_sExportPathFileName.Length == 0);
 
                 // Silent export ends the process here: exit code 0 after writing the PDF, 5 when
                 // the write is denied.
@@ -66,7 +65,7 @@ namespace ReportViewer
                         Report.ExportToDisk(ExportFormatType.PortableDocFormat, Arguments.m_sExportPathFileName);
                         Report.Close();
                     }
-                    catch (System.Security.SecurityException ex1)
+                    catch (System.Security.SecurityException)
                     {
                         // The two placeholder tokens are replaced by the target directory and the
                         // full file path.
@@ -76,7 +75,7 @@ namespace ReportViewer
                         System.Windows.Forms.MessageBox.Show(sMsg.ToString(), AssemblyTitle, System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Asterisk);
                         iErr = Win32ErrorsConst.ERROR_ACCESS_DENIED; // mette l' exit code 5 = ERROR_ACCESS_DENIED
                     }
-                    catch (UnauthorizedAccessException ex2)
+                    catch (UnauthorizedAccessException)
                     {
                         sMsg.Append(Properties.Resources.USRMSGTXT_WRT_FILE_FAILED)
                             .Replace(Properties.Resources.APPSTR_PLACEHOLDER1, Path.GetDirectoryName(Arguments.m_sExportPathFileName))
@@ -255,12 +254,12 @@ namespace ReportViewer
         /// </summary>
         void SetDBLogonForReport(CrystalDecisions.Shared.ConnectionInfo connectionInfo, CrystalDecisions.CrystalReports.Engine.ReportDocument reportDocument)
         {
-            foreach (CrystalDecisions.CrystalReports.Engine.Table tbReports in reportDocument.Database.Tables)
+            foreach (CrystalDecisions.CrystalReports.Engine.Table table in reportDocument.Database.Tables)
             {
                 // Set my ConnectionInfo Info to ConnectionInfo.
-                CrystalDecisions.Shared.TableLogOnInfo logOnInfo = tbReports.LogOnInfo;
+                CrystalDecisions.Shared.TableLogOnInfo logOnInfo = table.LogOnInfo;
                 logOnInfo.ConnectionInfo = connectionInfo;
-                tbReports.ApplyLogOnInfo(logOnInfo);
+                table.ApplyLogOnInfo(logOnInfo);
             }
         }
 
@@ -334,7 +333,7 @@ namespace ReportViewer
                 msg = new MailMessage(from, to, subject, body);
                 foreach (string attachmentPath in attachmentsPaths)
                 {
-                    // The attached file has to exist already, which is why button1_Click exports
+                    // The attached file has to exist already, which is why attachAsPdfButton_Click exports
                     // the PDF before building the message.
                     Attachment attachment = new Attachment(attachmentPath);
                     msg.Attachments.Add(attachment);
@@ -411,7 +410,7 @@ namespace ReportViewer
 
 
         // Attach as PDF button handler.
-        private void button1_Click(object sender, EventArgs e)
+        private void attachAsPdfButton_Click(object sender, EventArgs e)
         {
             // Exports the report to a per-application temp folder, wraps the PDF in a draft .eml
             // and opens it with the default mail program. The folder is emptied first so that the
@@ -485,8 +484,8 @@ namespace ReportViewer
             // recover folder eml files list
             try
             {
-                string[] directories = Directory.GetFiles(path, searchFilter);
-                if(directories.Length == 0)
+                string[] files = Directory.GetFiles(path, searchFilter);
+                if(files.Length == 0)
                 {
                     StringBuilder sb = new StringBuilder();
                     sb.Append("Impossibile recuperare il file .eml creato nella directory: ");
@@ -495,7 +494,7 @@ namespace ReportViewer
                     return;
                 }
                 // view the file with the default system application
-                Process.Start(directories[0]);
+                Process.Start(files[0]);
             }
             catch(Exception ex)
             {
