@@ -134,66 +134,66 @@ namespace CarGestExeConfigUpdate
         {
             // Descendants searches all depths, so a nested element with the same name can be
             // picked over a direct child.
-            IEnumerable<XElement> cc = parent.Descendants().Where(x => x.Name == elementName);
+            IEnumerable<XElement> result = parent.Descendants().Where(x => x.Name == elementName);
 
-            XElement c;
-            if (cc.Count() == 0)
+            XElement element;
+            if (result.Count() == 0)
             {
-                c = new XElement(elementName);
-                parent.Add(c);
+                element = new XElement(elementName);
+                parent.Add(element);
             }
             else
-                c = cc.First();
+                element = result.First();
 
-            return c;
+            return element;
         }
         private XElement checkElement(XElement parent, string elementName, string attributeName, string attributeValue)
         {
             // Elements lacking the attribute are skipped rather than throwing; when several match,
             // the first in document order wins.
-            IEnumerable<XElement> cc = parent.Descendants().Where(x => x.Name == elementName && x.Attribute(attributeName) != null && x.Attribute(attributeName).Value == attributeValue);
+            IEnumerable<XElement> result = parent.Descendants().Where(x => x.Name == elementName && x.Attribute(attributeName) != null && x.Attribute(attributeName).Value == attributeValue);
 
-            XElement c;
-            if (cc.Count() == 0)
+            XElement element;
+            if (result.Count() == 0)
             {
-                c = new XElement(elementName);
-                c.Add(new XAttribute(attributeName, attributeValue));
-                parent.Add(c);
+                element = new XElement(elementName);
+                element.Add(new XAttribute(attributeName, attributeValue));
+                parent.Add(element);
             }
             else
-                c = cc.First();
+                element = result.First();
 
-            return c;
+            return element;
         }
         private XAttribute checkAttribute(XElement element, string attributeName, string attributeValue)
         {
             // Existing attributes are overwritten, so manual edits to these values are lost on
             // each run.
-            IEnumerable<XAttribute> att = element.Attributes().Where(x => x.Name == attributeName);
+            IEnumerable<XAttribute> result = element.Attributes().Where(x => x.Name == attributeName);
 
-            XAttribute r;
-            if (att.Count() == 0)
+            XAttribute attribute;
+            if (result.Count() == 0)
             {
-                r = new XAttribute(attributeName, attributeValue);
-                element.Add(r);
+                attribute = new XAttribute(attributeName, attributeValue);
+                element.Add(attribute);
             }
             else
             {
-                r = att.First();
-                if (r.Value != attributeValue)
-                    r.Value = attributeValue;
+                attribute = result.First();
+                if (attribute.Value != attributeValue)
+                    attribute.Value = attributeValue;
             }
 
-            return r;
+            return attribute;
         }
         private XElement findElement(XElement parent, string elementName, string attributeName, string attributeValue)
         {
-            IEnumerable<XElement> cc = parent.Descendants().Where(x => x.Name == elementName && x.Attribute(attributeName) != null && x.Attribute(attributeName).Value == attributeValue);
+            IEnumerable<XElement> result = parent.Descendants().Where(x => x.Name == elementName && x.Attribute(attributeName) != null && x.Attribute(attributeName).Value == attributeValue);
 
-            if (cc.Count() == 0)
+            if (result.Count() == 0)
                 return null;
 
-            return cc.First();
+            return result.First();
         }
         
         /// <summary>
@@ -336,64 +336,64 @@ namespace CarGestExeConfigUpdate
         /// <returns>Nodo basicHttpBinding</returns>
         private XElement getSystemServiceModelBindingsBasicHttpBindingElement(XDocument document)
         {
-            XElement element1;
+            XElement systemServiceModelElement;
             // Each missing level is created, so the returned element is always usable for adding
             // bindings.
-            var elements = document.Root.Descendants("system.serviceModel").Select(x => x);
+            var elements = document.Root.Descendants("system.serviceModel");
             if (elements.Count() == 0)
             {
-                element1 = new XElement("system.serviceModel");
-                document.Root.Add(element1);
+                systemServiceModelElement = new XElement("system.serviceModel");
+                document.Root.Add(systemServiceModelElement);
             }
             else
-                element1 = elements.First();
+                systemServiceModelElement = elements.First();
 
-            XElement element2;
-            elements = element1.Descendants("bindings").Select(x => x);
+            XElement bindingsElement;
+            elements = systemServiceModelElement.Descendants("bindings");
             if (elements.Count() == 0)
             {
-                element2 = new XElement("bindings");
-                element1.Add(element2);
+                bindingsElement = new XElement("bindings");
+                systemServiceModelElement.Add(bindingsElement);
             }
             else
-                element2 = elements.First();
+                bindingsElement = elements.First();
 
-            XElement element3;
-            elements = element2.Descendants("basicHttpBinding").Select(x => x);
+            XElement basicHttpBindingElement;
+            elements = bindingsElement.Descendants("basicHttpBinding");
             if (elements.Count() == 0)
             {
-                element3 = new XElement("basicHttpBinding");
-                element2.Add(element3);
+                basicHttpBindingElement = new XElement("basicHttpBinding");
+                bindingsElement.Add(basicHttpBindingElement);
             }
             else
-                element3 = elements.First();
+                basicHttpBindingElement = elements.First();
 
-            return element3;
+            return basicHttpBindingElement;
         }
 
         private XElement getSystemServiceModelClientElement(XDocument document)
         {
-            XElement element1;
-            var elements = document.Root.Descendants("system.serviceModel").Select(x => x);
+            XElement systemServiceModelElement;
+            var elements = document.Root.Descendants("system.serviceModel");
             if (elements.Count() == 0)
             {
-                element1 = new XElement("system.serviceModel");
-                document.Root.Add(element1);
+                systemServiceModelElement = new XElement("system.serviceModel");
+                document.Root.Add(systemServiceModelElement);
             }
             else
-                element1 = elements.First();
+                systemServiceModelElement = elements.First();
 
-            XElement element2;
-            elements = element1.Descendants("client").Select(x => x);
+            XElement clientElement;
+            elements = systemServiceModelElement.Descendants("client");
             if (elements.Count() == 0)
             {
-                element2 = new XElement("client");
-                element1.Add(element2);
+                clientElement = new XElement("client");
+                systemServiceModelElement.Add(clientElement);
             }
             else
-                element2 = elements.First();
+                clientElement = elements.First();
 
-            return element2;
+            return clientElement;
         }
 
         /// <summary>
@@ -401,7 +401,7 @@ namespace CarGestExeConfigUpdate
         /// </summary>
         private XElement getAppSettingsElement(XDocument document) 
         {
-            var elements = document.Root.Descendants("appSettings").Select(x => x);
+            var elements = document.Root.Descendants("appSettings");
             if (elements.Count() == 0)
             {
                 return null;
