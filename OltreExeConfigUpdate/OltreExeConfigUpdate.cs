@@ -185,37 +185,37 @@ namespace OltreExeConfigUpdate
             var result = from x in configXDoc.Root.Descendants("system.serviceModel")
                          select x;
 
-            System.Xml.Linq.XElement system_serviceModelElement;
+            System.Xml.Linq.XElement systemServiceModelElement;
             if (result.Count() == 0)
             {
-                system_serviceModelElement = new System.Xml.Linq.XElement("system.serviceModel");
-                configXDoc.Root.Add(system_serviceModelElement);
+                systemServiceModelElement = new System.Xml.Linq.XElement("system.serviceModel");
+                configXDoc.Root.Add(systemServiceModelElement);
                 fileModified = true;
             }
             else
-                system_serviceModelElement = result.First();
+                systemServiceModelElement = result.First();
 
-            var allBindingsElements = from x in system_serviceModelElement.Descendants("bindings")
+            var allBindingsElements = from x in systemServiceModelElement.Descendants("bindings")
                                       select x;
 
-            System.Xml.Linq.XElement AllBindingsElement;
+            System.Xml.Linq.XElement allBindingsElement;
             if (allBindingsElements.Count() == 0)
             {
-                AllBindingsElement = new System.Xml.Linq.XElement("bindings");
-                system_serviceModelElement.Add(AllBindingsElement);
+                allBindingsElement = new System.Xml.Linq.XElement("bindings");
+                systemServiceModelElement.Add(allBindingsElement);
                 fileModified = true;
             }
             else
-                AllBindingsElement = allBindingsElements.First();
+                allBindingsElement = allBindingsElements.First();
 
-            var basicHttpBindingElements = from x in AllBindingsElement.Descendants("basicHttpBinding")
+            var basicHttpBindingElements = from x in allBindingsElement.Descendants("basicHttpBinding")
                                            select x;
 
             System.Xml.Linq.XElement BasicHttpBindingsCollectionElement;
             if (basicHttpBindingElements.Count() == 0)
             {
                 BasicHttpBindingsCollectionElement = new System.Xml.Linq.XElement("basicHttpBinding");
-                AllBindingsElement.Add(BasicHttpBindingsCollectionElement);
+                allBindingsElement.Add(BasicHttpBindingsCollectionElement);
                 fileModified = true;
             }
             else
@@ -246,14 +246,14 @@ namespace OltreExeConfigUpdate
                 fileModified = true;
             }
 
-            var clientElements = from x in system_serviceModelElement.Descendants("client")
+            var clientElements = from x in systemServiceModelElement.Descendants("client")
                                  select x;
 
             System.Xml.Linq.XElement clientEndPointsCollectionElement;
             if (clientElements.Count() == 0)
             {
                 clientEndPointsCollectionElement = new System.Xml.Linq.XElement("client");
-                system_serviceModelElement.Add(clientEndPointsCollectionElement);
+                systemServiceModelElement.Add(clientEndPointsCollectionElement);
                 fileModified = true;
             }
             else
@@ -399,9 +399,9 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return false;
 
-            System.Xml.Linq.XElement SystemServiceModelElement = result.First();
+            System.Xml.Linq.XElement systemServiceModelElement = result.First();
 
-            var allBindingsElements = from x in SystemServiceModelElement.Descendants("bindings")
+            var allBindingsElements = from x in systemServiceModelElement.Descendants("bindings")
                                       select x;
 
             if (allBindingsElements.Count() == 0)
@@ -428,14 +428,14 @@ namespace OltreExeConfigUpdate
                 fileModified = true;
             }
 
-            var clientElements = from x in SystemServiceModelElement.Descendants("client")
+            var clientElements = from x in systemServiceModelElement.Descendants("client")
                                  select x;
 
             System.Xml.Linq.XElement clientPointsCollectionElement;
             if (clientElements.Count() == 0)
             {
                 clientPointsCollectionElement = new System.Xml.Linq.XElement("client");
-                SystemServiceModelElement.Add(clientPointsCollectionElement);
+                systemServiceModelElement.Add(clientPointsCollectionElement);
                 fileModified = true;
             }
             else
@@ -525,27 +525,27 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return false;
 
-            var result1 = from x in result.First().Descendants("bindings")
-                          select x;
+            var allBindingsElements = from x in result.First().Descendants("bindings")
+                                      select x;
 
-            if (result1.Count() == 0)
+            if (allBindingsElements.Count() == 0)
                 return false;
 
-            var result2 = from x in result1.First().Descendants("basicHttpBinding")
-                          select x;
+            var basicHttpBindingElements = from x in allBindingsElements.First().Descendants("basicHttpBinding")
+                                           select x;
 
-            if (result2.Count() == 0)
+            if (basicHttpBindingElements.Count() == 0)
                 return false;
 
-            System.Xml.Linq.XElement bindingsElement = result2.First();
+            System.Xml.Linq.XElement bindingsElement = basicHttpBindingElements.First();
 
             // find a BasicHttpBinding_IVehiclesDbUpdateWebService
-            var result3 = from x in bindingsElement.Descendants("binding")
-                          where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
-                          select x;
+            var bindingElements = from x in bindingsElement.Descendants("binding")
+                                  where x.Attribute("name") != null && x.Attribute("name").Value == "BasicHttpBinding_IVehiclesDbUpdateWebService"
+                                  select x;
 
             System.Xml.Linq.XElement basicHttpBindingElement;
-            if (result3.Count() == 0)
+            if (bindingElements.Count() == 0)
             {
                 basicHttpBindingElement = new System.Xml.Linq.XElement("binding");
                 bindingsElement.Add(basicHttpBindingElement);
@@ -553,12 +553,12 @@ namespace OltreExeConfigUpdate
                 fileModified = true;
             }
             else
-                basicHttpBindingElement = result3.First();
+                basicHttpBindingElement = bindingElements.First();
 
-            var result1b = from x in basicHttpBindingElement.Attributes("sendTimeout")
-                           select x;
+            var sendTimeoutAttributes = from x in basicHttpBindingElement.Attributes("sendTimeout")
+                                        select x;
 
-            if (result1b.Count() == 0)
+            if (sendTimeoutAttributes.Count() == 0)
             {
                 basicHttpBindingElement.Add(new System.Xml.Linq.XAttribute("sendTimeout", "00:00:01"));
                 fileModified = true;
@@ -587,9 +587,9 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return false;
 
-            System.Xml.Linq.XElement SystemServiceModelElement = result.First();
+            System.Xml.Linq.XElement systemServiceModelElement = result.First();
 
-            var allBindingsElements = from x in SystemServiceModelElement.Descendants("bindings")
+            var allBindingsElements = from x in systemServiceModelElement.Descendants("bindings")
                                       select x;
 
             if (allBindingsElements.Count() == 0)
@@ -642,14 +642,14 @@ namespace OltreExeConfigUpdate
                 fileModified = true;
             }
 
-            var clientElements = from x in SystemServiceModelElement.Descendants("client")
+            var clientElements = from x in systemServiceModelElement.Descendants("client")
                                  select x;
 
             System.Xml.Linq.XElement endPointsCollectionElement;
             if (clientElements.Count() == 0)
             {
                 endPointsCollectionElement = new System.Xml.Linq.XElement("client");
-                SystemServiceModelElement.Add(endPointsCollectionElement);
+                systemServiceModelElement.Add(endPointsCollectionElement);
                 fileModified = true;
             }
             else
@@ -822,10 +822,10 @@ namespace OltreExeConfigUpdate
             System.Xml.Linq.XElement fatelwV2BindingElement = checkElement(bindingsElement, "binding", "name", "fatelwV2Binding"); 
             checkFatelwV2BindingBindingElement(fatelwV2BindingElement);
 
-            System.Xml.Linq.XElement EndPointsCollectionElement;
-            EndPointsCollectionElement = getSystemServiceModelClientElement(configXDoc);
+            System.Xml.Linq.XElement endPointsCollectionElement;
+            endPointsCollectionElement = getSystemServiceModelClientElement(configXDoc);
 
-            System.Xml.Linq.XElement fatelwV2EndPointElement = checkElement(EndPointsCollectionElement, "endpoint", "name", "fatelwV2");
+            System.Xml.Linq.XElement fatelwV2EndPointElement = checkElement(endPointsCollectionElement, "endpoint", "name", "fatelwV2");
             checkFatelwV2EndPointElement(fatelwV2EndPointElement);
 
 
@@ -1040,16 +1040,16 @@ namespace OltreExeConfigUpdate
             checkAttribute(element, "name", name);
         }
 
-        void checkUsSSLicenseServiceBindingElement(System.Xml.Linq.XElement IUsSSLicenseService_BindingElement)
+        void checkUsSSLicenseServiceBindingElement(System.Xml.Linq.XElement usSSLicenseServiceBindingElement)
         {
         }
 
-        void checkUsSSLicenseServiceEndPointElement(System.Xml.Linq.XElement UsSSLicenseServiceEndPointElement)
+        void checkUsSSLicenseServiceEndPointElement(System.Xml.Linq.XElement usSSLicenseServiceEndPointElement)
         {
-            checkAttribute(UsSSLicenseServiceEndPointElement, "address", "http://licenses.vendorsite.example:8000/usssls");
-            checkAttribute(UsSSLicenseServiceEndPointElement, "binding", "basicHttpBinding");
-            checkAttribute(UsSSLicenseServiceEndPointElement, "bindingConfiguration", "BasicHttpBinding_IUsSSLicenseService");
-            checkAttribute(UsSSLicenseServiceEndPointElement, "contract", "IUsSSLicenseService");
+            checkAttribute(usSSLicenseServiceEndPointElement, "address", "http://licenses.vendorsite.example:8000/usssls");
+            checkAttribute(usSSLicenseServiceEndPointElement, "binding", "basicHttpBinding");
+            checkAttribute(usSSLicenseServiceEndPointElement, "bindingConfiguration", "BasicHttpBinding_IUsSSLicenseService");
+            checkAttribute(usSSLicenseServiceEndPointElement, "contract", "IUsSSLicenseService");
         }
 
 
@@ -1315,7 +1315,7 @@ namespace OltreExeConfigUpdate
             // later steps run against a file whose recorded revision lags behind. Example:
             // GetVersion returns 3 and checkVersion3 fails, so ConfigVersion stays 3 while steps 4
             // to 11 still run, and the next run starts again from step 3.
-            for(int i=GetVersion();i<OltreExeConfigUpdate.CurrentVersion;i++)
+            for(int i=GetVersion();i<CurrentVersion;i++)
             {
                 if (i == 0)
                     UpdateVersion0();
@@ -1357,19 +1357,19 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return null;
 
-            var result1 = from x in result.First().Descendants("bindings")
-                         select x;
+            var allBindingsElements = from x in result.First().Descendants("bindings")
+                                      select x;
 
-            if (result1.Count() == 0)
+            if (allBindingsElements.Count() == 0)
                 return null;
 
-            var result2 = from x in result1.First().Descendants("basicHttpBinding")
-                          select x;
+            var basicHttpBindingElements = from x in allBindingsElements.First().Descendants("basicHttpBinding")
+                                           select x;
 
-            if (result2.Count() == 0)
+            if (basicHttpBindingElements.Count() == 0)
                 return null;
 
-            return result2.First();
+            return basicHttpBindingElements.First();
 
         }
 
@@ -1386,26 +1386,26 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return null;
 
-            var result1 = from x in result.First().Descendants("bindings")
-                          select x;
+            var allBindingsElements = from x in result.First().Descendants("bindings")
+                                      select x;
 
-            if (result1.Count() == 0)
+            if (allBindingsElements.Count() == 0)
                 return null;
 
-            System.Xml.Linq.XElement bindingsElement = result1.First();
+            System.Xml.Linq.XElement bindingsElement = allBindingsElements.First();
 
             // find a customBinding
-            var result4 = from x in bindingsElement.Descendants("customBinding")
-                          select x;
+            var customBindingElements = from x in bindingsElement.Descendants("customBinding")
+                                        select x;
 
             System.Xml.Linq.XElement customBindingElement;
-            if (result4.Count() == 0)
+            if (customBindingElements.Count() == 0)
             {
                 customBindingElement = new System.Xml.Linq.XElement("customBinding");
                 bindingsElement.Add(customBindingElement);
             }
             else
-                customBindingElement = result4.First();
+                customBindingElement = customBindingElements.First();
 
             return customBindingElement;
 
@@ -1422,13 +1422,13 @@ namespace OltreExeConfigUpdate
             if (result.Count() == 0)
                 return null;
 
-            var result1 = from x in result.First().Descendants("client")
-                          select x;
+            var clientElements = from x in result.First().Descendants("client")
+                                 select x;
 
-            if (result1.Count() == 0)
+            if (clientElements.Count() == 0)
                 return null;
 
-            return result1.First();
+            return clientElements.First();
         }
 
        /// <summary>
@@ -1448,9 +1448,9 @@ namespace OltreExeConfigUpdate
         /// <summary>
         /// Forces the maximum message size to this fixed value on every run.
         /// </summary>
-        void CheckInfocarRepairFrameworkSoapBindingElement(System.Xml.Linq.XElement XElementInfocarRepairFrameworkSoapBindingElement)
+        void CheckInfocarRepairFrameworkSoapBindingElement(System.Xml.Linq.XElement infocarRepairFrameworkSoapBindingElement)
         {
-            checkAttribute(XElementInfocarRepairFrameworkSoapBindingElement, "maxReceivedMessageSize", "10000000");
+            checkAttribute(infocarRepairFrameworkSoapBindingElement, "maxReceivedMessageSize", "10000000");
         }
     }
 }
