@@ -285,7 +285,7 @@ namespace CarGestExeConfigUpdate
         private void SetVersionByConfigManager(int version)
         {
             System.Configuration.Configuration config;
-            KeyValueConfigurationElement kvc = null;
+            KeyValueConfigurationElement versionSetting = null;
             try
             {
                 config = ConfigurationManager.OpenExeConfiguration(exeFilename);
@@ -293,16 +293,16 @@ namespace CarGestExeConfigUpdate
                 {
                     if (item.Key == "ConfigVersion")
                     {
-                        kvc = item;
+                        versionSetting = item;
                         break;
                     }
                 }
-                if (kvc == null)
+                if (versionSetting == null)
                 {
-                    kvc = new KeyValueConfigurationElement("ConfigVersion", "");
-                    config.AppSettings.Settings.Add(kvc);
+                    versionSetting = new KeyValueConfigurationElement("ConfigVersion", "");
+                    config.AppSettings.Settings.Add(versionSetting);
                 }
-                kvc.Value = version.ToString();
+                versionSetting.Value = version.ToString();
                 config.Save(ConfigurationSaveMode.Minimal);
             }
             catch (Exception e)

@@ -20,8 +20,8 @@ namespace CarGestExeConfigUpdate
 
             try
             {
-                CarGestExeConfigUpdate c = new CarGestExeConfigUpdate(fileName);
-                c.UpdateConfig();
+                CarGestExeConfigUpdate updater = new CarGestExeConfigUpdate(fileName);
+                updater.UpdateConfig();
             }
             catch (Exception e)
             {
