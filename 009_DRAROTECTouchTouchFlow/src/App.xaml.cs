@@ -44,7 +44,7 @@ public partial class App : System.Windows.Application
 	}
 
 	/// <summary>
-	/// The process exit codes MainWnd shuts down with: a normal exit, or the licence check failed.
+	/// The process exit codes: a normal exit, or a failed start (a startup step or the licence check).
 	/// </summary>
 	public enum EAppExitCode
 	{
@@ -392,7 +392,7 @@ public partial class App : System.Windows.Application
 	protected override void OnStartup(StartupEventArgs e)
 	{
 		AppDomain.CurrentDomain.UnhandledException += OnCurrentDomainUnhandledException;
-		bool flag = false;
+		bool bRes = false;
 		StringBuilder stringBuilder = new StringBuilder();
 		// This builder is shared by every later startup step, and LoadINI returns false whenever
 		// the builder already holds text. Any message left here by the updater therefore stops
@@ -428,7 +428,7 @@ public partial class App : System.Windows.Application
 			{
 				MessageBox.Show(m_wndFAKE, stringBuilder.ToString(), AssemblyProduct, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 			}
-			Application.Current.Shutdown(0);
+			Application.Current.Shutdown((int)EAppExitCode.EXIT_CODE_NORMAL);
 			return;
 		}
 		// One instance per Windows account. A second copy started by the same owner brings the
@@ -439,13 +439,12 @@ public partial class App : System.Windows.Application
 		Process[] processesByName = Process.GetProcessesByName(currentProcess.ProcessName);
 		if (processesByName.Length > 1)
 		{
-			Process[] array = processesByName;
-			foreach (Process process in array)
+			foreach (Process process in processesByName)
 			{
-				string processOwner2 = GetProcessOwner(process.Id);
+				string otherProcessOwner = GetProcessOwner(process.Id);
 				// GetProcessOwner returns "NO OWNER" on any failure, so two processes whose owners
 				// cannot be read compare equal and count as the same user.
-				if (process.Id != currentProcess.Id && processOwner == processOwner2)
+				if (process.Id != currentProcess.Id && processOwner == otherProcessOwner)
 				{
 					if (process.MainWindowHandle != IntPtr.Zero)
 					{
@@ -458,7 +457,7 @@ public partial class App : System.Windows.Application
 					}
 					// The process exits even when the other copy has no main window handle yet; in
 					// that case nothing is brought forward.
-					Application.Current.Shutdown(0);
+					Application.Current.Shutdown((int)EAppExitCode.EXIT_CODE_NORMAL);
 					return;
 				}
 			}
@@ -472,25 +471,24 @@ public partial class App : System.Windows.Application
 			// The relaunched copy receives this marker among its arguments. Finding it prevents
 			// another relaunch, which would otherwise repeat without end. ReadStartupArguments
 			// skips the marker as an unknown name.
-			string text = AppResources.APPSTR_AVOID_LOOP_ARG;
-			bool flag2 = true;
+			string sAvoidLoopArg = AppResources.APPSTR_AVOID_LOOP_ARG;
+			bool bRelaunchAsAdmin = true;
 			if (e.Args.Length != 0)
 			{
-				string[] args = e.Args;
-				foreach (string text2 in args)
+				foreach (string arg in e.Args)
 				{
-					if (text2 == text)
+					if (arg == sAvoidLoopArg)
 					{
-						flag2 = false;
+						bRelaunchAsAdmin = false;
 						break;
 					}
 				}
 			}
-			if (flag2)
+			if (bRelaunchAsAdmin)
 			{
 				// The current copy always shuts down after the relaunch call.
-				SystemProcessUtility.RunAsAdmin(e.Args, text, stringBuilder);
-				Application.Current.Shutdown(0);
+				SystemProcessUtility.RunAsAdmin(e.Args, sAvoidLoopArg, stringBuilder);
+				Application.Current.Shutdown((int)EAppExitCode.EXIT_CODE_NORMAL);
 				return;
 			}
 		}
@@ -499,51 +497,51 @@ public partial class App : System.Windows.Application
 		// m_TERMINALE and the connection strings on HandleDb.
 		m_TERMINALE = new DRAROTEC.Touch.Data.Terminale(false);
 		m_HANDLE_DATA = new DRAROTEC.Touch.Data.HandleData(AssemblyProduct, AssemblyVersion.ToString());
-		flag = LoadINI(stringBuilder);
+		bRes = LoadINI(stringBuilder);
 		// The operating mode comes from the INI, so it can only be passed on after the full read.
 		HandleData.IsModalitaOperativaTFEsterna = IsModalitaOperativaEsterna;
-		if (flag && m_bUsaDbTouchFlow)
+		if (bRes && m_bUsaDbTouchFlow)
 		{
 			bool exist = false;
-			flag = HandleDb.ExistTouchDb(ref exist, stringBuilder);
+			bRes = HandleDb.ExistTouchDb(ref exist, stringBuilder);
 			// A missing touch database is created, initialised and given a new terminal record in
 			// one chain. It is marked Creato only if all three steps succeed.
-			if (flag && !exist)
+			if (bRes && !exist)
 			{
-				flag = HandleDb.CreaTouchDb(stringBuilder) && HandleDb.InitTouchDb(stringBuilder) && CreaNuovoTerminale(stringBuilder);
-				if (flag)
+				bRes = HandleDb.CreaTouchDb(stringBuilder) && HandleDb.InitTouchDb(stringBuilder) && CreaNuovoTerminale(stringBuilder);
+				if (bRes)
 				{
 					HandleDb.StatoTouchDb = DRAROTEC.Touch.Data.StatiDb.Creato;
 				}
 			}
-			if (flag & exist)
+			if (bRes & exist)
 			{
 				HandleDb.CheckAndConvertTouchDb(bSilent: true, m_wndFAKE, stringBuilder);
 			}
 			// In Esterna mode a touch database failure does not stop startup: its messages are
 			// discarded and startup goes on.
-			if (IsModalitaOperativaEsterna && !flag)
+			if (IsModalitaOperativaEsterna && !bRes)
 			{
 				stringBuilder.Length = 0;
-				flag = true;
+				bRes = true;
 			}
 		}
-		if (flag)
+		if (bRes)
 		{
 			if (m_bUsaDbTouchFlow)
 			{
 				HandleData.LoadTerminali(Terminale.IdTerminale, stringBuilder);
-				flag = GestioneImpostazioniTerminale(stringBuilder);
+				bRes = GestioneImpostazioniTerminale(stringBuilder);
 				// An inactivity limit of 5 seconds or less turns the operation timer off whatever
 				// the INI says: 5 disables it, 6 keeps it.
 				if (m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi <= 5)
 				{
 					m_TERMINALE.TimerOperazioniAbilitato = false;
 				}
-				if (IsModalitaOperativaEsterna && !flag)
+				if (IsModalitaOperativaEsterna && !bRes)
 				{
 					stringBuilder.Length = 0;
-					flag = true;
+					bRes = true;
 				}
 				// The stored order must be set on the terminal before CommesseInLav or
 				// LoadCommesseDaLav first create their lists, because both take the order from the
@@ -556,7 +554,7 @@ public partial class App : System.Windows.Application
 			}
 			if (m_TERMINALE.SkinName != AppResources.APPSTR_SKIN_DEFENTRYVALUE)
 			{
-				flag = LoadSkin(stringBuilder);
+				bRes = LoadSkin(stringBuilder);
 			}
 			// This must follow the skin load so that the colors come from the active skin
 			// dictionary.
@@ -566,25 +564,25 @@ public partial class App : System.Windows.Application
 		{
 			// On failure the collected messages are wrapped between a stop header and a stop
 			// footer. On success they are still shown, as warnings.
-			if (!flag)
+			if (!bRes)
 			{
-				string str = stringBuilder.ToString();
+				string sMessages = stringBuilder.ToString();
 				stringBuilder.Length = 0;
 				stringBuilder.Append(AppResources.USRMSGTXT_STOP).AppendLine();
-				stringBuilder.Append(str).AppendLine();
+				stringBuilder.Append(sMessages).AppendLine();
 				stringBuilder.Append(AppResources.USRMSGTXT_STOP_APP);
 			}
 			MessageBox.Show(m_wndFAKE, stringBuilder.ToString(), AssemblyProduct, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 		}
 		// MainWnd opens only when every step succeeded; otherwise the process ends with exit code
 		// 1.
-		if (flag)
+		if (bRes)
 		{
 			StartupUri = new Uri("Windows\\MainWnd.xaml", UriKind.Relative);
 		}
 		else
 		{
-			Application.Current.Shutdown(1);
+			Application.Current.Shutdown((int)EAppExitCode.EXIT_CODE_INITCOMPILE_ERROR);
 		}
 	}
 
@@ -640,26 +638,25 @@ public partial class App : System.Windows.Application
 	{
 		if (e.Args.Length != 0)
 		{
-			string[] args = e.Args;
-			foreach (string text in args)
+			foreach (string arg in e.Args)
 			{
-				string value = string.Empty;
+				string argName = string.Empty;
 				// An '=' at position 0 does not split the argument; the whole argument is taken as
 				// the name.
-				int num = text.IndexOf('=');
-				if (num > 0)
+				int equalsIndex = arg.IndexOf('=');
+				if (equalsIndex > 0)
 				{
-					value = text.Substring(0, num).ToFirstCapitolLetter();
+					argName = arg.Substring(0, equalsIndex).ToFirstCapitolLetter();
 				}
 				else
 				{
-					value = text.ToFirstCapitolLetter();
+					argName = arg.ToFirstCapitolLetter();
 				}
 				ValidCmdLnArgs validCmdLnArgs = ValidCmdLnArgs.NonValido;
-				object obj = DRAROTEC.Common.Sys.Convert.StringToEnum(typeof(ValidCmdLnArgs), value);
-				if (obj != null)
+				object parsedArg = DRAROTEC.Common.Sys.Convert.StringToEnum(typeof(ValidCmdLnArgs), argName);
+				if (parsedArg != null)
 				{
-					validCmdLnArgs = (ValidCmdLnArgs)obj;
+					validCmdLnArgs = (ValidCmdLnArgs)parsedArg;
 				}
 				// Only Log and LogSuperPro change the mode. Unknown names become NonValido and are
 				// skipped, like NonImpostato.
