@@ -682,45 +682,45 @@ public partial class App : System.Windows.Application
 	private bool LoadSkin(StringBuilder sbResMsg)
 	{
 		bool result = false;
-		StringBuilder stringBuilder = new StringBuilder();
-		StringBuilder stringBuilder2 = new StringBuilder();
+		StringBuilder sbErrMsg = new StringBuilder();
+		StringBuilder sbSkinPath = new StringBuilder();
 		try
 		{
 			// For example, skin name "Dark" loads "Skins\SkinDark.xaml".
-			stringBuilder2.Append("Skins\\Skin").Append(m_TERMINALE.SkinName).Append(".xaml");
-			Uri source = new Uri(stringBuilder2.ToString(), UriKind.Relative);
+			sbSkinPath.Append("Skins\\Skin").Append(m_TERMINALE.SkinName).Append(".xaml");
+			Uri source = new Uri(sbSkinPath.ToString(), UriKind.Relative);
 			base.Resources.MergedDictionaries.RemoveAt(0);
 			base.Resources.MergedDictionaries.Add(Application.LoadComponent(source) as ResourceDictionary);
 			result = true;
 		}
 		catch (ArgumentNullException ex)
 		{
-			stringBuilder.Append(ex.Message);
+			sbErrMsg.Append(ex.Message);
 		}
-		catch (ArgumentOutOfRangeException ex2)
+		catch (ArgumentOutOfRangeException ex)
 		{
-			stringBuilder.Append(ex2.Message);
+			sbErrMsg.Append(ex.Message);
 		}
-		catch (ArgumentException ex3)
+		catch (ArgumentException ex)
 		{
-			stringBuilder.Append(ex3.Message);
+			sbErrMsg.Append(ex.Message);
 		}
-		catch (UriFormatException ex4)
+		catch (UriFormatException ex)
 		{
-			stringBuilder.Append(ex4.Message);
+			sbErrMsg.Append(ex.Message);
 		}
-		catch (IOException ex5)
+		catch (IOException ex)
 		{
-			stringBuilder.Append(ex5.Message);
+			sbErrMsg.Append(ex.Message);
 		}
 		if (!result)
 		{
-			stringBuilder.Insert(0, AppResources.USRMSGTXT_LOAD_SKIN_FAILED + Environment.NewLine).Replace(AppResources.APPSTR_PLACEHOLDER_PARAM1, m_TERMINALE.SkinName);
-			MessageBox.Show(m_wndFAKE, stringBuilder.ToString(), AssemblyProduct, MessageBoxButton.OK, MessageBoxImage.Exclamation);
-			stringBuilder2.Length = 0;
-			stringBuilder2.Append("Skins\\Skin").Append(AppResources.APPSTR_SKIN_DEFENTRYVALUE).Append(".xaml");
-			Uri source2 = new Uri(stringBuilder2.ToString(), UriKind.Relative);
-			base.Resources.MergedDictionaries.Add(Application.LoadComponent(source2) as ResourceDictionary);
+			sbErrMsg.Insert(0, AppResources.USRMSGTXT_LOAD_SKIN_FAILED + Environment.NewLine).Replace(AppResources.APPSTR_PLACEHOLDER_PARAM1, m_TERMINALE.SkinName);
+			MessageBox.Show(m_wndFAKE, sbErrMsg.ToString(), AssemblyProduct, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+			sbSkinPath.Length = 0;
+			sbSkinPath.Append("Skins\\Skin").Append(AppResources.APPSTR_SKIN_DEFENTRYVALUE).Append(".xaml");
+			Uri defaultSource = new Uri(sbSkinPath.ToString(), UriKind.Relative);
+			base.Resources.MergedDictionaries.Add(Application.LoadComponent(defaultSource) as ResourceDictionary);
 			result = true;
 		}
 		return result;
@@ -733,28 +733,28 @@ public partial class App : System.Windows.Application
 	private void LoadColorsForHTML()
 	{
 		InfoLabelColorName = AppResources.APPSTR_DEFAULT_TEXT_COLOR;
-		Color? color = base.TryFindResource("INFO_LABEL_COLOR") as Color?;
-		if (color.HasValue)
+		Color? infoLabelColor = base.TryFindResource("INFO_LABEL_COLOR") as Color?;
+		if (infoLabelColor.HasValue)
 		{
-			InfoLabelColorName = color.Value.ToString();
+			InfoLabelColorName = infoLabelColor.Value.ToString();
 		}
 		InfoTextColorName = AppResources.APPSTR_DEFAULT_TEXT_COLOR;
-		Color? color2 = base.TryFindResource("INFO_TEXT_COLOR") as Color?;
-		if (color2.HasValue)
+		Color? infoTextColor = base.TryFindResource("INFO_TEXT_COLOR") as Color?;
+		if (infoTextColor.HasValue)
 		{
-			InfoTextColorName = color2.Value.ToString();
+			InfoTextColorName = infoTextColor.Value.ToString();
 		}
 		ErrorTextColorName = AppResources.APPSTR_DEFAULT_TEXT_COLOR;
-		Color? color3 = base.TryFindResource("ERROR_TEXT_COLOR") as Color?;
-		if (color3.HasValue)
+		Color? errorTextColor = base.TryFindResource("ERROR_TEXT_COLOR") as Color?;
+		if (errorTextColor.HasValue)
 		{
-			ErrorTextColorName = color3.Value.ToString();
+			ErrorTextColorName = errorTextColor.Value.ToString();
 		}
 		MsgBoxTextColorName = AppResources.APPSTR_DEFAULT_TEXT_COLOR;
-		Color? color4 = base.TryFindResource("MSGBOX_TEXT_COLOR") as Color?;
-		if (color4.HasValue)
+		Color? msgBoxTextColor = base.TryFindResource("MSGBOX_TEXT_COLOR") as Color?;
+		if (msgBoxTextColor.HasValue)
 		{
-			MsgBoxTextColorName = color4.Value.ToString();
+			MsgBoxTextColorName = msgBoxTextColor.Value.ToString();
 		}
 	}
 
