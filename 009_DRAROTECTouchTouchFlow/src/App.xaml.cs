@@ -872,9 +872,9 @@ public partial class App : System.Windows.Application
 		{
 			return false;
 		}
-		string eNTRYMISC = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
-		string rISERVATO = AppResources.APPSTR_RISERVATO_SECTNAME;
-		string iDTERM = AppResources.APPSTR_IDTERM_ENTRYNAME;
+		string sImpostazioniSect = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
+		string sRiservatoSect = AppResources.APPSTR_RISERVATO_SECTNAME;
+		string sIdTermEntry = AppResources.APPSTR_IDTERM_ENTRYNAME;
 		try
 		{
 			if (m_ThisAppIniFile == null)
@@ -883,10 +883,10 @@ public partial class App : System.Windows.Application
 			}
 			if (bOnlyVirtualKbdSetting)
 			{
-				if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
+				if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
 				{
-					string text = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_VKONWIN8_ENTRYNAME].ToUpper();
-					IsVirtualKeyboardOnWindows8Enabled = text.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+					string sVkOnWin8 = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME].ToUpper();
+					IsVirtualKeyboardOnWindows8Enabled = sVkOnWin8.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 				}
 				else
 				{
@@ -894,77 +894,77 @@ public partial class App : System.Windows.Application
 				}
 				return true;
 			}
-			m_TERMINALE.SentinelProtectionServerHostName = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_SPSERVER_ENTRYNAME];
-			m_TERMINALE.SkinName = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_SKIN_ENTRYNAME, false];
-			string text2 = m_ThisAppIniFile[eNTRYMISC, iDTERM, false];
+			m_TERMINALE.SentinelProtectionServerHostName = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SPSERVER_ENTRYNAME];
+			m_TERMINALE.SkinName = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME, false];
+			string sIdTerm = m_ThisAppIniFile[sImpostazioniSect, sIdTermEntry, false];
 			// The id is parsed as a byte, so it must be 0 to 255; a larger value raises the
 			// OverflowException handled below.
-			m_TERMINALE.IdTerminale = DRAROTEC.Common.Sys.Convert.ToByte(text2, false);
-			m_TERMINALE.DescrizioneTerminale = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_DESCRTERM_ENTRYNAME];
-			string text3 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_ENTUSC_ENTRYNAME].ToUpper();
-			m_TERMINALE.ConBottoniEntUsc = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
-			text3 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_TIMEROP_ENTRYNAME].ToUpper();
-			m_TERMINALE.TimerOperazioniAbilitato = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+			m_TERMINALE.IdTerminale = DRAROTEC.Common.Sys.Convert.ToByte(sIdTerm, false);
+			m_TERMINALE.DescrizioneTerminale = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_DESCRTERM_ENTRYNAME];
+			string sFlagValue = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_ENTUSC_ENTRYNAME].ToUpper();
+			m_TERMINALE.ConBottoniEntUsc = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+			sFlagValue = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TIMEROP_ENTRYNAME].ToUpper();
+			m_TERMINALE.TimerOperazioniAbilitato = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			// The value is parsed as a short, range -32768 to 32767 seconds; an empty value raises
 			// FormatException.
-			m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi = System.Convert.ToInt16(m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME]);
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME))
+			m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi = System.Convert.ToInt16(m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME]);
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME))
 			{
-				string strVal = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME];
-				if (strVal.Length > 0)
+				string sScalingFactor = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME];
+				if (sScalingFactor.Length > 0)
 				{
 					// The value is parsed with the current culture, and SaveINI writes it with
 					// ToString(), so "1,5" and "1.5" read differently on machines with different
 					// regional settings.
-					m_TERMINALE.ScalingFactor = System.Convert.ToDouble(strVal);
+					m_TERMINALE.ScalingFactor = System.Convert.ToDouble(sScalingFactor);
 				}
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME))
 			{
-				m_TERMINALE.FotoGalleryStyleName = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME];
+				m_TERMINALE.FotoGalleryStyleName = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME];
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME))
 			{
-				text3 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME].ToUpper();
-				m_TERMINALE.TemaFotoGallerySoloConFoto = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+				sFlagValue = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME].ToUpper();
+				m_TERMINALE.TemaFotoGallerySoloConFoto = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			}
 			else
 			{
 				m_TERMINALE.TemaFotoGallerySoloConFoto = false;
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME))
 			{
-				text3 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME].ToUpper();
-				m_TERMINALE.FotoGalleryShowReflections = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+				sFlagValue = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME].ToUpper();
+				m_TERMINALE.FotoGalleryShowReflections = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			}
 			else
 			{
 				// Unlike the other flags, reflections default to on when the entry is missing.
 				m_TERMINALE.FotoGalleryShowReflections = true;
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(rISERVATO, AppResources.APPSTR_REPARTOGEST_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME))
 			{
-				string strVal2 = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_REPARTOGEST_ENTRYNAME];
-				if (strVal2.Length > 0)
+				string sRepartoGest = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME];
+				if (sRepartoGest.Length > 0)
 				{
-					m_TERMINALE.CodiceRepartoGestito = System.Convert.ToInt32(strVal2);
+					m_TERMINALE.CodiceRepartoGestito = System.Convert.ToInt32(sRepartoGest);
 				}
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(rISERVATO, AppResources.APPSTR_TUSHY_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_TUSHY_ENTRYNAME))
 			{
-				text3 = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_TUSHY_ENTRYNAME].ToUpper();
-				m_TERMINALE.TushyMode = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+				sFlagValue = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_TUSHY_ENTRYNAME].ToUpper();
+				m_TERMINALE.TushyMode = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			}
 			else
 			{
 				m_TERMINALE.TushyMode = false;
 			}
-			HandleDb.SqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_CONNSTR_ENTRYNAME, false];
+			HandleDb.SqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_CONNSTR_ENTRYNAME, false];
 			// A non-empty connection string is what turns on the use of the touch database.
 			m_bUsaDbTouchFlow = HandleDb.SqlConnectionStringFromIni.ConnectionString.Length > 0;
 			// When the INI has no terminal id, the new terminal takes its catalog and language
 			// from the INI connection string.
-			if (m_bUsaDbTouchFlow && text2.Length == 0)
+			if (m_bUsaDbTouchFlow && sIdTerm.Length == 0)
 			{
 				m_TERMINALE.OltreDbConnStr.InitialCatalog = HandleDb.SqlConnectionStringFromIni.InitialCatalog;
 				m_TERMINALE.OltreDbConnStr.CurrentLanguage = HandleDb.SqlConnectionStringFromIni.CurrentLanguage;
@@ -973,14 +973,14 @@ public partial class App : System.Windows.Application
 			// with a message naming the entry.
 			if (m_TERMINALE.TushyMode)
 			{
-				HandleDb.TouchDBSqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_TOUCHCONNSTR_ENTRYNAME, false];
+				HandleDb.TouchDBSqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_TOUCHCONNSTR_ENTRYNAME, false];
 				if (HandleDb.TouchDBSqlConnectionStringFromIni.ConnectionString.Length == 0)
 				{
 					sbResMsg.AppendFormat(AppResources.APPSTR_NO_ENTRYNAME_INI_MSG_FORMAT, AppResources.APPSTR_TOUCHCONNSTR_ENTRYNAME, touchFlowINIFileName);
 					m_bLoadINI_OK = false;
 					return false;
 				}
-				HandleDb.UsSystemDBSqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_USSYSTEMCONNSTR_ENTRYNAME, false];
+				HandleDb.UsSystemDBSqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_USSYSTEMCONNSTR_ENTRYNAME, false];
 				if (HandleDb.UsSystemDBSqlConnectionStringFromIni.ConnectionString.Length == 0)
 				{
 					sbResMsg.AppendFormat(AppResources.APPSTR_NO_ENTRYNAME_INI_MSG_FORMAT, AppResources.APPSTR_USSYSTEMCONNSTR_ENTRYNAME, touchFlowINIFileName);
@@ -1009,34 +1009,34 @@ public partial class App : System.Windows.Application
 			// Without a connection string only Esterna mode can work, so any other mode is
 			// replaced by it and a notice is left in the builder. The read still succeeds, and
 			// OnStartup shows the notice as a warning.
-			if (!m_bUsaDbTouchFlow && m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_MODALITA_ENTRYNAME, false] != AppResources.APPSTR_MODALOP_ESTERNA)
+			if (!m_bUsaDbTouchFlow && m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME, false] != AppResources.APPSTR_MODALOP_ESTERNA)
 			{
 				sbResMsg.Append(AppResources.USRMSGTXT_SWITCHTO_ESTERNA);
 				m_TERMINALE.ModalitaOperativa = AppResources.APPSTR_MODALOP_ESTERNA;
 			}
 			else
 			{
-				m_TERMINALE.ModalitaOperativa = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_MODALITA_ENTRYNAME, false].ToUpper();
+				m_TERMINALE.ModalitaOperativa = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME, false].ToUpper();
 			}
 			if (!HandleDb.CreateAdoNetObjects(IsModalitaOperativaEsterna, sbResMsg))
 			{
 				return false;
 			}
-			ImportFromFileName = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_FILEIMPORT_ENTRYNAME];
-			ExportToFileName = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_FILEEXPORT_ENTRYNAME];
+			ImportFromFileName = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_FILEIMPORT_ENTRYNAME];
+			ExportToFileName = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_FILEEXPORT_ENTRYNAME];
 			// An empty or missing entry keeps the built-in default row limit.
-			if (m_ThisAppIniFile.DoesEntryNameExist(rISERVATO, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME))
 			{
-				string strVal3 = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME];
-				if (strVal3.Length > 0)
+				string sMaxRowResultSet = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME];
+				if (sMaxRowResultSet.Length > 0)
 				{
-					MaxRowLoadedResultSet = System.Convert.ToInt32(strVal3);
+					MaxRowLoadedResultSet = System.Convert.ToInt32(sMaxRowResultSet);
 				}
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
 			{
-				string text4 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_VKONWIN8_ENTRYNAME].ToUpper();
-				IsVirtualKeyboardOnWindows8Enabled = text4.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+				string sVkOnWin8 = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME].ToUpper();
+				IsVirtualKeyboardOnWindows8Enabled = sVkOnWin8.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			}
 			else
 			{
@@ -1049,21 +1049,21 @@ public partial class App : System.Windows.Application
 		{
 			sbResMsg.Append(ex.Message);
 		}
-		catch (ArgumentException ex2)
+		catch (ArgumentException ex)
 		{
-			sbResMsg.Append(ex2.Message).AppendLine().Append("File: ")
+			sbResMsg.Append(ex.Message).AppendLine().Append("File: ")
 				.Append(touchFlowINIFileName)
 				.AppendLine()
 				.Append("Vedere chiave: ")
 				.Append(AppResources.APPSTR_CONNSTR_ENTRYNAME);
 		}
-		catch (FileLoadException ex3)
+		catch (FileLoadException ex)
 		{
-			sbResMsg.Append(ex3.Message);
+			sbResMsg.Append(ex.Message);
 		}
-		catch (FormatException ex4)
+		catch (FormatException ex)
 		{
-			sbResMsg.Append(ex4.Message).AppendLine().Append("File: ")
+			sbResMsg.Append(ex.Message).AppendLine().Append("File: ")
 				.Append(touchFlowINIFileName)
 				.AppendLine()
 				.Append("Vedere chiavi:")
@@ -1080,9 +1080,9 @@ public partial class App : System.Windows.Application
 				.Append("- ")
 				.Append(AppResources.APPSTR_REPARTOGEST_ENTRYNAME);
 		}
-		catch (OverflowException ex5)
+		catch (OverflowException ex)
 		{
-			sbResMsg.Append(ex5.Message).AppendLine().Append("File: ")
+			sbResMsg.Append(ex.Message).AppendLine().Append("File: ")
 				.Append(touchFlowINIFileName)
 				.AppendLine()
 				.Append("Chiave: ")
@@ -1093,15 +1093,15 @@ public partial class App : System.Windows.Application
 
 	private bool INIModified()
 	{
-		string value = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
-		string value2 = AppResources.APPSTR_RISERVATO_SECTNAME;
-		string value3 = AppResources.APPSTR_IDTERM_ENTRYNAME;
-		string value4 = AppResources.APPSTR_ENTRYVALUE_4TRUE;
-		string value5 = AppResources.APPSTR_ENTRYVALUE_4FALSE;
+		string sImpostazioniSect = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
+		string sRiservatoSect = AppResources.APPSTR_RISERVATO_SECTNAME;
+		string sIdTermEntry = AppResources.APPSTR_IDTERM_ENTRYNAME;
+		string sTrueValue = AppResources.APPSTR_ENTRYVALUE_4TRUE;
+		string sFalseValue = AppResources.APPSTR_ENTRYVALUE_4FALSE;
 		// Only these ten entries are compared. Differences in other entries, such as scaling
 		// factor or reflections, do not by themselves cause a rewrite. Flags are compared as the
 		// stored true/false text.
-		if (m_ThisAppIniFile[value2, AppResources.APPSTR_SPSERVER_ENTRYNAME] != m_TERMINALE.SentinelProtectionServerHostName || m_ThisAppIniFile[value2, AppResources.APPSTR_MODALITA_ENTRYNAME, false] != m_TERMINALE.ModalitaOperativa || m_ThisAppIniFile[value2, AppResources.APPSTR_SKIN_ENTRYNAME, false] != m_TERMINALE.SkinName || m_ThisAppIniFile[value2, AppResources.APPSTR_CONNSTR_ENTRYNAME] != m_TERMINALE.OltreDbConnStr.ConnectionString || m_ThisAppIniFile[value, value3, false] != m_TERMINALE.IdTerminale.ToString() || m_ThisAppIniFile[value, AppResources.APPSTR_DESCRTERM_ENTRYNAME, false] != m_TERMINALE.DescrizioneTerminale || m_ThisAppIniFile[value, AppResources.APPSTR_ENTUSC_ENTRYNAME, false] != (m_TERMINALE.ConBottoniEntUsc ? value4 : value5) || m_ThisAppIniFile[value, AppResources.APPSTR_TIMEROP_ENTRYNAME, false] != (m_TERMINALE.TimerOperazioniAbilitato ? value4 : value5) || m_ThisAppIniFile[value, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME, false] != m_TERMINALE.FotoGalleryStyleName || m_ThisAppIniFile[value, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME, false] != System.Convert.ToString(m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi))
+		if (m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SPSERVER_ENTRYNAME] != m_TERMINALE.SentinelProtectionServerHostName || m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME, false] != m_TERMINALE.ModalitaOperativa || m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME, false] != m_TERMINALE.SkinName || m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_CONNSTR_ENTRYNAME] != m_TERMINALE.OltreDbConnStr.ConnectionString || m_ThisAppIniFile[sImpostazioniSect, sIdTermEntry, false] != m_TERMINALE.IdTerminale.ToString() || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_DESCRTERM_ENTRYNAME, false] != m_TERMINALE.DescrizioneTerminale || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_ENTUSC_ENTRYNAME, false] != (m_TERMINALE.ConBottoniEntUsc ? sTrueValue : sFalseValue) || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TIMEROP_ENTRYNAME, false] != (m_TERMINALE.TimerOperazioniAbilitato ? sTrueValue : sFalseValue) || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME, false] != m_TERMINALE.FotoGalleryStyleName || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME, false] != System.Convert.ToString(m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi))
 		{
 			return true;
 		}
@@ -1128,11 +1128,11 @@ public partial class App : System.Windows.Application
 				return false;
 			}
 		}
-		string value = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
-		string value2 = AppResources.APPSTR_RISERVATO_SECTNAME;
-		string value3 = AppResources.APPSTR_IDTERM_ENTRYNAME;
-		string value4 = AppResources.APPSTR_ENTRYVALUE_4TRUE;
-		string value5 = AppResources.APPSTR_ENTRYVALUE_4FALSE;
+		string sImpostazioniSect = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
+		string sRiservatoSect = AppResources.APPSTR_RISERVATO_SECTNAME;
+		string sIdTermEntry = AppResources.APPSTR_IDTERM_ENTRYNAME;
+		string sTrueValue = AppResources.APPSTR_ENTRYVALUE_4TRUE;
+		string sFalseValue = AppResources.APPSTR_ENTRYVALUE_4FALSE;
 		string touchFlowINIFileName = DRAROTEC.Touch.Data.Utility.FileNamesUtility.GetTouchFlowINIFileName(AppGuid, sbResMsg);
 		if (sbResMsg.Length > 0)
 		{
@@ -1140,84 +1140,84 @@ public partial class App : System.Windows.Application
 		}
 		try
 		{
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_IDTERM_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_IDTERM_ENTRYNAME))
 			{
 				m_ThisAppIniFile.AddNewEntry(AppResources.APPSTR_IMPOSTAZIONI_SECTNAME, AppResources.APPSTR_IDTERM_ENTRYNAME, m_TERMINALE.IdTerminale.ToString());
 			}
-			m_ThisAppIniFile[value, value3] = m_TERMINALE.IdTerminale.ToString();
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value2, AppResources.APPSTR_SKIN_ENTRYNAME))
+			m_ThisAppIniFile[sImpostazioniSect, sIdTermEntry] = m_TERMINALE.IdTerminale.ToString();
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value2, AppResources.APPSTR_SKIN_ENTRYNAME, m_TERMINALE.SkinName);
+				m_ThisAppIniFile.AddNewEntry(sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME, m_TERMINALE.SkinName);
 			}
-			m_ThisAppIniFile[value2, AppResources.APPSTR_SKIN_ENTRYNAME] = m_TERMINALE.SkinName;
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value2, AppResources.APPSTR_MODALITA_ENTRYNAME))
+			m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME] = m_TERMINALE.SkinName;
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value2, AppResources.APPSTR_MODALITA_ENTRYNAME, m_TERMINALE.ModalitaOperativa);
+				m_ThisAppIniFile.AddNewEntry(sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME, m_TERMINALE.ModalitaOperativa);
 			}
-			m_ThisAppIniFile[value2, AppResources.APPSTR_MODALITA_ENTRYNAME] = m_TERMINALE.ModalitaOperativa;
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME))
+			m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME] = m_TERMINALE.ModalitaOperativa;
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME, m_TERMINALE.ScalingFactor.ToString());
-			}
-			else
-			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME] = m_TERMINALE.ScalingFactor.ToString();
-			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME))
-			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME, m_TERMINALE.FotoGalleryStyleName);
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME, m_TERMINALE.ScalingFactor.ToString());
 			}
 			else
 			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME] = m_TERMINALE.FotoGalleryStyleName;
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME] = m_TERMINALE.ScalingFactor.ToString();
 			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME, TemaFotoGallerySoloConFoto ? value4 : value5);
-			}
-			else
-			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME] = (TemaFotoGallerySoloConFoto ? value4 : value5);
-			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME))
-			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME, FotoGalleryShowReflections ? value4 : value5);
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME, m_TERMINALE.FotoGalleryStyleName);
 			}
 			else
 			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME] = (FotoGalleryShowReflections ? value4 : value5);
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME] = m_TERMINALE.FotoGalleryStyleName;
 			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value2, AppResources.APPSTR_REPARTOGEST_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value2, AppResources.APPSTR_REPARTOGEST_ENTRYNAME, m_TERMINALE.CodiceRepartoGestito.ToString());
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME, TemaFotoGallerySoloConFoto ? sTrueValue : sFalseValue);
 			}
 			else
 			{
-				m_ThisAppIniFile[value2, AppResources.APPSTR_REPARTOGEST_ENTRYNAME] = m_TERMINALE.CodiceRepartoGestito.ToString();
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME] = (TemaFotoGallerySoloConFoto ? sTrueValue : sFalseValue);
+			}
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME))
+			{
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME, FotoGalleryShowReflections ? sTrueValue : sFalseValue);
+			}
+			else
+			{
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME] = (FotoGalleryShowReflections ? sTrueValue : sFalseValue);
+			}
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME))
+			{
+				m_ThisAppIniFile.AddNewEntry(sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME, m_TERMINALE.CodiceRepartoGestito.ToString());
+			}
+			else
+			{
+				m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME] = m_TERMINALE.CodiceRepartoGestito.ToString();
 			}
 			// When the entry is missing, the built-in default is written rather than the current
 			// MaxRowLoadedResultSet.
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value2, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value2, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME, DRAROTEC.Touch.Data.HandleData.MaxRowLoadedResultSetInternalFixed.ToString());
+				m_ThisAppIniFile.AddNewEntry(sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME, DRAROTEC.Touch.Data.HandleData.MaxRowLoadedResultSetInternalFixed.ToString());
 			}
 			else
 			{
-				m_ThisAppIniFile[value2, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME] = MaxRowLoadedResultSet.ToString();
+				m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME] = MaxRowLoadedResultSet.ToString();
 			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_VKONWIN8_ENTRYNAME, IsVirtualKeyboardOnWindows8Enabled ? value4 : value5);
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME, IsVirtualKeyboardOnWindows8Enabled ? sTrueValue : sFalseValue);
 			}
 			else
 			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_VKONWIN8_ENTRYNAME] = (IsVirtualKeyboardOnWindows8Enabled ? value4 : value5);
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME] = (IsVirtualKeyboardOnWindows8Enabled ? sTrueValue : sFalseValue);
 			}
-			m_ThisAppIniFile[value, AppResources.APPSTR_DESCRTERM_ENTRYNAME] = m_TERMINALE.DescrizioneTerminale;
-			m_ThisAppIniFile[value, AppResources.APPSTR_ENTUSC_ENTRYNAME] = (m_TERMINALE.ConBottoniEntUsc ? value4 : value5);
-			m_ThisAppIniFile[value, AppResources.APPSTR_TIMEROP_ENTRYNAME] = (m_TERMINALE.TimerOperazioniAbilitato ? value4 : value5);
-			m_ThisAppIniFile[value, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME] = System.Convert.ToString(m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi);
-			m_ThisAppIniFile[value2, AppResources.APPSTR_SPSERVER_ENTRYNAME] = m_TERMINALE.SentinelProtectionServerHostName;
+			m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_DESCRTERM_ENTRYNAME] = m_TERMINALE.DescrizioneTerminale;
+			m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_ENTUSC_ENTRYNAME] = (m_TERMINALE.ConBottoniEntUsc ? sTrueValue : sFalseValue);
+			m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TIMEROP_ENTRYNAME] = (m_TERMINALE.TimerOperazioniAbilitato ? sTrueValue : sFalseValue);
+			m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME] = System.Convert.ToString(m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi);
+			m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SPSERVER_ENTRYNAME] = m_TERMINALE.SentinelProtectionServerHostName;
 			// An "sa" login is cleared, together with its password, on the terminal itself, so
 			// that login is never written into the INI connection string.
 			if (m_TERMINALE.OltreDbConnStr.UserID == "sa")
@@ -1230,7 +1230,7 @@ public partial class App : System.Windows.Application
 			{
 				m_TERMINALE.OltreDbConnStr.DataSource = HandleDb.SqlConnectionStringFromIni.DataSource;
 			}
-			m_ThisAppIniFile[value2, AppResources.APPSTR_CONNSTR_ENTRYNAME] = m_TERMINALE.OltreDbConnStr.ConnectionString;
+			m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_CONNSTR_ENTRYNAME] = m_TERMINALE.OltreDbConnStr.ConnectionString;
 			result = m_ThisAppIniFile.WritePrivateProfileStrings(touchFlowINIFileName);
 		}
 		catch (Exception ex)
