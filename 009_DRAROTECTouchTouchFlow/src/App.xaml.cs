@@ -1324,19 +1324,19 @@ public partial class App : System.Windows.Application
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append(AppResources.USRMSGTXT_CONF_CONV_OLTREDB).Replace(AppResources.APPSTR_PLACEHOLDER_PARAM1, HandleDb.GetOltreDbConn().Database).Replace(AppResources.APPSTR_PLACEHOLDER_PARAM2, AssemblyProduct);
 		ThisAppMainWnd.OurMessageBox(stringBuilder.ToString(), MessageBoxButton.OK);
-		bool flag = false;
+		bool bNoOtherOpenConns = false;
 		do
 		{
 			stringBuilder.Length = 0;
-			flag = !HandleDb.ExistsOtherOpenConns(HandleDb.GetOltreDbConn().Database, stringBuilder, false, false);
-			if (!flag && ThisAppMainWnd.OurMessageBox(stringBuilder.ToString(), MessageBoxButton.YesNo) == MessageBoxResult.No)
+			bNoOtherOpenConns = !HandleDb.ExistsOtherOpenConns(HandleDb.GetOltreDbConn().Database, stringBuilder, false, false);
+			if (!bNoOtherOpenConns && ThisAppMainWnd.OurMessageBox(stringBuilder.ToString(), MessageBoxButton.YesNo) == MessageBoxResult.No)
 			{
 				break;
 			}
 		}
-		while (!flag);
+		while (!bNoOtherOpenConns);
 		sbResMsg.Length = 0;
-		if (flag)
+		if (bNoOtherOpenConns)
 		{
 			ThisAppMainWnd.OurWaitMessageBox(AppResources.USRMSGTXT_CONV_PLEASE_WAIT, bWait: true);
 			result = HandleDb.ConvertOltreDb(sbResMsg);
@@ -1352,12 +1352,12 @@ public partial class App : System.Windows.Application
 	/// </summary>
 	private bool UpdateExeConfig(StringBuilder sbResMsg)
 	{
-		StringBuilder stringBuilder = new StringBuilder(Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName);
-		stringBuilder.Append("\\").Append("OltreExeConfigUpdate.exe");
-		ProcessStartInfo processStartInfo = new ProcessStartInfo(stringBuilder.ToString());
-		StringBuilder stringBuilder2 = new StringBuilder();
-		stringBuilder2.Append(" \"").Append(Process.GetCurrentProcess().MainModule.FileName).Append("\"");
-		processStartInfo.Arguments = stringBuilder2.ToString();
+		StringBuilder sbUpdaterPath = new StringBuilder(Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName);
+		sbUpdaterPath.Append("\\").Append("OltreExeConfigUpdate.exe");
+		ProcessStartInfo processStartInfo = new ProcessStartInfo(sbUpdaterPath.ToString());
+		StringBuilder sbArguments = new StringBuilder();
+		sbArguments.Append(" \"").Append(Process.GetCurrentProcess().MainModule.FileName).Append("\"");
+		processStartInfo.Arguments = sbArguments.ToString();
 		processStartInfo.RedirectStandardError = true;
 		processStartInfo.UseShellExecute = false;
 		processStartInfo.CreateNoWindow = true;
@@ -1527,14 +1527,14 @@ public partial class App : System.Windows.Application
 				{
 					using (item)
 					{
-						string[] array = new string[2]
+						string[] ownerInfo = new string[2]
 						{
 							string.Empty,
 							string.Empty
 						};
-						if (System.Convert.ToInt32(item.InvokeMethod("GetOwner", array)) == 0)
+						if (System.Convert.ToInt32(item.InvokeMethod("GetOwner", ownerInfo)) == 0)
 						{
-							return array[1] + "\\" + array[0];
+							return ownerInfo[1] + "\\" + ownerInfo[0];
 						}
 					}
 				}
