@@ -185,7 +185,6 @@ namespace DRAROTEC.Touch.TouchFlow
 
             // Three cases for the tag: a picked item, the untouched hint (stored as empty), or
             // free text kept as typed.
-            string cuboM;
             TouchItemBase sel_cuboM = this.CB_CUBOMGN.SelectedItem as TouchItemBase;
             if (sel_cuboM != null)
             {
@@ -198,8 +197,7 @@ namespace DRAROTEC.Touch.TouchFlow
             else
             {
                 // dovrebbe apparire in caso di inserimento volutamente non corretto (che sono autorizzato a fare)
-                cuboM = this.CB_CUBOMGN.Text;
-                m_COMMESSA.CuboMagnetico = cuboM;
+                m_COMMESSA.CuboMagnetico = this.CB_CUBOMGN.Text;
             }
 
             TipologiaLav tl = this.CB_TIPOLAV.SelectedItem as TipologiaLav;
@@ -346,8 +344,8 @@ namespace DRAROTEC.Touch.TouchFlow
                 || e.Key == Key.Back
                 || e.Key == Key.Cancel
                 || e.Key == Key.Delete
-                || (((int)e.Key >= 34) && ((int)e.Key <= 69))    //0 ... Z
-                || (((int)e.Key >= 74) && ((int)e.Key <= 83)))
+                || ((e.Key >= Key.D0) && (e.Key <= Key.Z))    //0 ... Z
+                || ((e.Key >= Key.NumPad0) && (e.Key <= Key.NumPad9)))
             {
                 // Any edit discards the picked vehicle: it becomes new, and its description and
                 // paint are cleared.
@@ -379,8 +377,8 @@ namespace DRAROTEC.Touch.TouchFlow
                 || e.Key == Key.Back
                 || e.Key == Key.Cancel
                 || e.Key == Key.Delete
-                || (((int)e.Key >= 34) && ((int)e.Key <= 69))    //0 ... Z
-                || (((int)e.Key >= 74) && ((int)e.Key <= 83)))
+                || ((e.Key >= Key.D0) && (e.Key <= Key.Z))    //0 ... Z
+                || ((e.Key >= Key.NumPad0) && (e.Key <= Key.NumPad9)))
             {
                 // Editing the surname drops the picked customer and its lock state. The other
                 // fields are cleared on the boxes, since their bindings are explicit.
