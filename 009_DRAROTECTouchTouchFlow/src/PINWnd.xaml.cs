@@ -10,7 +10,6 @@ using DRAROTEC;
 using DRAROTEC.Data;
 using DRAROTEC.Windows;
 using DRAROTEC.Touch;
-using System.Windows;
 using UserControls = DRAROTEC.Touch.Windows.Controls.UserControls;
 
 namespace DRAROTEC.Touch.TouchFlow

@@ -1140,7 +1140,7 @@ namespace DRAROTEC.Touch.TouchFlow
                     sbMB.Append(DRAROTEC.Touch.Resources.Properties.Resources.USRMSGTXT_INILAV_GIAEXIST);
                 }
 
-                bShowMsgBoxBeLavInCorsoDiv = (OurMessageBox(sbMB.ToString(), MessageBoxButton.YesNo) == MessageBoxResult.Yes) ? true : false;
+                bShowMsgBoxBeLavInCorsoDiv = OurMessageBox(sbMB.ToString(), MessageBoxButton.YesNo) == MessageBoxResult.Yes;
             }
 
             // Reads as: resDoProc, and either (no typed duration and the behavior is on) or the
@@ -1262,10 +1262,10 @@ namespace DRAROTEC.Touch.TouchFlow
                 }
             }
 
-            bool res2 = true;
+            bool bRes = true;
 
             m_sbResMsg.Clear();
-            res2 = App.ThisApp.HandleData.RegistraTimbratura(App.ThisApp.IsModalitaOperativaTF5Stelle,
+            bRes = App.ThisApp.HandleData.RegistraTimbratura(App.ThisApp.IsModalitaOperativaTF5Stelle,
                                                              App.ThisApp.IsModalitaOperativaEsterna,
                                                              App.ThisApp.ExportToFileName,
                                                              App.ThisApp.m_TERMINALE.IdTerminale,
@@ -1279,7 +1279,7 @@ namespace DRAROTEC.Touch.TouchFlow
                                                              dtTimbraturaInizioLavoro,
                                                              bGetNewIdentity,
                                                              m_sbResMsg);
-            if (res2)
+            if (bRes)
             {
                 m_sbResMsg.Append(DRAROTEC.Touch.Resources.Properties.Resources.USRMSGTXT_INILAV_OK);
                 // The earlier job kept in CommessaInLav is ended only after the new start has been
@@ -1297,7 +1297,7 @@ namespace DRAROTEC.Touch.TouchFlow
                 // updated. That result replaces the start's own result as the return value.
                 if (App.ThisApp.HandleDb.GetCountLavorazioniInCorso(App.ThisApp.SelectedData.Operaio.OpeCod, App.ThisApp.HandleData.UIControlsState.IsEnabled(BehaviorIDs.ONE_I40_PER_OPERATORE), m_sbResMsg) > 1)
                 {
-                    res2 = App.ThisApp.HandleDb.UpdateTimbratureContemporaneePerOperaio(App.ThisApp.SelectedData.Operaio.OpeCod, true, App.ThisApp.HandleData.UIControlsState.IsEnabled(BehaviorIDs.ONE_I40_PER_OPERATORE), m_sbResMsg);
+                    bRes = App.ThisApp.HandleDb.UpdateTimbratureContemporaneePerOperaio(App.ThisApp.SelectedData.Operaio.OpeCod, true, App.ThisApp.HandleData.UIControlsState.IsEnabled(BehaviorIDs.ONE_I40_PER_OPERATORE), m_sbResMsg);
 
                     if (bGoBack)
                     {
@@ -1323,7 +1323,7 @@ namespace DRAROTEC.Touch.TouchFlow
                 OurMessageBox(m_sbResMsg.ToString(), MessageBoxButton.OK);
             }
 
-            return res2;
+            return bRes;
         }
 
         /// <summary>
@@ -1771,7 +1771,7 @@ namespace DRAROTEC.Touch.TouchFlow
             bool? res = pinWnd.DialogResult;
             // Only an explicit true from the PIN window counts as a correct PIN; a closed window
             // gives null and fails.
-            bPINOk = (res.GetValueOrDefault() == true && res.HasValue);
+            bPINOk = res == true;
             UnBlur();
             // Overrides the job page that UnBlur selects. A correct PIN then continues the worker
             // selection from here.
