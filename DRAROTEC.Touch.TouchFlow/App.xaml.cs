@@ -44,7 +44,7 @@ public partial class App : System.Windows.Application
 	}
 
 	/// <summary>
-	/// The process exit codes MainWnd shuts down with: a normal exit, or the licence check failed.
+	/// The process exit codes: a normal exit, or a failed start (a startup step or the licence check).
 	/// </summary>
 	public enum EAppExitCode
 	{
@@ -392,7 +392,7 @@ public partial class App : System.Windows.Application
 	protected override void OnStartup(StartupEventArgs e)
 	{
 		AppDomain.CurrentDomain.UnhandledException += OnCurrentDomainUnhandledException;
-		bool flag = false;
+		bool bRes = false;
 		StringBuilder stringBuilder = new StringBuilder();
 		// This builder is shared by every later startup step, and LoadINI returns false whenever
 		// the builder already holds text. Any message left here by the updater therefore stops
@@ -428,7 +428,7 @@ public partial class App : System.Windows.Application
 			{
 				MessageBox.Show(m_wndFAKE, stringBuilder.ToString(), AssemblyProduct, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 			}
-			Application.Current.Shutdown(0);
+			Application.Current.Shutdown((int)EAppExitCode.EXIT_CODE_NORMAL);
 			return;
 		}
 		// One instance per Windows account. A second copy started by the same owner brings the
@@ -439,13 +439,12 @@ public partial class App : System.Windows.Application
 		Process[] processesByName = Process.GetProcessesByName(currentProcess.ProcessName);
 		if (processesByName.Length > 1)
 		{
-			Process[] array = processesByName;
-			foreach (Process process in array)
+			foreach (Process process in processesByName)
 			{
-				string processOwner2 = GetProcessOwner(process.Id);
+				string otherProcessOwner = GetProcessOwner(process.Id);
 				// GetProcessOwner returns "NO OWNER" on any failure, so two processes whose owners
 				// cannot be read compare equal and count as the same user.
-				if (process.Id != currentProcess.Id && processOwner == processOwner2)
+				if (process.Id != currentProcess.Id && processOwner == otherProcessOwner)
 				{
 					if (process.MainWindowHandle != IntPtr.Zero)
 					{
@@ -458,7 +457,7 @@ public partial class App : System.Windows.Application
 					}
 					// The process exits even when the other copy has no main window handle yet; in
 					// that case nothing is brought forward.
-					Application.Current.Shutdown(0);
+					Application.Current.Shutdown((int)EAppExitCode.EXIT_CODE_NORMAL);
 					return;
 				}
 			}
@@ -472,25 +471,24 @@ public partial class App : System.Windows.Application
 			// The relaunched copy receives this marker among its arguments. Finding it prevents
 			// another relaunch, which would otherwise repeat without end. ReadStartupArguments
 			// skips the marker as an unknown name.
-			string text = AppResources.APPSTR_AVOID_LOOP_ARG;
-			bool flag2 = true;
+			string sAvoidLoopArg = AppResources.APPSTR_AVOID_LOOP_ARG;
+			bool bRelaunchAsAdmin = true;
 			if (e.Args.Length != 0)
 			{
-				string[] args = e.Args;
-				foreach (string text2 in args)
+				foreach (string arg in e.Args)
 				{
-					if (text2 == text)
+					if (arg == sAvoidLoopArg)
 					{
-						flag2 = false;
+						bRelaunchAsAdmin = false;
 						break;
 					}
 				}
 			}
-			if (flag2)
+			if (bRelaunchAsAdmin)
 			{
 				// The current copy always shuts down after the relaunch call.
-				SystemProcessUtility.RunAsAdmin(e.Args, text, stringBuilder);
-				Application.Current.Shutdown(0);
+				SystemProcessUtility.RunAsAdmin(e.Args, sAvoidLoopArg, stringBuilder);
+				Application.Current.Shutdown((int)EAppExitCode.EXIT_CODE_NORMAL);
 				return;
 			}
 		}
@@ -499,51 +497,51 @@ public partial class App : System.Windows.Application
 		// m_TERMINALE and the connection strings on HandleDb.
 		m_TERMINALE = new DRAROTEC.Touch.Data.Terminale(false);
 		m_HANDLE_DATA = new DRAROTEC.Touch.Data.HandleData(AssemblyProduct, AssemblyVersion.ToString());
-		flag = LoadINI(stringBuilder);
+		bRes = LoadINI(stringBuilder);
 		// The operating mode comes from the INI, so it can only be passed on after the full read.
 		HandleData.IsModalitaOperativaTFEsterna = IsModalitaOperativaEsterna;
-		if (flag && m_bUsaDbTouchFlow)
+		if (bRes && m_bUsaDbTouchFlow)
 		{
 			bool exist = false;
-			flag = HandleDb.ExistTouchDb(ref exist, stringBuilder);
+			bRes = HandleDb.ExistTouchDb(ref exist, stringBuilder);
 			// A missing touch database is created, initialised and given a new terminal record in
 			// one chain. It is marked Creato only if all three steps succeed.
-			if (flag && !exist)
+			if (bRes && !exist)
 			{
-				flag = HandleDb.CreaTouchDb(stringBuilder) && HandleDb.InitTouchDb(stringBuilder) && CreaNuovoTerminale(stringBuilder);
-				if (flag)
+				bRes = HandleDb.CreaTouchDb(stringBuilder) && HandleDb.InitTouchDb(stringBuilder) && CreaNuovoTerminale(stringBuilder);
+				if (bRes)
 				{
 					HandleDb.StatoTouchDb = DRAROTEC.Touch.Data.StatiDb.Creato;
 				}
 			}
-			if (flag & exist)
+			if (bRes & exist)
 			{
 				HandleDb.CheckAndConvertTouchDb(bSilent: true, m_wndFAKE, stringBuilder);
 			}
 			// In Esterna mode a touch database failure does not stop startup: its messages are
 			// discarded and startup goes on.
-			if (IsModalitaOperativaEsterna && !flag)
+			if (IsModalitaOperativaEsterna && !bRes)
 			{
 				stringBuilder.Length = 0;
-				flag = true;
+				bRes = true;
 			}
 		}
-		if (flag)
+		if (bRes)
 		{
 			if (m_bUsaDbTouchFlow)
 			{
 				HandleData.LoadTerminali(Terminale.IdTerminale, stringBuilder);
-				flag = GestioneImpostazioniTerminale(stringBuilder);
+				bRes = GestioneImpostazioniTerminale(stringBuilder);
 				// An inactivity limit of 5 seconds or less turns the operation timer off whatever
 				// the INI says: 5 disables it, 6 keeps it.
 				if (m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi <= 5)
 				{
 					m_TERMINALE.TimerOperazioniAbilitato = false;
 				}
-				if (IsModalitaOperativaEsterna && !flag)
+				if (IsModalitaOperativaEsterna && !bRes)
 				{
 					stringBuilder.Length = 0;
-					flag = true;
+					bRes = true;
 				}
 				// The stored order must be set on the terminal before CommesseInLav or
 				// LoadCommesseDaLav first create their lists, because both take the order from the
@@ -556,7 +554,7 @@ public partial class App : System.Windows.Application
 			}
 			if (m_TERMINALE.SkinName != AppResources.APPSTR_SKIN_DEFENTRYVALUE)
 			{
-				flag = LoadSkin(stringBuilder);
+				bRes = LoadSkin(stringBuilder);
 			}
 			// This must follow the skin load so that the colors come from the active skin
 			// dictionary.
@@ -566,25 +564,25 @@ public partial class App : System.Windows.Application
 		{
 			// On failure the collected messages are wrapped between a stop header and a stop
 			// footer. On success they are still shown, as warnings.
-			if (!flag)
+			if (!bRes)
 			{
-				string str = stringBuilder.ToString();
+				string sMessages = stringBuilder.ToString();
 				stringBuilder.Length = 0;
 				stringBuilder.Append(AppResources.USRMSGTXT_STOP).AppendLine();
-				stringBuilder.Append(str).AppendLine();
+				stringBuilder.Append(sMessages).AppendLine();
 				stringBuilder.Append(AppResources.USRMSGTXT_STOP_APP);
 			}
 			MessageBox.Show(m_wndFAKE, stringBuilder.ToString(), AssemblyProduct, MessageBoxButton.OK, MessageBoxImage.Exclamation);
 		}
 		// MainWnd opens only when every step succeeded; otherwise the process ends with exit code
 		// 1.
-		if (flag)
+		if (bRes)
 		{
 			StartupUri = new Uri("Windows\\MainWnd.xaml", UriKind.Relative);
 		}
 		else
 		{
-			Application.Current.Shutdown(1);
+			Application.Current.Shutdown((int)EAppExitCode.EXIT_CODE_INITCOMPILE_ERROR);
 		}
 	}
 
@@ -640,26 +638,25 @@ public partial class App : System.Windows.Application
 	{
 		if (e.Args.Length != 0)
 		{
-			string[] args = e.Args;
-			foreach (string text in args)
+			foreach (string arg in e.Args)
 			{
-				string value = string.Empty;
+				string argName = string.Empty;
 				// An '=' at position 0 does not split the argument; the whole argument is taken as
 				// the name.
-				int num = text.IndexOf('=');
-				if (num > 0)
+				int equalsIndex = arg.IndexOf('=');
+				if (equalsIndex > 0)
 				{
-					value = text.Substring(0, num).ToFirstCapitolLetter();
+					argName = arg.Substring(0, equalsIndex).ToFirstCapitolLetter();
 				}
 				else
 				{
-					value = text.ToFirstCapitolLetter();
+					argName = arg.ToFirstCapitolLetter();
 				}
 				ValidCmdLnArgs validCmdLnArgs = ValidCmdLnArgs.NonValido;
-				object obj = DRAROTEC.Common.Sys.Convert.StringToEnum(typeof(ValidCmdLnArgs), value);
-				if (obj != null)
+				object parsedArg = DRAROTEC.Common.Sys.Convert.StringToEnum(typeof(ValidCmdLnArgs), argName);
+				if (parsedArg != null)
 				{
-					validCmdLnArgs = (ValidCmdLnArgs)obj;
+					validCmdLnArgs = (ValidCmdLnArgs)parsedArg;
 				}
 				// Only Log and LogSuperPro change the mode. Unknown names become NonValido and are
 				// skipped, like NonImpostato.
@@ -685,45 +682,45 @@ public partial class App : System.Windows.Application
 	private bool LoadSkin(StringBuilder sbResMsg)
 	{
 		bool result = false;
-		StringBuilder stringBuilder = new StringBuilder();
-		StringBuilder stringBuilder2 = new StringBuilder();
+		StringBuilder sbErrMsg = new StringBuilder();
+		StringBuilder sbSkinPath = new StringBuilder();
 		try
 		{
 			// For example, skin name "Dark" loads "Skins\SkinDark.xaml".
-			stringBuilder2.Append("Skins\\Skin").Append(m_TERMINALE.SkinName).Append(".xaml");
-			Uri source = new Uri(stringBuilder2.ToString(), UriKind.Relative);
+			sbSkinPath.Append("Skins\\Skin").Append(m_TERMINALE.SkinName).Append(".xaml");
+			Uri source = new Uri(sbSkinPath.ToString(), UriKind.Relative);
 			base.Resources.MergedDictionaries.RemoveAt(0);
 			base.Resources.MergedDictionaries.Add(Application.LoadComponent(source) as ResourceDictionary);
 			result = true;
 		}
 		catch (ArgumentNullException ex)
 		{
-			stringBuilder.Append(ex.Message);
+			sbErrMsg.Append(ex.Message);
 		}
-		catch (ArgumentOutOfRangeException ex2)
+		catch (ArgumentOutOfRangeException ex)
 		{
-			stringBuilder.Append(ex2.Message);
+			sbErrMsg.Append(ex.Message);
 		}
-		catch (ArgumentException ex3)
+		catch (ArgumentException ex)
 		{
-			stringBuilder.Append(ex3.Message);
+			sbErrMsg.Append(ex.Message);
 		}
-		catch (UriFormatException ex4)
+		catch (UriFormatException ex)
 		{
-			stringBuilder.Append(ex4.Message);
+			sbErrMsg.Append(ex.Message);
 		}
-		catch (IOException ex5)
+		catch (IOException ex)
 		{
-			stringBuilder.Append(ex5.Message);
+			sbErrMsg.Append(ex.Message);
 		}
 		if (!result)
 		{
-			stringBuilder.Insert(0, AppResources.USRMSGTXT_LOAD_SKIN_FAILED + Environment.NewLine).Replace(AppResources.APPSTR_PLACEHOLDER_PARAM1, m_TERMINALE.SkinName);
-			MessageBox.Show(m_wndFAKE, stringBuilder.ToString(), AssemblyProduct, MessageBoxButton.OK, MessageBoxImage.Exclamation);
-			stringBuilder2.Length = 0;
-			stringBuilder2.Append("Skins\\Skin").Append(AppResources.APPSTR_SKIN_DEFENTRYVALUE).Append(".xaml");
-			Uri source2 = new Uri(stringBuilder2.ToString(), UriKind.Relative);
-			base.Resources.MergedDictionaries.Add(Application.LoadComponent(source2) as ResourceDictionary);
+			sbErrMsg.Insert(0, AppResources.USRMSGTXT_LOAD_SKIN_FAILED + Environment.NewLine).Replace(AppResources.APPSTR_PLACEHOLDER_PARAM1, m_TERMINALE.SkinName);
+			MessageBox.Show(m_wndFAKE, sbErrMsg.ToString(), AssemblyProduct, MessageBoxButton.OK, MessageBoxImage.Exclamation);
+			sbSkinPath.Length = 0;
+			sbSkinPath.Append("Skins\\Skin").Append(AppResources.APPSTR_SKIN_DEFENTRYVALUE).Append(".xaml");
+			Uri defaultSource = new Uri(sbSkinPath.ToString(), UriKind.Relative);
+			base.Resources.MergedDictionaries.Add(Application.LoadComponent(defaultSource) as ResourceDictionary);
 			result = true;
 		}
 		return result;
@@ -736,28 +733,28 @@ public partial class App : System.Windows.Application
 	private void LoadColorsForHTML()
 	{
 		InfoLabelColorName = AppResources.APPSTR_DEFAULT_TEXT_COLOR;
-		Color? color = base.TryFindResource("INFO_LABEL_COLOR") as Color?;
-		if (color.HasValue)
+		Color? infoLabelColor = base.TryFindResource("INFO_LABEL_COLOR") as Color?;
+		if (infoLabelColor.HasValue)
 		{
-			InfoLabelColorName = color.Value.ToString();
+			InfoLabelColorName = infoLabelColor.Value.ToString();
 		}
 		InfoTextColorName = AppResources.APPSTR_DEFAULT_TEXT_COLOR;
-		Color? color2 = base.TryFindResource("INFO_TEXT_COLOR") as Color?;
-		if (color2.HasValue)
+		Color? infoTextColor = base.TryFindResource("INFO_TEXT_COLOR") as Color?;
+		if (infoTextColor.HasValue)
 		{
-			InfoTextColorName = color2.Value.ToString();
+			InfoTextColorName = infoTextColor.Value.ToString();
 		}
 		ErrorTextColorName = AppResources.APPSTR_DEFAULT_TEXT_COLOR;
-		Color? color3 = base.TryFindResource("ERROR_TEXT_COLOR") as Color?;
-		if (color3.HasValue)
+		Color? errorTextColor = base.TryFindResource("ERROR_TEXT_COLOR") as Color?;
+		if (errorTextColor.HasValue)
 		{
-			ErrorTextColorName = color3.Value.ToString();
+			ErrorTextColorName = errorTextColor.Value.ToString();
 		}
 		MsgBoxTextColorName = AppResources.APPSTR_DEFAULT_TEXT_COLOR;
-		Color? color4 = base.TryFindResource("MSGBOX_TEXT_COLOR") as Color?;
-		if (color4.HasValue)
+		Color? msgBoxTextColor = base.TryFindResource("MSGBOX_TEXT_COLOR") as Color?;
+		if (msgBoxTextColor.HasValue)
 		{
-			MsgBoxTextColorName = color4.Value.ToString();
+			MsgBoxTextColorName = msgBoxTextColor.Value.ToString();
 		}
 	}
 
@@ -875,9 +872,9 @@ public partial class App : System.Windows.Application
 		{
 			return false;
 		}
-		string eNTRYMISC = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
-		string rISERVATO = AppResources.APPSTR_RISERVATO_SECTNAME;
-		string iDTERM = AppResources.APPSTR_IDTERM_ENTRYNAME;
+		string sImpostazioniSect = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
+		string sRiservatoSect = AppResources.APPSTR_RISERVATO_SECTNAME;
+		string sIdTermEntry = AppResources.APPSTR_IDTERM_ENTRYNAME;
 		try
 		{
 			if (m_ThisAppIniFile == null)
@@ -886,10 +883,10 @@ public partial class App : System.Windows.Application
 			}
 			if (bOnlyVirtualKbdSetting)
 			{
-				if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
+				if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
 				{
-					string text = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_VKONWIN8_ENTRYNAME].ToUpper();
-					IsVirtualKeyboardOnWindows8Enabled = text.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+					string sVkOnWin8 = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME].ToUpper();
+					IsVirtualKeyboardOnWindows8Enabled = sVkOnWin8.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 				}
 				else
 				{
@@ -897,77 +894,77 @@ public partial class App : System.Windows.Application
 				}
 				return true;
 			}
-			m_TERMINALE.SentinelProtectionServerHostName = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_SPSERVER_ENTRYNAME];
-			m_TERMINALE.SkinName = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_SKIN_ENTRYNAME, false];
-			string text2 = m_ThisAppIniFile[eNTRYMISC, iDTERM, false];
+			m_TERMINALE.SentinelProtectionServerHostName = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SPSERVER_ENTRYNAME];
+			m_TERMINALE.SkinName = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME, false];
+			string sIdTerm = m_ThisAppIniFile[sImpostazioniSect, sIdTermEntry, false];
 			// The id is parsed as a byte, so it must be 0 to 255; a larger value raises the
 			// OverflowException handled below.
-			m_TERMINALE.IdTerminale = DRAROTEC.Common.Sys.Convert.ToByte(text2, false);
-			m_TERMINALE.DescrizioneTerminale = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_DESCRTERM_ENTRYNAME];
-			string text3 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_ENTUSC_ENTRYNAME].ToUpper();
-			m_TERMINALE.ConBottoniEntUsc = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
-			text3 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_TIMEROP_ENTRYNAME].ToUpper();
-			m_TERMINALE.TimerOperazioniAbilitato = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+			m_TERMINALE.IdTerminale = DRAROTEC.Common.Sys.Convert.ToByte(sIdTerm, false);
+			m_TERMINALE.DescrizioneTerminale = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_DESCRTERM_ENTRYNAME];
+			string sFlagValue = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_ENTUSC_ENTRYNAME].ToUpper();
+			m_TERMINALE.ConBottoniEntUsc = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+			sFlagValue = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TIMEROP_ENTRYNAME].ToUpper();
+			m_TERMINALE.TimerOperazioniAbilitato = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			// The value is parsed as a short, range -32768 to 32767 seconds; an empty value raises
 			// FormatException.
-			m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi = System.Convert.ToInt16(m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME]);
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME))
+			m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi = System.Convert.ToInt16(m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME]);
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME))
 			{
-				string strVal = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME];
-				if (strVal.Length > 0)
+				string sScalingFactor = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME];
+				if (sScalingFactor.Length > 0)
 				{
 					// The value is parsed with the current culture, and SaveINI writes it with
 					// ToString(), so "1,5" and "1.5" read differently on machines with different
 					// regional settings.
-					m_TERMINALE.ScalingFactor = System.Convert.ToDouble(strVal);
+					m_TERMINALE.ScalingFactor = System.Convert.ToDouble(sScalingFactor);
 				}
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME))
 			{
-				m_TERMINALE.FotoGalleryStyleName = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME];
+				m_TERMINALE.FotoGalleryStyleName = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME];
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME))
 			{
-				text3 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME].ToUpper();
-				m_TERMINALE.TemaFotoGallerySoloConFoto = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+				sFlagValue = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME].ToUpper();
+				m_TERMINALE.TemaFotoGallerySoloConFoto = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			}
 			else
 			{
 				m_TERMINALE.TemaFotoGallerySoloConFoto = false;
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME))
 			{
-				text3 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME].ToUpper();
-				m_TERMINALE.FotoGalleryShowReflections = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+				sFlagValue = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME].ToUpper();
+				m_TERMINALE.FotoGalleryShowReflections = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			}
 			else
 			{
 				// Unlike the other flags, reflections default to on when the entry is missing.
 				m_TERMINALE.FotoGalleryShowReflections = true;
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(rISERVATO, AppResources.APPSTR_REPARTOGEST_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME))
 			{
-				string strVal2 = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_REPARTOGEST_ENTRYNAME];
-				if (strVal2.Length > 0)
+				string sRepartoGest = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME];
+				if (sRepartoGest.Length > 0)
 				{
-					m_TERMINALE.CodiceRepartoGestito = System.Convert.ToInt32(strVal2);
+					m_TERMINALE.CodiceRepartoGestito = System.Convert.ToInt32(sRepartoGest);
 				}
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(rISERVATO, AppResources.APPSTR_TUSHY_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_TUSHY_ENTRYNAME))
 			{
-				text3 = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_TUSHY_ENTRYNAME].ToUpper();
-				m_TERMINALE.TushyMode = text3.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+				sFlagValue = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_TUSHY_ENTRYNAME].ToUpper();
+				m_TERMINALE.TushyMode = sFlagValue.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			}
 			else
 			{
 				m_TERMINALE.TushyMode = false;
 			}
-			HandleDb.SqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_CONNSTR_ENTRYNAME, false];
+			HandleDb.SqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_CONNSTR_ENTRYNAME, false];
 			// A non-empty connection string is what turns on the use of the touch database.
 			m_bUsaDbTouchFlow = HandleDb.SqlConnectionStringFromIni.ConnectionString.Length > 0;
 			// When the INI has no terminal id, the new terminal takes its catalog and language
 			// from the INI connection string.
-			if (m_bUsaDbTouchFlow && text2.Length == 0)
+			if (m_bUsaDbTouchFlow && sIdTerm.Length == 0)
 			{
 				m_TERMINALE.OltreDbConnStr.InitialCatalog = HandleDb.SqlConnectionStringFromIni.InitialCatalog;
 				m_TERMINALE.OltreDbConnStr.CurrentLanguage = HandleDb.SqlConnectionStringFromIni.CurrentLanguage;
@@ -976,14 +973,14 @@ public partial class App : System.Windows.Application
 			// with a message naming the entry.
 			if (m_TERMINALE.TushyMode)
 			{
-				HandleDb.TouchDBSqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_TOUCHCONNSTR_ENTRYNAME, false];
+				HandleDb.TouchDBSqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_TOUCHCONNSTR_ENTRYNAME, false];
 				if (HandleDb.TouchDBSqlConnectionStringFromIni.ConnectionString.Length == 0)
 				{
 					sbResMsg.AppendFormat(AppResources.APPSTR_NO_ENTRYNAME_INI_MSG_FORMAT, AppResources.APPSTR_TOUCHCONNSTR_ENTRYNAME, touchFlowINIFileName);
 					m_bLoadINI_OK = false;
 					return false;
 				}
-				HandleDb.UsSystemDBSqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_USSYSTEMCONNSTR_ENTRYNAME, false];
+				HandleDb.UsSystemDBSqlConnectionStringFromIni.ConnectionString = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_USSYSTEMCONNSTR_ENTRYNAME, false];
 				if (HandleDb.UsSystemDBSqlConnectionStringFromIni.ConnectionString.Length == 0)
 				{
 					sbResMsg.AppendFormat(AppResources.APPSTR_NO_ENTRYNAME_INI_MSG_FORMAT, AppResources.APPSTR_USSYSTEMCONNSTR_ENTRYNAME, touchFlowINIFileName);
@@ -1012,34 +1009,34 @@ public partial class App : System.Windows.Application
 			// Without a connection string only Esterna mode can work, so any other mode is
 			// replaced by it and a notice is left in the builder. The read still succeeds, and
 			// OnStartup shows the notice as a warning.
-			if (!m_bUsaDbTouchFlow && m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_MODALITA_ENTRYNAME, false] != AppResources.APPSTR_MODALOP_ESTERNA)
+			if (!m_bUsaDbTouchFlow && m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME, false] != AppResources.APPSTR_MODALOP_ESTERNA)
 			{
 				sbResMsg.Append(AppResources.USRMSGTXT_SWITCHTO_ESTERNA);
 				m_TERMINALE.ModalitaOperativa = AppResources.APPSTR_MODALOP_ESTERNA;
 			}
 			else
 			{
-				m_TERMINALE.ModalitaOperativa = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_MODALITA_ENTRYNAME, false].ToUpper();
+				m_TERMINALE.ModalitaOperativa = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME, false].ToUpper();
 			}
 			if (!HandleDb.CreateAdoNetObjects(IsModalitaOperativaEsterna, sbResMsg))
 			{
 				return false;
 			}
-			ImportFromFileName = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_FILEIMPORT_ENTRYNAME];
-			ExportToFileName = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_FILEEXPORT_ENTRYNAME];
+			ImportFromFileName = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_FILEIMPORT_ENTRYNAME];
+			ExportToFileName = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_FILEEXPORT_ENTRYNAME];
 			// An empty or missing entry keeps the built-in default row limit.
-			if (m_ThisAppIniFile.DoesEntryNameExist(rISERVATO, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME))
 			{
-				string strVal3 = m_ThisAppIniFile[rISERVATO, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME];
-				if (strVal3.Length > 0)
+				string sMaxRowResultSet = m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME];
+				if (sMaxRowResultSet.Length > 0)
 				{
-					MaxRowLoadedResultSet = System.Convert.ToInt32(strVal3);
+					MaxRowLoadedResultSet = System.Convert.ToInt32(sMaxRowResultSet);
 				}
 			}
-			if (m_ThisAppIniFile.DoesEntryNameExist(eNTRYMISC, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
+			if (m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
 			{
-				string text4 = m_ThisAppIniFile[eNTRYMISC, AppResources.APPSTR_VKONWIN8_ENTRYNAME].ToUpper();
-				IsVirtualKeyboardOnWindows8Enabled = text4.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
+				string sVkOnWin8 = m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME].ToUpper();
+				IsVirtualKeyboardOnWindows8Enabled = sVkOnWin8.CompareTo(AppResources.APPSTR_ENTRYVALUE_4TRUE) == 0;
 			}
 			else
 			{
@@ -1052,21 +1049,21 @@ public partial class App : System.Windows.Application
 		{
 			sbResMsg.Append(ex.Message);
 		}
-		catch (ArgumentException ex2)
+		catch (ArgumentException ex)
 		{
-			sbResMsg.Append(ex2.Message).AppendLine().Append("File: ")
+			sbResMsg.Append(ex.Message).AppendLine().Append("File: ")
 				.Append(touchFlowINIFileName)
 				.AppendLine()
 				.Append("Vedere chiave: ")
 				.Append(AppResources.APPSTR_CONNSTR_ENTRYNAME);
 		}
-		catch (FileLoadException ex3)
+		catch (FileLoadException ex)
 		{
-			sbResMsg.Append(ex3.Message);
+			sbResMsg.Append(ex.Message);
 		}
-		catch (FormatException ex4)
+		catch (FormatException ex)
 		{
-			sbResMsg.Append(ex4.Message).AppendLine().Append("File: ")
+			sbResMsg.Append(ex.Message).AppendLine().Append("File: ")
 				.Append(touchFlowINIFileName)
 				.AppendLine()
 				.Append("Vedere chiavi:")
@@ -1083,9 +1080,9 @@ public partial class App : System.Windows.Application
 				.Append("- ")
 				.Append(AppResources.APPSTR_REPARTOGEST_ENTRYNAME);
 		}
-		catch (OverflowException ex5)
+		catch (OverflowException ex)
 		{
-			sbResMsg.Append(ex5.Message).AppendLine().Append("File: ")
+			sbResMsg.Append(ex.Message).AppendLine().Append("File: ")
 				.Append(touchFlowINIFileName)
 				.AppendLine()
 				.Append("Chiave: ")
@@ -1096,15 +1093,15 @@ public partial class App : System.Windows.Application
 
 	private bool INIModified()
 	{
-		string value = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
-		string value2 = AppResources.APPSTR_RISERVATO_SECTNAME;
-		string value3 = AppResources.APPSTR_IDTERM_ENTRYNAME;
-		string value4 = AppResources.APPSTR_ENTRYVALUE_4TRUE;
-		string value5 = AppResources.APPSTR_ENTRYVALUE_4FALSE;
+		string sImpostazioniSect = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
+		string sRiservatoSect = AppResources.APPSTR_RISERVATO_SECTNAME;
+		string sIdTermEntry = AppResources.APPSTR_IDTERM_ENTRYNAME;
+		string sTrueValue = AppResources.APPSTR_ENTRYVALUE_4TRUE;
+		string sFalseValue = AppResources.APPSTR_ENTRYVALUE_4FALSE;
 		// Only these ten entries are compared. Differences in other entries, such as scaling
 		// factor or reflections, do not by themselves cause a rewrite. Flags are compared as the
 		// stored true/false text.
-		if (m_ThisAppIniFile[value2, AppResources.APPSTR_SPSERVER_ENTRYNAME] != m_TERMINALE.SentinelProtectionServerHostName || m_ThisAppIniFile[value2, AppResources.APPSTR_MODALITA_ENTRYNAME, false] != m_TERMINALE.ModalitaOperativa || m_ThisAppIniFile[value2, AppResources.APPSTR_SKIN_ENTRYNAME, false] != m_TERMINALE.SkinName || m_ThisAppIniFile[value2, AppResources.APPSTR_CONNSTR_ENTRYNAME] != m_TERMINALE.OltreDbConnStr.ConnectionString || m_ThisAppIniFile[value, value3, false] != m_TERMINALE.IdTerminale.ToString() || m_ThisAppIniFile[value, AppResources.APPSTR_DESCRTERM_ENTRYNAME, false] != m_TERMINALE.DescrizioneTerminale || m_ThisAppIniFile[value, AppResources.APPSTR_ENTUSC_ENTRYNAME, false] != (m_TERMINALE.ConBottoniEntUsc ? value4 : value5) || m_ThisAppIniFile[value, AppResources.APPSTR_TIMEROP_ENTRYNAME, false] != (m_TERMINALE.TimerOperazioniAbilitato ? value4 : value5) || m_ThisAppIniFile[value, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME, false] != m_TERMINALE.FotoGalleryStyleName || m_ThisAppIniFile[value, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME, false] != System.Convert.ToString(m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi))
+		if (m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SPSERVER_ENTRYNAME] != m_TERMINALE.SentinelProtectionServerHostName || m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME, false] != m_TERMINALE.ModalitaOperativa || m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME, false] != m_TERMINALE.SkinName || m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_CONNSTR_ENTRYNAME] != m_TERMINALE.OltreDbConnStr.ConnectionString || m_ThisAppIniFile[sImpostazioniSect, sIdTermEntry, false] != m_TERMINALE.IdTerminale.ToString() || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_DESCRTERM_ENTRYNAME, false] != m_TERMINALE.DescrizioneTerminale || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_ENTUSC_ENTRYNAME, false] != (m_TERMINALE.ConBottoniEntUsc ? sTrueValue : sFalseValue) || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TIMEROP_ENTRYNAME, false] != (m_TERMINALE.TimerOperazioniAbilitato ? sTrueValue : sFalseValue) || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME, false] != m_TERMINALE.FotoGalleryStyleName || m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME, false] != System.Convert.ToString(m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi))
 		{
 			return true;
 		}
@@ -1131,11 +1128,11 @@ public partial class App : System.Windows.Application
 				return false;
 			}
 		}
-		string value = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
-		string value2 = AppResources.APPSTR_RISERVATO_SECTNAME;
-		string value3 = AppResources.APPSTR_IDTERM_ENTRYNAME;
-		string value4 = AppResources.APPSTR_ENTRYVALUE_4TRUE;
-		string value5 = AppResources.APPSTR_ENTRYVALUE_4FALSE;
+		string sImpostazioniSect = AppResources.APPSTR_IMPOSTAZIONI_SECTNAME;
+		string sRiservatoSect = AppResources.APPSTR_RISERVATO_SECTNAME;
+		string sIdTermEntry = AppResources.APPSTR_IDTERM_ENTRYNAME;
+		string sTrueValue = AppResources.APPSTR_ENTRYVALUE_4TRUE;
+		string sFalseValue = AppResources.APPSTR_ENTRYVALUE_4FALSE;
 		string touchFlowINIFileName = DRAROTEC.Touch.Data.Utility.FileNamesUtility.GetTouchFlowINIFileName(AppGuid, sbResMsg);
 		if (sbResMsg.Length > 0)
 		{
@@ -1143,84 +1140,84 @@ public partial class App : System.Windows.Application
 		}
 		try
 		{
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_IDTERM_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_IDTERM_ENTRYNAME))
 			{
 				m_ThisAppIniFile.AddNewEntry(AppResources.APPSTR_IMPOSTAZIONI_SECTNAME, AppResources.APPSTR_IDTERM_ENTRYNAME, m_TERMINALE.IdTerminale.ToString());
 			}
-			m_ThisAppIniFile[value, value3] = m_TERMINALE.IdTerminale.ToString();
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value2, AppResources.APPSTR_SKIN_ENTRYNAME))
+			m_ThisAppIniFile[sImpostazioniSect, sIdTermEntry] = m_TERMINALE.IdTerminale.ToString();
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value2, AppResources.APPSTR_SKIN_ENTRYNAME, m_TERMINALE.SkinName);
+				m_ThisAppIniFile.AddNewEntry(sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME, m_TERMINALE.SkinName);
 			}
-			m_ThisAppIniFile[value2, AppResources.APPSTR_SKIN_ENTRYNAME] = m_TERMINALE.SkinName;
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value2, AppResources.APPSTR_MODALITA_ENTRYNAME))
+			m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SKIN_ENTRYNAME] = m_TERMINALE.SkinName;
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value2, AppResources.APPSTR_MODALITA_ENTRYNAME, m_TERMINALE.ModalitaOperativa);
+				m_ThisAppIniFile.AddNewEntry(sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME, m_TERMINALE.ModalitaOperativa);
 			}
-			m_ThisAppIniFile[value2, AppResources.APPSTR_MODALITA_ENTRYNAME] = m_TERMINALE.ModalitaOperativa;
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME))
+			m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MODALITA_ENTRYNAME] = m_TERMINALE.ModalitaOperativa;
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME, m_TERMINALE.ScalingFactor.ToString());
-			}
-			else
-			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME] = m_TERMINALE.ScalingFactor.ToString();
-			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME))
-			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME, m_TERMINALE.FotoGalleryStyleName);
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME, m_TERMINALE.ScalingFactor.ToString());
 			}
 			else
 			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME] = m_TERMINALE.FotoGalleryStyleName;
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_SCALINGFACTOR_ENTRYNAME] = m_TERMINALE.ScalingFactor.ToString();
 			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME, TemaFotoGallerySoloConFoto ? value4 : value5);
-			}
-			else
-			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME] = (TemaFotoGallerySoloConFoto ? value4 : value5);
-			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME))
-			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME, FotoGalleryShowReflections ? value4 : value5);
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME, m_TERMINALE.FotoGalleryStyleName);
 			}
 			else
 			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME] = (FotoGalleryShowReflections ? value4 : value5);
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYSTYLE_ENTRYNAME] = m_TERMINALE.FotoGalleryStyleName;
 			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value2, AppResources.APPSTR_REPARTOGEST_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value2, AppResources.APPSTR_REPARTOGEST_ENTRYNAME, m_TERMINALE.CodiceRepartoGestito.ToString());
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME, TemaFotoGallerySoloConFoto ? sTrueValue : sFalseValue);
 			}
 			else
 			{
-				m_ThisAppIniFile[value2, AppResources.APPSTR_REPARTOGEST_ENTRYNAME] = m_TERMINALE.CodiceRepartoGestito.ToString();
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TEMASOLOCONFOTO_ENTRYNAME] = (TemaFotoGallerySoloConFoto ? sTrueValue : sFalseValue);
+			}
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME))
+			{
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME, FotoGalleryShowReflections ? sTrueValue : sFalseValue);
+			}
+			else
+			{
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_FOTOGALLERYREFL_ENTRYNAME] = (FotoGalleryShowReflections ? sTrueValue : sFalseValue);
+			}
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME))
+			{
+				m_ThisAppIniFile.AddNewEntry(sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME, m_TERMINALE.CodiceRepartoGestito.ToString());
+			}
+			else
+			{
+				m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_REPARTOGEST_ENTRYNAME] = m_TERMINALE.CodiceRepartoGestito.ToString();
 			}
 			// When the entry is missing, the built-in default is written rather than the current
 			// MaxRowLoadedResultSet.
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value2, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value2, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME, DRAROTEC.Touch.Data.HandleData.MaxRowLoadedResultSetInternalFixed.ToString());
+				m_ThisAppIniFile.AddNewEntry(sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME, DRAROTEC.Touch.Data.HandleData.MaxRowLoadedResultSetInternalFixed.ToString());
 			}
 			else
 			{
-				m_ThisAppIniFile[value2, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME] = MaxRowLoadedResultSet.ToString();
+				m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_MAXROWRESULTSET_ENTRYNAME] = MaxRowLoadedResultSet.ToString();
 			}
-			if (!m_ThisAppIniFile.DoesEntryNameExist(value, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
+			if (!m_ThisAppIniFile.DoesEntryNameExist(sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME))
 			{
-				m_ThisAppIniFile.AddNewEntry(value, AppResources.APPSTR_VKONWIN8_ENTRYNAME, IsVirtualKeyboardOnWindows8Enabled ? value4 : value5);
+				m_ThisAppIniFile.AddNewEntry(sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME, IsVirtualKeyboardOnWindows8Enabled ? sTrueValue : sFalseValue);
 			}
 			else
 			{
-				m_ThisAppIniFile[value, AppResources.APPSTR_VKONWIN8_ENTRYNAME] = (IsVirtualKeyboardOnWindows8Enabled ? value4 : value5);
+				m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_VKONWIN8_ENTRYNAME] = (IsVirtualKeyboardOnWindows8Enabled ? sTrueValue : sFalseValue);
 			}
-			m_ThisAppIniFile[value, AppResources.APPSTR_DESCRTERM_ENTRYNAME] = m_TERMINALE.DescrizioneTerminale;
-			m_ThisAppIniFile[value, AppResources.APPSTR_ENTUSC_ENTRYNAME] = (m_TERMINALE.ConBottoniEntUsc ? value4 : value5);
-			m_ThisAppIniFile[value, AppResources.APPSTR_TIMEROP_ENTRYNAME] = (m_TERMINALE.TimerOperazioniAbilitato ? value4 : value5);
-			m_ThisAppIniFile[value, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME] = System.Convert.ToString(m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi);
-			m_ThisAppIniFile[value2, AppResources.APPSTR_SPSERVER_ENTRYNAME] = m_TERMINALE.SentinelProtectionServerHostName;
+			m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_DESCRTERM_ENTRYNAME] = m_TERMINALE.DescrizioneTerminale;
+			m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_ENTUSC_ENTRYNAME] = (m_TERMINALE.ConBottoniEntUsc ? sTrueValue : sFalseValue);
+			m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_TIMEROP_ENTRYNAME] = (m_TERMINALE.TimerOperazioniAbilitato ? sTrueValue : sFalseValue);
+			m_ThisAppIniFile[sImpostazioniSect, AppResources.APPSTR_MAXTIMEROP_ENTRYNAME] = System.Convert.ToString(m_TERMINALE.DurataMaxInattivitaOperatoreInSecondi);
+			m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_SPSERVER_ENTRYNAME] = m_TERMINALE.SentinelProtectionServerHostName;
 			// An "sa" login is cleared, together with its password, on the terminal itself, so
 			// that login is never written into the INI connection string.
 			if (m_TERMINALE.OltreDbConnStr.UserID == "sa")
@@ -1233,7 +1230,7 @@ public partial class App : System.Windows.Application
 			{
 				m_TERMINALE.OltreDbConnStr.DataSource = HandleDb.SqlConnectionStringFromIni.DataSource;
 			}
-			m_ThisAppIniFile[value2, AppResources.APPSTR_CONNSTR_ENTRYNAME] = m_TERMINALE.OltreDbConnStr.ConnectionString;
+			m_ThisAppIniFile[sRiservatoSect, AppResources.APPSTR_CONNSTR_ENTRYNAME] = m_TERMINALE.OltreDbConnStr.ConnectionString;
 			result = m_ThisAppIniFile.WritePrivateProfileStrings(touchFlowINIFileName);
 		}
 		catch (Exception ex)
@@ -1327,19 +1324,19 @@ public partial class App : System.Windows.Application
 		StringBuilder stringBuilder = new StringBuilder();
 		stringBuilder.Append(AppResources.USRMSGTXT_CONF_CONV_OLTREDB).Replace(AppResources.APPSTR_PLACEHOLDER_PARAM1, HandleDb.GetOltreDbConn().Database).Replace(AppResources.APPSTR_PLACEHOLDER_PARAM2, AssemblyProduct);
 		ThisAppMainWnd.OurMessageBox(stringBuilder.ToString(), MessageBoxButton.OK);
-		bool flag = false;
+		bool bNoOtherOpenConns = false;
 		do
 		{
 			stringBuilder.Length = 0;
-			flag = !HandleDb.ExistsOtherOpenConns(HandleDb.GetOltreDbConn().Database, stringBuilder, false, false);
-			if (!flag && ThisAppMainWnd.OurMessageBox(stringBuilder.ToString(), MessageBoxButton.YesNo) == MessageBoxResult.No)
+			bNoOtherOpenConns = !HandleDb.ExistsOtherOpenConns(HandleDb.GetOltreDbConn().Database, stringBuilder, false, false);
+			if (!bNoOtherOpenConns && ThisAppMainWnd.OurMessageBox(stringBuilder.ToString(), MessageBoxButton.YesNo) == MessageBoxResult.No)
 			{
 				break;
 			}
 		}
-		while (!flag);
+		while (!bNoOtherOpenConns);
 		sbResMsg.Length = 0;
-		if (flag)
+		if (bNoOtherOpenConns)
 		{
 			ThisAppMainWnd.OurWaitMessageBox(AppResources.USRMSGTXT_CONV_PLEASE_WAIT, bWait: true);
 			result = HandleDb.ConvertOltreDb(sbResMsg);
@@ -1355,12 +1352,12 @@ public partial class App : System.Windows.Application
 	/// </summary>
 	private bool UpdateExeConfig(StringBuilder sbResMsg)
 	{
-		StringBuilder stringBuilder = new StringBuilder(Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName);
-		stringBuilder.Append("\\").Append("OltreExeConfigUpdate.exe");
-		ProcessStartInfo processStartInfo = new ProcessStartInfo(stringBuilder.ToString());
-		StringBuilder stringBuilder2 = new StringBuilder();
-		stringBuilder2.Append(" \"").Append(Process.GetCurrentProcess().MainModule.FileName).Append("\"");
-		processStartInfo.Arguments = stringBuilder2.ToString();
+		StringBuilder sbUpdaterPath = new StringBuilder(Directory.GetParent(Assembly.GetExecutingAssembly().Location).FullName);
+		sbUpdaterPath.Append("\\").Append("OltreExeConfigUpdate.exe");
+		ProcessStartInfo processStartInfo = new ProcessStartInfo(sbUpdaterPath.ToString());
+		StringBuilder sbArguments = new StringBuilder();
+		sbArguments.Append(" \"").Append(Process.GetCurrentProcess().MainModule.FileName).Append("\"");
+		processStartInfo.Arguments = sbArguments.ToString();
 		processStartInfo.RedirectStandardError = true;
 		processStartInfo.UseShellExecute = false;
 		processStartInfo.CreateNoWindow = true;
@@ -1530,14 +1527,14 @@ public partial class App : System.Windows.Application
 				{
 					using (item)
 					{
-						string[] array = new string[2]
+						string[] ownerInfo = new string[2]
 						{
 							string.Empty,
 							string.Empty
 						};
-						if (System.Convert.ToInt32(item.InvokeMethod("GetOwner", array)) == 0)
+						if (System.Convert.ToInt32(item.InvokeMethod("GetOwner", ownerInfo)) == 0)
 						{
-							return array[1] + "\\" + array[0];
+							return ownerInfo[1] + "\\" + ownerInfo[0];
 						}
 					}
 				}
